@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Fires OnPress on pointer down, before release, unlike a click.
+/// </summary>
+public class PressHandler : MonoBehaviour, IPointerDownHandler {
+
+    [System.Serializable]
+    public class ButtonPressEvent : UnityEvent { }
+    public ButtonPressEvent OnPress = new ButtonPressEvent();
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        OnPress.Invoke();
+    }
+}

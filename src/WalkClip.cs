@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class WalkClip : Clip
+{
+    public float walkSpeed;
+}
