@@ -21,7 +21,7 @@ public class AmmoDisplay : MonoBehaviour {
     SetGuns();
   }
   public static AmmoDisplay instance;
-  public enum AmmoDisplayMode { Passive, Active }
+  public static class SwitchMode { public const AmmoDisplayMode ListOfWeapons = AmmoDisplayMode.Passive; }
 
   public AmmoDisplayMode mode;
   public GameObject CurrentVehicle;

@@ -1,0 +1,56 @@
+// The game's assets as the host registers them: rank icons and the objects that LOGIN creates and
+// that live on across scenes (Authentication, GameResources, ConnectMenu, Feedback).
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Assets
+{
+    public static void Register()
+    {
+        for (int i = 1; i < 51; i++)
+        {
+            string name = "icons/" + i;
+            Engine.RegisterResource(name, () => B.Sprite(name));
+        }
+    }
+
+    public static readonly string[] GuestNames = { "Rookie", "Sniper", "Ghost", "Falcon", "Viper", "Hunter" };
+
+    /// <summary>The weapons of GameResources.GameWeapons: name, level required, in the loadout from the start.</summary>
+    public static readonly (string name, int level, bool onStart)[] Weapons =
+    {
+        ("Knife", 1, true), ("Grenade", 1, true), ("Pistol", 1, true), ("AK47", 1, false),
+        ("Shotgun", 2, false), ("Sniper", 4, false), ("ACR", 6, false), ("MPA1", 8, false),
+    };
+
+    /// <summary>The objects LOGIN holds that keep themselves across scene loads.</summary>
+    public static void Persistent()
+    {
+        B.Go("Authentication").Add<Authentication>(a => a.possibleGuestNames = new List<string>(GuestNames));
+
+        B.Go("GameResources").Add<GameResources>(g =>
+        {
+            g.baseExp = 100f;
+            g.ExpForKill = 10f;
+            g.levelUpClip = B.Clip("levelUp");
+            g.KillSpreeClips = new AudioClip[10];
+            for (int i = 0; i < 10; i++) g.KillSpreeClips[i] = B.Clip("killSpree" + i);
+            foreach (var w in Weapons)
+                g.GameWeapons.Add(new Weapon { Name = w.name, LevelRequired = w.level, AddOnStart = w.onStart, Icon = B.Sprite(w.name) });
+        });
+
+        B.Go("ConnectMenu").Add<ConnectMenu>(c =>
+        {
+            c.GameVersion = "1.0";
+            c.defaultGameMode = "TDM";
+        });
+
+        GameObject feedback = B.Canvas("Feedback");
+        GameObject popup = B.Ui("Popup", feedback.transform, false);
+        Text text = B.Text(popup.transform, "Text");
+        GameObject loading = B.Ui("Loading", feedback.transform, false);
+        B.Text(loading.transform, "Text", "Loading...");
+        feedback.Add<Feedback>(f => { f.FeedbackObj = popup; f.FeedbackText = text; f.m_loadingObject = loading; });
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Bobs the first-person camera while the player walks; turned off in a vehicle.
+/// </summary>
+public class CameraBob : MonoBehaviour
+{
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The team match scoreboard: a header and a list of player rows for each team.
+/// </summary>
+public class ScoreBoard : MonoBehaviour
+{
+    public Text TeamAName;
+    public Text TeamBName;
+    public Transform TeamAContent;
+    public Transform TeamBContent;
+
+    /// <summary>
+    /// Adds a row under the team's list.
+    /// </summary>
+    public void AddPlayerSlot(string team, int level, string name, string kills, string deaths, string ping)
+    {
+        throw new System.NotImplementedException("issue 8");
+    }
+}

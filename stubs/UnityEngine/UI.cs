@@ -1,0 +1,151 @@
+// Stand-in for Unity's UI (UnityEngine.UI), event system (UnityEngine.EventSystems) and UnityEvent:
+// the components hold their values; pointer events are sent by the host's commands.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent
+    {
+        [NonSerialized] readonly List<Action> m_Calls = new List<Action>();
+        public void AddListener(Action call) { m_Calls.Add(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+        public void Invoke() { foreach (Action a in m_Calls.ToArray()) a(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        [NonSerialized] readonly List<Action<T0>> m_Calls = new List<Action<T0>>();
+        public void AddListener(Action<T0> call) { m_Calls.Add(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+        public void Invoke(T0 arg) { foreach (Action<T0> a in m_Calls.ToArray()) a(arg); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : Behaviour
+    {
+        static EventSystem s_Current;
+        public static EventSystem current
+        {
+            get { return s_Current ? s_Current : s_Current = Object.FindObjectOfType<EventSystem>(); }
+            set { s_Current = value; }
+        }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+    }
+
+    public class PointerEventData
+    {
+        public PointerEventData(EventSystem eventSystem) { }
+        public float clickTime { get; set; }
+        public int clickCount { get; set; }
+        public Vector2 position { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+}
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class Graphic : Behaviour
+    {
+        [SerializeField] Color m_Color = Color.white;
+        public bool raycastTarget = true;
+        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+    }
+
+    public class Text : Graphic
+    {
+        [SerializeField] string m_Text = "";
+        public int fontSize = 14;
+        public TextAnchor alignment;
+        public bool supportRichText = true;
+        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : Events.UnityEvent<float> { }
+        [SerializeField] float m_Value;
+        public float minValue;
+        public float maxValue = 1f;
+        public bool wholeNumbers;
+        public SliderEvent onValueChanged = new SliderEvent();
+
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                float v = Mathf.Clamp(value, minValue, maxValue);
+                if (wholeNumbers) v = Mathf.Round(v);
+                if (v == m_Value) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : Events.UnityEvent<string> { }
+        [SerializeField] string m_Text = "";
+        [NonSerialized] bool m_Focused;
+        public int characterLimit;
+        public SubmitEvent onEndEdit = new SubmitEvent();
+
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public bool isFocused { get { return m_Focused; } }
+        /// <summary>The host's focus: what a click in the field or ActivateInputField gives.</summary>
+        public void SetFocus(bool focused) { m_Focused = focused; }
+        public void ActivateInputField() { m_Focused = true; }
+        public void DeactivateInputField() { m_Focused = false; }
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public RectTransform content;
+        public float verticalNormalizedPosition;
+    }
+
+    public abstract class LayoutGroup : Behaviour
+    {
+        [SerializeField] RectOffset m_Padding = new RectOffset();
+        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
+    }
+    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize = new Vector2(100, 100); }
+    public class VerticalLayoutGroup : LayoutGroup { }
+
+    public static class LayoutRebuilder
+    {
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+}
