@@ -17,13 +17,6 @@ public static class Assets
 
     public static readonly string[] GuestNames = { "Rookie", "Sniper", "Ghost", "Falcon", "Viper", "Hunter" };
 
-    /// <summary>The weapons of GameResources.GameWeapons: name, level required, in the loadout from the start.</summary>
-    public static readonly (string name, int level, bool onStart)[] Weapons =
-    {
-        ("Knife", 1, true), ("Grenade", 1, true), ("Pistol", 1, true), ("AK47", 1, false),
-        ("Shotgun", 2, false), ("Sniper", 4, false), ("ACR", 6, false), ("MPA1", 8, false),
-    };
-
     /// <summary>The objects LOGIN holds that keep themselves across scene loads.</summary>
     public static void Persistent()
     {
@@ -36,8 +29,7 @@ public static class Assets
             g.levelUpClip = B.Clip("levelUp");
             g.KillSpreeClips = new AudioClip[10];
             for (int i = 0; i < 10; i++) g.KillSpreeClips[i] = B.Clip("killSpree" + i);
-            foreach (var w in Weapons)
-                g.GameWeapons.Add(new Weapon { Name = w.name, LevelRequired = w.level, AddOnStart = w.onStart, Icon = B.Sprite(w.name) });
+            Weapons.AddTo(g);
         });
 
         B.Go("ConnectMenu").Add<ConnectMenu>(c =>

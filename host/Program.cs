@@ -32,6 +32,10 @@ public static class HostGame
         Engine.Configure(prefsFile, seed);
         Assets.Register();
         Engine.RegisterScene("LOGIN", Login.Build);
+        MainMenu.Register();
+        SingleplayerMenus.Register();
+        SingleplayerMaps.Register();
+        MultiplayerMaps.Register();
         Engine.LoadFirstScene("LOGIN");
         Engine.Step();
     }

@@ -45,6 +45,10 @@ public static class Login
             w.spBotKills = B.Text(sp, "BotKills");
             w.spDeath = B.Text(sp, "Deaths");
         });
+        B.Button(info.transform, "US", ButtonAction.JoinRegionUS, "USA");
+        B.Button(info.transform, "EU", ButtonAction.JoinRegionEU, "Europe");
+        B.Button(info.transform, "Asia", ButtonAction.JoinRegionAS, "Asia");
+        B.Button(info.transform, "Singleplayer", ButtonAction.Singleplayer, "Singleplayer");
         canvas.Add<UIHandler>(u => { u.LoginInterface = login; u.UserInfoAndRegionSelect = info; });
 
         B.Ui("PrevQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);

@@ -776,6 +776,11 @@ namespace UnityEngine
                 if (mb.m_Started && mb.isActiveAndEnabled && HasMethod(mb, name)) CallMethod(mb, name, null, false);
         }
 
+        static bool Live(Component c)
+        {
+            return !c.m_Destroyed && c.m_GameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)c).m_Enabled);
+        }
+
         /// <summary>Runs one frame of FrameTime seconds (scaled by Time.timeScale).</summary>
         public static void Step()
         {
@@ -785,16 +790,17 @@ namespace UnityEngine
             while (Time.s_FixedAccum >= Time.fixedDeltaTime - 1e-6f)
             {
                 Time.s_FixedAccum -= Time.fixedDeltaTime;
+                Time.s_FixedTime += Time.fixedDeltaTime;
                 Time.s_InFixed = true;
                 CallAll("FixedUpdate");
-                foreach (Component c in s_FixedTicking.ToArray()) if (!c.m_Destroyed && c.m_GameObject.activeInHierarchy) ((IFixedTick)c).FixedTick(Time.fixedDeltaTime);
+                foreach (Component c in s_FixedTicking.ToArray()) if (Live(c)) ((IFixedTick)c).FixedTick(Time.fixedDeltaTime);
                 Physics.Step(Time.fixedDeltaTime);
                 Time.s_InFixed = false;
                 RunCoroutines(Phase.Fixed);
             }
             RunPendingStarts();
             CallAll("Update");
-            foreach (Component c in s_Ticking.ToArray()) if (!c.m_Destroyed && c.m_GameObject.activeInHierarchy) ((IEngineTick)c).Tick(Time.deltaTime);
+            foreach (Component c in s_Ticking.ToArray()) if (Live(c)) ((IEngineTick)c).Tick(Time.deltaTime);
             RunInvokes();
             RunCoroutines(Phase.Update);
             CallAll("LateUpdate");

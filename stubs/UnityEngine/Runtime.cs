@@ -28,13 +28,13 @@ namespace UnityEngine
         }
 
         public static float time { get { return (float)s_Time; } }
-        public static float deltaTime { get { return s_InFixed ? fixedDeltaTime * s_TimeScale : s_Delta; } }
+        public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
         public static float timeSinceLevelLoad { get { return (float)s_Time; } }
         public static float fixedDeltaTime { get { return 0.02f; } set { } }
-        public static float fixedTime { get { return (float)s_Time; } }
+        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
     }
@@ -78,11 +78,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetKeyDown(string name)
-        {
-            KeyCode k;
-            return Enum.TryParse(name, true, out k) && GetKeyDown(k);
-        }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
