@@ -31,7 +31,7 @@ public static class Login
             w.Level = B.Text(t, "Level");
             w.Statistics = B.Text(t, "Statistics");
             w.Rank = B.Image(t, "Rank");
-            Transform mp = B.Ui("Multiplayer", t).transform, sp = B.Ui("Singleplayer", t).transform;
+            Transform mp = B.Ui("MpStats", t).transform, sp = B.Ui("SpStats", t).transform;
             w.experiance = B.Text(mp, "Experience");
             w.kills = B.Text(mp, "Kills");
             w.deaths = B.Text(mp, "Deaths");

@@ -20,8 +20,8 @@ public class LoginScreenTests
             Assert.Contains(name, Assets.GuestNames);
             Assert.Contains("Canvas/UserInfo/Welcome: Welcome back, " + name + "!", screen);
             Assert.Contains("Canvas/UserInfo/Level: 3", screen);
-            Assert.Contains("Canvas/UserInfo/Multiplayer/Kills: Kills: 12", screen);
-            Assert.Contains("Canvas/UserInfo/Multiplayer/GamesPlayed: Games played: 4", screen);
+            Assert.Contains("Canvas/UserInfo/MpStats/Kills: Kills: 12", screen);
+            Assert.Contains("Canvas/UserInfo/MpStats/GamesPlayed: Games played: 4", screen);
             Assert.Equal(300f, Session.Find<Slider>("Canvas/UserInfo/Experience").maxValue);
         }
     }
