@@ -6,6 +6,19 @@ using UnityEngine;
 public class PlayerNetworkController : Photon.MonoBehaviour
 {
     public string playerTeam;
+    /// <summary>
+    /// True while a remote copy's player drives a vehicle; its body is hidden meanwhile.
+    /// </summary>
+    public bool onVehicle;
+
+    /// <summary>
+    /// RPC from RoomMultiplayerMenu when the player spawns in a team.
+    /// </summary>
+    [PunRPC]
+    void SetTeam(string teamName)
+    {
+        playerTeam = teamName;
+    }
 
     /// <summary>
     /// RPC from VehicleDetector: the player got into a vehicle.
@@ -13,7 +26,7 @@ public class PlayerNetworkController : Photon.MonoBehaviour
     [PunRPC]
     void SetOnVehicle()
     {
-        throw new System.NotImplementedException("issue 9");
+        ShowBody(false);
     }
 
     /// <summary>
@@ -22,6 +35,20 @@ public class PlayerNetworkController : Photon.MonoBehaviour
     [PunRPC]
     void TeleportPosition(Vector3 position)
     {
-        throw new System.NotImplementedException("issue 9");
+        transform.position = position;
+        ShowBody(true);
+    }
+
+    void ShowBody(bool shown)
+    {
+        onVehicle = !shown;
+        foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+        {
+            r.enabled = shown;
+        }
+        foreach (Collider c in GetComponentsInChildren<Collider>(true))
+        {
+            c.enabled = shown;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// In-match banner for kill streak messages such as "Double Kill!".
@@ -6,6 +7,8 @@ using UnityEngine;
 public class PopupInfoMessage : MonoBehaviour
 {
     public static PopupInfoMessage instance;
+    public Text text;
+    public float duration = 2;
 
     void Awake()
     {
@@ -14,6 +17,15 @@ public class PopupInfoMessage : MonoBehaviour
 
     public void ShowMessage(string text, Color color)
     {
-        throw new System.NotImplementedException("issue 8");
+        this.text.text = text;
+        this.text.color = color;
+        this.text.gameObject.SetActive(true);
+        CancelInvoke("Hide");
+        Invoke("Hide", duration);
+    }
+
+    void Hide()
+    {
+        text.gameObject.SetActive(false);
     }
 }

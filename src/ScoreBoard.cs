@@ -10,12 +10,14 @@ public class ScoreBoard : MonoBehaviour
     public Text TeamBName;
     public Transform TeamAContent;
     public Transform TeamBContent;
+    public ScorePlayerSlot slotPrefab;
 
     /// <summary>
     /// Adds a row under the team's list.
     /// </summary>
     public void AddPlayerSlot(string team, int level, string name, string kills, string deaths, string ping)
     {
-        throw new System.NotImplementedException("issue 8");
+        Transform list = team == RoomMultiplayerMenu.instance.team_1.teamName ? TeamAContent : TeamBContent;
+        Instantiate(slotPrefab, list).Set(level, name, kills, deaths, ping);
     }
 }

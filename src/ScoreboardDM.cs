@@ -6,9 +6,10 @@ using UnityEngine;
 public class ScoreboardDM : MonoBehaviour
 {
     public Transform ScrollContent;
+    public ScorePlayerSlot slotPrefab;
 
     public void AddPlayerSlot(string team, int level, string name, string kills, string deaths, string ping)
     {
-        throw new System.NotImplementedException("issue 8");
+        Instantiate(slotPrefab, ScrollContent).Set(level, name, kills, deaths, ping);
     }
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Ragdoll counterpart to randomTexture; its applyNewTexture RPC target does nothing, so ragdolls
-/// keep their material.
+/// Ragdoll counterpart to randomTexture: applyNewTexture gives the ragdoll the texture set its
+/// zombie wore.
 /// </summary>
 public class ZombieRagdollTexturizer : MonoBehaviour
 {
@@ -18,5 +18,12 @@ public class ZombieRagdollTexturizer : MonoBehaviour
     [PunRPC]
     public void applyNewTexture(int tex)
     {
+        TextureGroup myTextures = possibleTextures[tex];
+        headMesh.material.SetTexture("_MainTex", myTextures.head);
+        bodyMesh.material.SetTexture("_MainTex", myTextures.body);
+        hand01Mesh.material.SetTexture("_MainTex", myTextures.hands);
+        hand02Mesh.material.SetTexture("_MainTex", myTextures.hands);
+        leg01Mesh.material.SetTexture("_MainTex", myTextures.legs);
+        leg02Mesh.material.SetTexture("_MainTex", myTextures.legs);
     }
 }

@@ -1,9 +1,369 @@
 // The host's builder of the multiplayer map scenes and the prefabs that PhotonNetwork.Instantiate makes.
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class MultiplayerMaps
 {
+    public const string MapName = "MpMap";
+
     public static void Register()
     {
+        Engine.RegisterScene(MapName, Map);
+        Engine.RegisterPrefab("MultiplayerPlayer", Player);
+        Engine.RegisterPrefab("MultiplayerZombie", Zombie);
+        Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
+        Engine.RegisterPrefab("Collectible", Collectible);
+    }
+
+    static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string tag = null)
+    {
+        GameObject go = B.Go(name, parent);
+        go.transform.localPosition = position;
+        go.Add<BoxCollider>(c => c.size = size);
+        if (tag != null) go.tag = tag;
+        return go;
+    }
+
+    static Transform Point(string name, Transform parent, Vector3 position)
+    {
+        Transform t = B.Go(name, parent).transform;
+        t.position = position;
+        return t;
+    }
+
+    static void Map()
+    {
+        B.EventSystem();
+        B.Go("Audio").Add<Audio>();
+        Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
+        GameObject roomCamera = B.Go("RoomCamera");
+        roomCamera.tag = "MainCamera";
+        roomCamera.Add<Camera>();
+        roomCamera.transform.position = new Vector3(0, 30, -40);
+
+        Transform spawns = B.Go("Spawns").transform;
+        List<Transform> team1 = new List<Transform> { Point("Team1A", spawns, new Vector3(-20, 0, -5)), Point("Team1B", spawns, new Vector3(-20, 0, 5)) };
+        List<Transform> team2 = new List<Transform> { Point("Team2A", spawns, new Vector3(20, 0, -5)), Point("Team2B", spawns, new Vector3(20, 0, 5)) };
+        foreach (Transform t in team1) t.rotation = Quaternion.Euler(0, 90, 0);
+        foreach (Transform t in team2) t.rotation = Quaternion.Euler(0, -90, 0);
+        List<Transform> wavePoints = new List<Transform> { Point("Wave1", spawns, new Vector3(-20, 0, 40)), Point("Wave2", spawns, new Vector3(20, 0, 40)), Point("Wave3", spawns, new Vector3(0, 0, 50)) };
+        List<Transform> collectPoints = new List<Transform> { Point("Object1", spawns, new Vector3(-10, 0.5f, 20)), Point("Object2", spawns, new Vector3(10, 0.5f, 20)), Point("Object3", spawns, new Vector3(0, 0.5f, 30)) };
+        Protection("ShieldTeam1", new Vector3(-24, 1, 0), "Team 1");
+        Protection("ShieldTeam2", new Vector3(24, 1, 0), "Team 2");
+
+        HudCanvas hud = Hud();
+
+        GameObject room = B.Go("Room");
+        room.Add<PhotonView>(v => v.viewID = 1);
+        room.Add<RoomMultiplayerMenu>(r =>
+        {
+            r.team_1.teamName = "Team 1";
+            r.team_1.spawnPoints = team1;
+            r.team_2.teamName = "Team 2";
+            r.team_2.spawnPoints = team2;
+            r.team_1_Color = new Color(0.2f, 0.4f, 1f);
+            r.team_2_Color = new Color(1f, 0.2f, 0.2f);
+            r.playerPrefab = Resources.Load<GameObject>("MultiplayerPlayer");
+            r.roomCamera = roomCamera;
+            r.botPrefab = Resources.Load<GameObject>("MultiplayerZombie");
+            r.botSpawnPoints = wavePoints;
+            r.collectibleObjectPrefab = Resources.Load<GameObject>("Collectible");
+            r.collectibleSpawnPoints = collectPoints;
+            r.objectsRemainingText = hud.objectsRemaining;
+            r.buyMenu = hud.buyMenu;
+            r.buyGunMenu = hud.buyGunMenu;
+            r.weaponsAvailableGrid = hud.weapons;
+            r.ammoText = hud.ammo;
+            r.hpText = hud.hp;
+            r.rankUpText = hud.rankUp;
+        });
+        room.Add<WaveHumanSpectatorManager>();
+        room.Add<WaveZombieSpectatorManager>();
+
+        GameObject chat = B.Go("Chat");
+        chat.Add<PhotonView>(v => v.viewID = 2);
+        chat.Add<MultiplayerChat>(c =>
+        {
+            c.chatScrollRect = hud.chatScroll;
+            c.chatInputField = hud.chatInput;
+            c.chatMessagePrefab = Engine.BuildAsset(() =>
+            {
+                GameObject line = B.Ui("Line", null);
+                ((RectTransform)line.transform).sizeDelta = new Vector2(300, 30);
+                line.Add<Text>();
+                return line;
+            });
+        });
+
+        GameObject waves = B.Go("WaveManager");
+        waves.Add<PhotonView>(v => v.viewID = 3);
+        waves.Add<AudioSource>();
+        GameObject zombie = Resources.Load<GameObject>("MultiplayerZombie");
+        waves.Add<MultiplayerWaveManager>(w =>
+        {
+            w.waveSpawnPoints = wavePoints;
+            w.timeBetweenWaves = 10;
+            w.WaveMultiplayerWinSound = B.Clip("waveWin");
+            w.startWaveSound = B.Clip("waveStart");
+            w.endWaveSound = B.Clip("waveEnd");
+            w.zombieWaves = new List<Wave>
+            {
+                new Wave("Wave 1: they are coming!", new List<WaveAi> { new WaveAi(zombie, 2) }, B.Clip("wave1"), new List<Transform>()),
+                new Wave("Wave 2: more of them!", new List<WaveAi> { new WaveAi(zombie, 3) }, B.Clip("wave2"), new List<Transform>()),
+            };
+            w.timeBetweenWavesCountdownText = hud.waveCountdown;
+            w.waveMessagePopupText = hud.waveMessage;
+            w.currentWaveText = hud.wave;
+            w.aiRemainingText = hud.aiRemaining;
+            w.survivorsAliveText = hud.survivors;
+            w.spectatorsText = hud.spectators;
+            w.killsText = hud.kills;
+            w.popup = hud.masterPopup;
+        });
+    }
+
+    static void Protection(string name, Vector3 position, string team)
+    {
+        GameObject shield = Box(name, null, position, new Vector3(1, 3, 6), "Shield");
+        shield.Add<MeshRenderer>();
+        shield.Add<SpawnProtection>(p => { p.Team = team; p.HitClip = B.Clip("shieldHit"); });
+    }
+
+    /// <summary>The in-match canvas and the objects the room's scripts are wired to.</summary>
+    class HudCanvas
+    {
+        public Text objectsRemaining, ammo, hp, waveCountdown, waveMessage, wave, aiRemaining, survivors, spectators, kills;
+        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup;
+        public ScrollRect chatScroll;
+        public InputField chatInput;
+    }
+
+    static HudCanvas Hud()
+    {
+        HudCanvas h = new HudCanvas();
+        GameObject canvas = B.Canvas("Canvas");
+        Transform c = canvas.transform;
+        IngameInterface ui = canvas.Add<IngameInterface>();
+
+        Transform hud = B.Ui("Hud", c).transform;
+        h.hp = B.Text(hud, "Hp");
+        h.ammo = B.Text(hud, "Ammo");
+        h.weapons = B.Ui("Weapons", hud);
+        h.weapons.Add<GridLayoutGroup>();
+        ui.nadeCount = B.Text(hud, "Nades");
+        ui.upgradePointsText = B.Text(hud, "UpgradePoints", "+$ 1000");
+        ui.expForKillText = B.Text(hud, "ExpForKill", "", false);
+        ui.deathUIText = B.Text(hud, "Death", "", false);
+        ui.leadingPlayerScore = B.Text(hud, "LeadingPlayerScore");
+        h.rankUp = B.Text(hud, "RankUp", "Rank up!", false).gameObject;
+        h.rankUp.Add<DisableAfterXSeconds>(d => d.lifeTime = 2);
+        GameObject popup = B.Ui("Popup", hud);
+        Text popupText = B.Text(popup.transform, "Text", "", false);
+        popup.Add<PopupInfoMessage>(p => p.text = popupText);
+        h.objectsRemaining = B.Text(hud, "ObjectsRemaining");
+
+        GameObject tdm = B.Ui("TimeAndScoresTDM", c, false);
+        ui.TimeAndScoresTDM = tdm;
+        ui.Time = B.Text(tdm.transform, "Time");
+        ui.TeamAScore = B.Text(tdm.transform, "TeamAScore");
+        ui.TeamBScore = B.Text(tdm.transform, "TeamBScore");
+        GameObject dm = B.Ui("TimeAndScoresDM", c, false);
+        ui.TimeAndScoresDM = dm;
+        ui.TimeDM = B.Text(dm.transform, "Time");
+        ui.BestPlayerScore = B.Text(dm.transform, "BestPlayer");
+        ui.BestPlayerKills = B.Text(dm.transform, "BestKills");
+
+        GameObject menu = B.Ui("Menu", c, false);
+        ui.Menu = menu;
+        B.Button(menu.transform, "Resume", ButtonAction.IngameResume, "Resume");
+        B.Button(menu.transform, "ChangeTeam", ButtonAction.IngameChangeTeam, "Change team");
+        B.Button(menu.transform, "Settings", ButtonAction.IngameSettings, "Settings");
+        B.Button(menu.transform, "Disconnect", ButtonAction.IngameDisconnect, "Disconnect");
+
+        GameObject scores = B.Ui("Scores", c, false);
+        ui.Scores = scores;
+        ui.ScoreBoard = scores.Add<ScoreBoard>(s =>
+        {
+            s.TeamAName = B.Text(scores.transform, "TeamA");
+            s.TeamBName = B.Text(scores.transform, "TeamB");
+            s.TeamAContent = B.Ui("TeamAList", scores.transform).transform;
+            s.TeamBContent = B.Ui("TeamBList", scores.transform).transform;
+            s.slotPrefab = SlotPrefab();
+        });
+        B.Button(scores.transform, "JoinA", ButtonAction.JoinTeam, "Join Team 1").gameObject.Add<TeamPicker>(t => t.TeamID = 0);
+        B.Button(scores.transform, "JoinB", ButtonAction.JoinTeam, "Join Team 2").gameObject.Add<TeamPicker>(t => t.TeamID = 1);
+        GameObject scoresDM = B.Ui("ScoresDM", c, false);
+        ui.ScoresDM = scoresDM;
+        ui.DMBoard = scoresDM.Add<ScoreboardDM>(s =>
+        {
+            s.ScrollContent = B.Ui("List", scoresDM.transform).transform;
+            s.slotPrefab = SlotPrefab();
+        });
+        MenuButton join = B.Button(scoresDM.transform, "Join", ButtonAction.JoinTeam);
+        join.gameObject.Add<TeamPicker>(t => t.TeamID = 0);
+        ui.ffaJoinButtonText = B.Text(join.transform, "Label", "Join");
+
+        GameObject settings = B.Ui("Settings", c, false);
+        ui.Settings = settings;
+        ui.QualityLevel = B.Text(settings.transform, "Quality");
+        B.Ui("PrevQuality", settings.transform).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
+        B.Ui("NextQuality", settings.transform).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
+        ui.Sensitivity = B.Slider(settings.transform, "Sensitivity", 0f, 20f, 2f);
+        ui.Sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        B.Button(settings.transform, "Back", ButtonAction.IngameResume, "Back");
+
+        GameObject win = B.Ui("WinScreen", c);
+        ui.WinScreen = win;
+        ui.WinMatch = B.Image(win.transform, "WinMatch", false).gameObject;
+        ui.LoseMatch = B.Image(win.transform, "LoseMatch", false).gameObject;
+        ui.DrawMatch = B.Image(win.transform, "DrawMatch", false).gameObject;
+        ui.WinText = B.Text(win.transform, "WinText");
+        GameObject timer = B.Ui("RestartTimer", win.transform, false);
+        Text timerText = B.Text(timer.transform, "Text");
+        ui.restartTimer = timer.Add<eztimer>(t => t.text = timerText);
+        ui.WinSound = B.Clip("win");
+        ui.LoseSound = B.Clip("lose");
+        ui.DrawSound = B.Clip("draw");
+
+        GameObject wave = B.Ui("Wave", c);
+        ui.waveModeUiParent = wave;
+        h.waveCountdown = B.Text(wave.transform, "Countdown", "", false);
+        h.waveMessage = B.Text(wave.transform, "Message", "", false);
+        h.wave = B.Text(wave.transform, "Wave");
+        h.aiRemaining = B.Text(wave.transform, "AiRemaining");
+        h.survivors = B.Text(wave.transform, "Survivors");
+        h.spectators = B.Text(wave.transform, "Spectators");
+        h.kills = B.Text(wave.transform, "Kills");
+        h.masterPopup = B.Text(wave.transform, "MasterLeft", "The host left: you are the host now.", false).gameObject;
+
+        GameObject chat = B.Ui("Chat", c);
+        h.chatScroll = chat.Add<ScrollRect>();
+        GameObject content = B.Ui("Content", chat.transform);
+        ((RectTransform)content.transform).sizeDelta = new Vector2(300, 150);
+        h.chatScroll.content = (RectTransform)content.transform;
+        h.chatInput = B.Field(chat.transform, "Input");
+        h.chatInput.gameObject.SetActive(false);
+
+        h.buyMenu = B.Ui("BuyMenu", c, false);
+        h.buyGunMenu = B.Ui("BuyGunMenu", c, false);
+
+        GameObject interact = B.Ui("Interact", c);
+        interact.Add<IngameFeedback>(f =>
+        {
+            f.image = B.Image(interact.transform, "Image");
+            f.text = B.Text(interact.transform, "Text");
+            f.count = B.Text(interact.transform, "Count");
+        });
+        return h;
+    }
+
+    static ScorePlayerSlot SlotPrefab()
+    {
+        return Engine.BuildAsset(() =>
+        {
+            GameObject row = B.Ui("Row", null);
+            row.Add<ScorePlayerSlot>(s =>
+            {
+                s.rank = B.Image(row.transform, "Rank");
+                s.levelText = B.Text(row.transform, "Level");
+                s.nameText = B.Text(row.transform, "Name");
+                s.killsText = B.Text(row.transform, "Kills");
+                s.deathsText = B.Text(row.transform, "Deaths");
+                s.pingText = B.Text(row.transform, "Ping");
+            });
+            return row;
+        }).GetComponent<ScorePlayerSlot>();
+    }
+
+    // ---- network prefabs ------------------------------------------------------------------------
+
+    /// <summary>The network player: the player's parts, PhotonView, PlayerNetworkController, PlayerDamage and hit boxes.</summary>
+    static GameObject Player()
+    {
+        GameObject root = B.Go("Player");
+        root.tag = "Player";
+        root.Add<CharacterController>(c => { c.center = new Vector3(0, 1, 0); c.radius = 0.4f; });
+        root.Add<PhotonView>();
+        root.Add<PlayerNetworkController>();
+        PlayerDamage damage = root.Add<PlayerDamage>(d => { d.bloodyScreen = B.Texture("bloodyScreen"); d.hitMarkTexture = B.Texture("hitMark"); });
+        GameObject body = Box("Body", root.transform, Vector3.zero, new Vector3(1, 2.1f, 1), "Capsule");
+        body.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
+        body.Add<HitBox>(h => h.playerDamage = damage);
+
+        GameObject cam = B.Go("Camera", root.transform);
+        cam.tag = "MainCamera";
+        cam.transform.localPosition = new Vector3(0, 1.6f, 0);
+        cam.Add<Camera>();
+        B.Go("Bob", cam.transform).Add<CameraBob>();
+        cam.Add<VehicleDetector>();
+        return root;
+    }
+
+    static void BodyParts(GameObject root, out SkinnedMeshRenderer mesh)
+    {
+        GameObject body = B.Go("Mesh", root.transform);
+        mesh = body.Add<SkinnedMeshRenderer>();
+    }
+
+    static TextureGroup[] Looks()
+    {
+        TextureGroup[] looks = new TextureGroup[2];
+        for (int i = 0; i < looks.Length; i++)
+            looks[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
+        return looks;
+    }
+
+    /// <summary>The room's enemy: a zombie that hunts the players.</summary>
+    static GameObject Zombie()
+    {
+        GameObject root = B.Go("Zombie");
+        root.Add<BoxCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.size = new Vector3(0.8f, 1.8f, 0.8f); });
+        Box("Head", root.transform, new Vector3(0, 2f, 0), new Vector3(0.4f, 0.4f, 0.4f));
+        root.Add<PhotonView>();
+        root.Add<UnityEngine.AI.NavMeshAgent>(a => { a.speed = 3f; a.stoppingDistance = 1f; });
+        root.Add<MultiplayerAi>(a =>
+        {
+            a.health = 100;
+            a.killMoneyReward = 100;
+            a.killHeadshotMoneyReward = 150;
+            a.killXpReward = 20;
+            a.killHeadshotXpReward = 30;
+            a.attackDistance = 1.5f;
+            a.attackDamage = 10;
+            a.ragdoll = Resources.Load<GameObject>("ZombieRagdoll");
+        });
+        SkinnedMeshRenderer mesh;
+        BodyParts(root, out mesh);
+        root.Add<randomTexture>(t =>
+        {
+            t.headMesh = t.bodyMesh = t.hand01Mesh = t.hand02Mesh = t.leg01Mesh = t.leg02Mesh = mesh;
+            t.possibleTextures = Looks();
+        });
+        return root;
+    }
+
+    static GameObject Ragdoll()
+    {
+        GameObject root = B.Go("Ragdoll");
+        SkinnedMeshRenderer mesh;
+        BodyParts(root, out mesh);
+        root.Add<ZombieRagdollTexturizer>(t =>
+        {
+            t.headMesh = t.bodyMesh = t.hand01Mesh = t.hand02Mesh = t.leg01Mesh = t.leg02Mesh = mesh;
+            t.possibleTextures = Looks();
+        });
+        root.Add<DestroyAfter>();
+        return root;
+    }
+
+    static GameObject Collectible()
+    {
+        GameObject go = B.Go("Collectible");
+        go.tag = "PickUpObject";
+        go.Add<BoxCollider>(c => c.size = new Vector3(0.5f, 0.5f, 0.5f));
+        go.Add<MeshRenderer>();
+        go.Add<AudioSource>(a => a.clip = B.Clip("pickup"));
+        return go;
     }
 }

@@ -83,6 +83,9 @@ public static class PhotonNetwork
         set { CheckSession(); s_MessageQueueRunning = value; }
     }
 
+    /// <summary>The round trip to the server in milliseconds: the cloud is this process, so none.</summary>
+    public static int GetPing() { return 0; }
+
     /// <summary>The server clock: the engine's unscaled clock, in seconds.</summary>
     public static double time { get { return Time.realtimeSinceStartup; } }
 
