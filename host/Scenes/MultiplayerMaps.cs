@@ -14,6 +14,7 @@ public static class MultiplayerMaps
         Engine.RegisterPrefab("MultiplayerZombie", Zombie);
         Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
         Engine.RegisterPrefab("Collectible", Collectible);
+        Engine.RegisterPrefab("Explosion", Explosion);
     }
 
     static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string tag = null)
@@ -355,6 +356,14 @@ public static class MultiplayerMaps
         });
         root.Add<DestroyAfter>();
         return root;
+    }
+
+    /// <summary>A blast: grenades and vehicle rockets leave one where they explode.</summary>
+    static GameObject Explosion()
+    {
+        GameObject go = B.Go("Explosion");
+        go.Add<ExplosionDamage>(e => { e.explosionRadius = 5; e.explosionDamage = 100; });
+        return go;
     }
 
     static GameObject Collectible()

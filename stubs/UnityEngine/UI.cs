@@ -114,20 +114,29 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : Selectable, IEngineTick
     {
         [Serializable] public class SubmitEvent : Events.UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         [NonSerialized] bool m_Focused;
+        [NonSerialized] int m_FocusFrame;
         public int characterLimit;
         public SubmitEvent onEndEdit = new SubmitEvent();
 
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public bool isFocused { get { return m_Focused; } }
         /// <summary>The host's focus: what a click in the field or ActivateInputField gives.</summary>
-        public void SetFocus(bool focused) { m_Focused = focused; }
-        public void ActivateInputField() { m_Focused = true; }
+        public void SetFocus(bool focused) { m_Focused = focused; m_FocusFrame = Time.frameCount; }
+        public void ActivateInputField() { SetFocus(true); }
         public void DeactivateInputField() { m_Focused = false; }
+
+        /// <summary>Return in a field focused before this frame ends the edit: the field loses the focus.</summary>
+        void IEngineTick.Tick(float dt)
+        {
+            if (!m_Focused || m_FocusFrame == Time.frameCount || !Input.GetKeyDown(KeyCode.Return)) return;
+            m_Focused = false;
+            onEndEdit.Invoke(m_Text);
+        }
     }
 
     public class ScrollRect : Behaviour

@@ -8,7 +8,7 @@ using Xunit;
 public class RoomTests
 {
     /// <summary>Plays as guest, connects to a region and creates a room of the mode, as the lobby's Create button does.</summary>
-    public static Session Room(string mode, Action<ConnectMenu> setup = null)
+    internal static Session Room(string mode, Action<ConnectMenu> setup = null)
     {
         Session s = new Session();
         s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/EU", "wait 0.1");
@@ -26,13 +26,176 @@ public class RoomTests
         return s;
     }
 
+    /// <summary>A blast: remote, as another player's grenade, or the local player's own.</summary>
+    internal static void Blast(Vector3 at, bool remote)
+    {
+        GameObject prefab = Resources.Load<GameObject>("Explosion");
+        prefab.GetComponent<ExplosionDamage>().isRemote = remote;
+        UnityEngine.Object.Instantiate(prefab, at, Quaternion.identity);
+    }
+
+    static string Team { get { return (string)PhotonNetwork.player.CustomProperties["TeamName"]; } }
+
     [Fact]
-    public void JoinSpawnsInATeam()
+    public void JoinSpawnsInTeam1AndChangeTeamMovesToTeam2()
     {
         using (Session s = Room("TDM"))
         {
-            Console.WriteLine(s.Screen); foreach (string e in Engine.Errors) Console.WriteLine(e);
+            GameObject first = RoomMultiplayerMenu.instance.Player;
+            Assert.Equal("Team 1", Team);
+            Assert.Equal("Team 1", first.GetComponent<PlayerNetworkController>().playerTeam);
+            Assert.True(first.transform.position.x < 0);
+            s.Run("key Escape", "click Canvas/Menu/ChangeTeam");
+            GameObject second = RoomMultiplayerMenu.instance.Player;
+            Assert.True(first == null && second != null);
+            Assert.Equal("Team 2", Team);
+            Assert.True(second.transform.position.x > 0);
+            Assert.Equal(new[] { 0, 1 }, new[] { RoomMultiplayerMenu.instance.team1Count, RoomMultiplayerMenu.instance.team2Count });
+        }
+    }
+
+    [Fact]
+    public void ADeadPlayerJoinsTheTeamHeClicksUnlessItUnbalancesTheTeams()
+    {
+        using (Session s = Room("TDM"))
+        {
+            Blast(RoomMultiplayerMenu.instance.Player.transform.position, true);
+            s.Run("wait 0.1", "key Tab");
+            Assert.Null(RoomMultiplayerMenu.instance.Player);
+            // Two players in team 2 already: joining it would make 3 against 0.
+            RoomMultiplayerMenu.instance.team2Count = 2;
+            s.Run("click Canvas/Scores/JoinB");
+            Assert.Null(RoomMultiplayerMenu.instance.Player);
+            s.Run("click Canvas/Scores/JoinA");
             Assert.NotNull(RoomMultiplayerMenu.instance.Player);
+            Assert.Equal("Team 1", Team);
+        }
+    }
+
+    [Fact]
+    public void TabShowsTheScoreboardWithTheLocalPlayersRow()
+    {
+        using (Session s = Room("TDM"))
+        {
+            s.Run("key Tab");
+            string screen = s.Screen;
+            string name = PhotonNetwork.player.NickName;
+            Assert.Contains("Canvas/Scores/TeamA: Team 1: 1", screen);
+            Assert.Contains("Canvas/Scores/TeamAList/Row(Clone)/Name: " + name, screen);
+            Assert.Contains("Canvas/Scores/TeamAList/Row(Clone)/Level: 1", screen);
+            Assert.Contains("Canvas/Scores/TeamAList/Row(Clone)/Kills: 0", screen);
+            Assert.Contains("Canvas/Scores/TeamAList/Row(Clone)/Deaths: 0", screen);
+            Assert.Contains("Canvas/Scores/TeamAList/Row(Clone)/Ping: 0", screen);
+            Assert.True(RoomMultiplayerMenu.instance.isPaused);
+            s.Run("key Tab");
+            Assert.False(Session.Find<Transform>("Canvas/Scores").gameObject.activeSelf);
+            Assert.DoesNotContain("Row(Clone)", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void DeathMatchBoardListsThePlayer()
+    {
+        using (Session s = Room("DM"))
+        {
+            s.Run("key Tab");
+            Assert.Contains("Canvas/ScoresDM/List/Row(Clone)/Name: " + PhotonNetwork.player.NickName, s.Screen);
+        }
+    }
+
+    [Fact]
+    public void PauseMenuSettingsAndResume()
+    {
+        using (Session s = Room("TDM"))
+        {
+            s.Run("key Escape");
+            Assert.True(RoomMultiplayerMenu.instance.isPaused);
+            Assert.Contains("Canvas/Menu/Resume/Label: Resume", s.Screen);
+            s.Run("click Canvas/Menu/Settings", "click Canvas/Settings/NextQuality");
+            Assert.Contains("Canvas/Settings/Quality: Very High", s.Screen);
+            s.Run("click Canvas/Settings/Back");
+            Assert.False(RoomMultiplayerMenu.instance.isPaused);
+            Assert.False(Session.Find<Transform>("Canvas/Settings").gameObject.activeSelf);
+            Assert.Contains("Canvas/TimeAndScoresTDM/Time: 01:00", s.Screen);
+            s.Run("key Escape", "click Canvas/Menu/Resume");
+            Assert.False(Session.Find<Transform>("Canvas/Menu").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ChatSendsTheLineInTheTeamColourEscapedAndRollsOffTheOldest()
+    {
+        using (Session s = Room("TDM"))
+        {
+            string name = PhotonNetwork.player.NickName;
+            s.Run("key Return");
+            Assert.True(Session.Find<InputField>("Canvas/Chat/Input").isFocused);
+            s.Run("type Canvas/Chat/Input hi <b>all</b>", "key Return", "wait 0.1");
+            Assert.False(Session.Find<Transform>("Canvas/Chat/Input").gameObject.activeSelf);
+            Assert.Contains("Canvas/Chat/Content/Line(Clone): <color=#3366FF>  " + name + ": </color><color=white> hi <\u200Bb>all<\u200B/b></color>", s.Screen);
+            for (int i = 2; i <= 6; i++) s.Run("key Return", "type Canvas/Chat/Input line" + i, "key Return", "wait 0.1");
+            Transform content = Session.Find<Transform>("Canvas/Chat/Content");
+            Assert.Equal(5, content.childCount);
+            Assert.DoesNotContain("hi <", s.Screen);
+            Assert.Contains("line6", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void TeamMatchEndsAtTheKillLimitWithTheResultAndRestarts()
+    {
+        using (Session s = Room("TDM", m => m.maxKills = 2))
+        {
+            Blast(RoomMultiplayerMenu.instance.Player.transform.position, true);
+            s.Run("wait 0.1");
+            Assert.Contains("Canvas/Hud/Death: You died / Respawning in 5", s.Screen);
+            Assert.Equal(1, RoomMultiplayerMenu.instance.team2Score);
+            Assert.Equal(1, PhotonNetwork.player.CustomProperties["Deaths"]);
+            s.Run("wait 5.1");
+            Assert.NotNull(RoomMultiplayerMenu.instance.Player);
+            Assert.False(RoomMultiplayerMenu.instance.roundEnded);
+            Blast(RoomMultiplayerMenu.instance.Player.transform.position, true);
+            s.Run("wait 0.1");
+            Assert.True(RoomMultiplayerMenu.instance.roundEnded);
+            Assert.Contains("Canvas/WinScreen/WinText: Your Team Lost", s.Screen);
+            Assert.True(Session.Find<Transform>("Canvas/WinScreen/LoseMatch").gameObject.activeSelf);
+            Assert.Contains("Canvas/WinScreen/RestartTimer/Text: Restarting in 10", s.Screen);
+            Assert.Equal(1, Authentication.instance.MyAccount.gameLost);
+            s.Run("wait 5");
+            Assert.Null(RoomMultiplayerMenu.instance.Player);
+            s.Run("wait 5.1");
+            Assert.False(RoomMultiplayerMenu.instance.roundEnded);
+            Assert.NotNull(RoomMultiplayerMenu.instance.Player);
+            Assert.Equal(0, RoomMultiplayerMenu.instance.team2Score);
+            Assert.Equal(0, PhotonNetwork.player.CustomProperties["Deaths"]);
+            Assert.Contains("Canvas/TimeAndScoresTDM/Time: 01:00", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void TeamMatchWithEqualScoresIsADrawWhenTheTimeIsUp()
+    {
+        using (Session s = Room("TDM"))
+        {
+            s.Run("wait 30");
+            Assert.Contains("Canvas/TimeAndScoresTDM/Time: 00:30", s.Screen);
+            s.Run("wait 30");
+            Assert.Contains("Canvas/WinScreen/WinText: Draw!", s.Screen);
+            Assert.True(Session.Find<Transform>("Canvas/WinScreen/DrawMatch").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void DeathMatchShowsTheLeadingPlayerAsTheWinner()
+    {
+        using (Session s = Room("DM"))
+        {
+            string name = PhotonNetwork.player.NickName;
+            Assert.Contains("Canvas/TimeAndScoresDM/BestPlayer: " + name, s.Screen);
+            s.Run("wait 60");
+            Assert.Contains("Canvas/WinScreen/WinText: " + name + " won!", s.Screen);
+            Assert.True(Session.Find<Transform>("Canvas/WinScreen/WinMatch").gameObject.activeSelf);
+            Assert.Equal(1, Authentication.instance.MyAccount.gameWin);
         }
     }
 }
