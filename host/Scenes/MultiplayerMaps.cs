@@ -54,6 +54,7 @@ public static class MultiplayerMaps
         Protection("ShieldTeam2", new Vector3(24, 1, 0), "Team 2");
 
         HudCanvas hud = Hud();
+        Shops(hud);
 
         GameObject room = B.Go("Room");
         room.Add<PhotonView>(v => v.viewID = 1);
@@ -124,6 +125,39 @@ public static class MultiplayerMaps
         });
     }
 
+    /// <summary>The ammo and health shop (not in GunGame and FindObject) and the gun shop (Survival).</summary>
+    static void Shops(HudCanvas hud)
+    {
+        GameObject ammo = Box("AmmoShop", null, new Vector3(-14, 1, -12), new Vector3(2, 2, 2), "BuyHealthAndAmmoObject");
+        MultiplayerBuyAmmoAndHp shop = ammo.Add<MultiplayerBuyAmmoAndHp>(m =>
+        {
+            m.m_costOfHp = 200;
+            m.m_costOfAmmo = 150;
+            m.m_costOfNades = 100;
+            m.m_buySound = B.Clip("buy");
+            m.nadePriceText = hud.nadePrice;
+        });
+        ammo.Add<DisableIfNewMod>();
+        Transform items = hud.buyMenu.transform.GetChild(0).GetChild(0);
+        UiButton(items.GetChild(0), "Buy", shop.BuyHp);
+        UiButton(items.GetChild(1), "Buy", shop.BuyAmmo);
+        UiButton(items.GetChild(2), "Buy", shop.BuyNades);
+        UiButton(hud.buyMenu.transform, "Close", shop.HideMenu);
+
+        GameObject guns = Box("GunShop", null, new Vector3(-14, 1, 12), new Vector3(2, 2, 2), "BuyGunObject");
+        MultiplayerBuyGunMenu gunShop = guns.Add<MultiplayerBuyGunMenu>(m => m.m_buySound = B.Clip("buyGun"));
+        guns.Add<GameObjectModeBasedEnabler>();
+        UiButton(hud.buyGunMenu.transform, "Close", gunShop.HideMenu);
+    }
+
+    static void UiButton(Transform parent, string name, System.Action action)
+    {
+        GameObject go = B.Ui(name, parent);
+        go.Add<Image>();
+        go.Add<Button>(b => b.onClick.AddListener(action));
+        B.Text(go.transform, "Label", name);
+    }
+
     static void Protection(string name, Vector3 position, string team)
     {
         GameObject shield = Box(name, null, position, new Vector3(1, 3, 6), "Shield");
@@ -135,7 +169,7 @@ public static class MultiplayerMaps
     class HudCanvas
     {
         public Text objectsRemaining, ammo, hp, waveCountdown, waveMessage, wave, aiRemaining, survivors, spectators, kills;
-        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup;
+        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup, nadePrice;
         public ScrollRect chatScroll;
         public InputField chatInput;
     }
@@ -246,8 +280,36 @@ public static class MultiplayerMaps
         h.chatInput = B.Field(chat.transform, "Input");
         h.chatInput.gameObject.SetActive(false);
 
+        // The shop reads its prices at fixed children: Panel/Items/{Hp, Ammo}/Price.
         h.buyMenu = B.Ui("BuyMenu", c, false);
+        Transform items = B.Ui("Items", B.Ui("Panel", h.buyMenu.transform).transform).transform;
+        foreach (string item in new[] { "Hp", "Ammo", "Nades" })
+        {
+            Transform row = B.Ui(item, items).transform;
+            B.Text(row, "Label", item == "Hp" ? "Full health" : item == "Ammo" ? "Full ammo" : "Grenades");
+            Text price = B.Text(row, "Price");
+            if (item == "Nades") h.nadePrice = price.gameObject;
+        }
         h.buyGunMenu = B.Ui("BuyGunMenu", c, false);
+        int[] prices = { 0, 0, 0, 300, 400, 600, 800, 1000 };
+        for (int i = 3; i < Weapons.List.Length; i++)
+        {
+            int id = i;
+            GameObject slot = B.Ui(Weapons.List[i].name, h.buyGunMenu.transform);
+            slot.Add<Image>();
+            slot.Add<LevelRequirement>(l => l.Level = Weapons.List[id].level);
+            slot.Add<WeaponSlot>(w =>
+            {
+                w.WeaponId = id;
+                w.price = prices[id];
+                w.priceText = B.Text(slot.transform, "Price");
+                w.Ico = B.Image(slot.transform, "Icon");
+                w.Lock = B.Image(slot.transform, "Lock").gameObject;
+                w.selected = B.Sprite("slotSelected");
+                w.unselected = B.Sprite("slotUnselected");
+                w.locked = B.Sprite("slotLocked");
+            });
+        }
 
         GameObject interact = B.Ui("Interact", c);
         interact.Add<IngameFeedback>(f =>

@@ -198,4 +198,70 @@ public class RoomTests
             Assert.Equal(1, Authentication.instance.MyAccount.gameWin);
         }
     }
+
+    [Fact]
+    public void FindObjectCountsThePickupsAndTheLastOneWins()
+    {
+        using (Session s = Room("FindObject", m => m.objectsToSpawn = 2))
+        {
+            Assert.Contains("Canvas/Hud/ObjectsRemaining: Objects remaining: 2", s.Screen);
+            foreach (GameObject o in RoomMultiplayerMenu.instance.activeCollectibleObjects.ToArray())
+            {
+                RoomMultiplayerMenu.instance.Player.transform.position = o.transform.position + new Vector3(0, -0.5f, -3);
+                s.Run("wait 2.1", "look " + Engine.PathOf(o));
+                Assert.Contains("Canvas/Interact/Text: Press E to pickup", s.Screen);
+                s.Run("key E");
+            }
+            Assert.Contains("Feedback/Popup/Text: You pickedup collectible object 2/2", s.Screen);
+            Assert.Contains("Canvas/Hud/ObjectsRemaining: Objects remaining: 0", s.Screen);
+            Assert.Contains("Canvas/WinScreen/WinText: " + PhotonNetwork.player.NickName + " found all the objects!", s.Screen);
+            Assert.True(Session.Find<Transform>("Canvas/WinScreen/WinMatch").gameObject.activeSelf);
+            Assert.True(RoomMultiplayerMenu.instance.roundEnded);
+        }
+    }
+
+    [Fact]
+    public void GunGameAndFindObjectHaveNoShops()
+    {
+        foreach (string mode in new[] { "GunGame", "FindObject" })
+            using (Session s = Room(mode))
+            {
+                Assert.False(Session.Find<Transform>("AmmoShop").gameObject.activeSelf);
+            }
+        using (Session s = Room("TDM"))
+        {
+            Assert.True(Session.Find<Transform>("AmmoShop").gameObject.activeSelf);
+            Assert.False(Session.Find<Transform>("GunShop").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ExplosionsHurtByTheModesRules()
+    {
+        using (Session s = Room("TDM"))
+        {
+            Vector3 at = RoomMultiplayerMenu.instance.Player.transform.position + new Vector3(3, 1, 0);
+            Blast(at, false);
+            s.Run("wait 0.1");
+            Assert.Equal(100, RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp);
+            Blast(at, true);
+            s.Run("wait 0.1");
+            int hp = RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp;
+            Assert.InRange(hp, 1, 99);
+            Assert.Contains("Canvas/Hud/Hp: :" + hp, s.Screen);
+        }
+        using (Session s = Room("DM"))
+        {
+            // In DM the player's own grenade hurts him too, through his hit box.
+            Blast(RoomMultiplayerMenu.instance.Player.transform.position + new Vector3(3, 1, 0), false);
+            s.Run("wait 0.1");
+            Assert.InRange(RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp, 1, 99);
+        }
+        using (Session s = Room("Survival"))
+        {
+            Blast(RoomMultiplayerMenu.instance.Player.transform.position, true);
+            s.Run("wait 0.1");
+            Assert.Equal(100, RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp);
+        }
+    }
 }
