@@ -15,6 +15,11 @@ public static class MultiplayerMaps
         Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
         Engine.RegisterPrefab("Collectible", Collectible);
         Engine.RegisterPrefab("Explosion", Explosion);
+        Engine.RegisterPrefab("VehicleBullet", VehicleBullet);
+        Engine.RegisterPrefab("Rocket", Rocket);
+        Engine.RegisterPrefab("Car", () => Car(0));
+        Engine.RegisterPrefab("ArmoredCar", () => Car(5));
+        Engine.RegisterPrefab("Helicopter", Helicopter);
     }
 
     static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string tag = null)
@@ -55,6 +60,7 @@ public static class MultiplayerMaps
 
         HudCanvas hud = Hud();
         Shops(hud);
+        Vehicles();
 
         GameObject room = B.Go("Room");
         room.Add<PhotonView>(v => v.viewID = 1);
@@ -148,6 +154,23 @@ public static class MultiplayerMaps
         MultiplayerBuyGunMenu gunShop = guns.Add<MultiplayerBuyGunMenu>(m => m.m_buySound = B.Clip("buyGun"));
         guns.Add<GameObjectModeBasedEnabler>();
         UiButton(hud.buyGunMenu.transform, "Close", gunShop.HideMenu);
+    }
+
+    /// <summary>The vehicles' spawn points (the armored car needs rank 5) and a tank of the full game.</summary>
+    static void Vehicles()
+    {
+        VehicleHandler handler = B.Go("VehicleHandler").Add<VehicleHandler>();
+        string[] vehicles = { "Car", "Helicopter", "ArmoredCar" };
+        for (int i = 0; i < vehicles.Length; i++)
+        {
+            Transform point = Point(vehicles[i] + "Spawn", handler.transform, new Vector3(-10 + 10 * i, 0, -20));
+            string name = vehicles[i];
+            point.gameObject.Add<VehicleSpawn>(v => v.VehicleToSpawn = Resources.Load<GameObject>(name));
+            handler.SpawnPoints.Add(new VehicleSpawnPoint { point = point });
+        }
+        GameObject tank = Box("Tank", null, new Vector3(20, 1, -20), new Vector3(3, 2, 5));
+        tank.Add<MeshRenderer>();
+        tank.Add<DemoRequirement>(d => d.Requirement = "Tanks are in the full game");
     }
 
     static void UiButton(Transform parent, string name, System.Action action)
@@ -425,6 +448,89 @@ public static class MultiplayerMaps
     {
         GameObject go = B.Go("Explosion");
         go.Add<ExplosionDamage>(e => { e.explosionRadius = 5; e.explosionDamage = 100; });
+        return go;
+    }
+
+    static VehicleWeaponSet WeaponSet(string name, Transform[] muzzles, string projectile, float cooldown, bool network)
+    {
+        return new VehicleWeaponSet
+        {
+            Name = name, ShootPos = muzzles, Projectile = Resources.Load<GameObject>(projectile), Cooldown = cooldown,
+            InstantiateOverNetwork = network, clip = B.Clip(name), image = B.Sprite(name),
+        };
+    }
+
+    /// <summary>A car with four wheels (the rear ones drive, the front ones steer), a turret and two weapon sets.</summary>
+    static GameObject Car(int level)
+    {
+        GameObject root = B.Go("Car");
+        root.Add<Rigidbody>(r => r.mass = 10);
+        root.Add<BoxCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.size = new Vector3(2, 0.8f, 4); });
+        root.Add<PhotonView>();
+        root.Add<VehicleDamage>(d => d.Health = 100);
+        if (level > 0) root.Add<LevelRequirement>(l => l.Level = level);
+        GameObject turret = B.Go("Turret", root.transform);
+        turret.transform.localPosition = new Vector3(0, 1.6f, 0);
+        Transform gun = B.Go("Gun", turret.transform).transform;
+        gun.localPosition = new Vector3(0, 0, 2.5f);
+        Transform left = B.Go("RocketLeft", turret.transform).transform, right = B.Go("RocketRight", turret.transform).transform;
+        left.localPosition = new Vector3(-0.5f, 0, 2.5f);
+        right.localPosition = new Vector3(0.5f, 0, 2.5f);
+        VehicleBehaviour car = root.Add<VehicleBehaviour>(v =>
+        {
+            v.turret = turret.transform;
+            v.mMaxSpeed = 10;
+            v.Weapons.Add(WeaponSet("Machine gun", new[] { gun }, "VehicleBullet", 0.2f, false));
+            v.Weapons.Add(WeaponSet("Rockets", new[] { left, right }, "Rocket", 1f, true));
+        });
+        foreach (Vector3 at in new[] { new Vector3(-1, 0.4f, 1.5f), new Vector3(1, 0.4f, 1.5f), new Vector3(-1, 0.4f, -1.5f), new Vector3(1, 0.4f, -1.5f) })
+        {
+            GameObject wheel = B.Go(at.z > 0 ? "FrontWheel" : "RearWheel", root.transform);
+            wheel.transform.localPosition = at;
+            WheelCollider collider = wheel.Add<WheelCollider>(w => w.radius = 0.4f);
+            car.Wheels.Add(new Wheel { collider = collider, Model = B.Go("Model", wheel.transform), HasTraction = at.z < 0 });
+        }
+        return root;
+    }
+
+    /// <summary>A helicopter with a gun and rockets under its nose.</summary>
+    static GameObject Helicopter()
+    {
+        GameObject root = B.Go("Helicopter");
+        root.Add<Rigidbody>(r => r.mass = 10);
+        root.Add<BoxCollider>(c => { c.center = new Vector3(0, 1.25f, 0); c.size = new Vector3(2.5f, 2.5f, 6); });
+        root.Add<AudioSource>(a => a.clip = B.Clip("rotor"));
+        root.Add<PhotonView>();
+        root.Add<VehicleDamage>(d => d.Health = 150);
+        Transform gun = B.Go("Gun", root.transform).transform, rockets = B.Go("Rockets", root.transform).transform;
+        gun.localPosition = new Vector3(0, 0.5f, 3.5f);
+        rockets.localPosition = new Vector3(0, 0.2f, 3.5f);
+        root.Add<HelicopterBehaviour>(h =>
+        {
+            h.ShootingPoints = new[] { gun };
+            h.Projectile = Resources.Load<GameObject>("VehicleBullet");
+            h.Weapons.Add(WeaponSet("Chain gun", new[] { gun }, "VehicleBullet", 0.2f, false));
+            h.Weapons.Add(WeaponSet("Heli rockets", new[] { rockets }, "Rocket", 1f, true));
+        });
+        return root;
+    }
+
+    /// <summary>The vehicles' machine gun shot.</summary>
+    static GameObject VehicleBullet()
+    {
+        GameObject go = B.Go("VehicleBullet");
+        go.Add<Bullet>(b => { b.damage = 20; b.aiDamage = 20; b.aiHeadshotDamage = 40; b.HitSound = B.Clip("bulletHit"); });
+        return go;
+    }
+
+    /// <summary>A rocket: it speeds up along its nose and explodes where it hits.</summary>
+    static GameObject Rocket()
+    {
+        GameObject go = B.Go("Rocket");
+        go.Add<Rigidbody>(r => r.useGravity = false);
+        go.Add<BoxCollider>(c => c.size = new Vector3(0.2f, 0.2f, 0.6f));
+        go.Add<PhotonView>();
+        go.Add<Projectile>(p => { p.explosion = Resources.Load<GameObject>("Explosion"); p.isRemote = false; p.ApplyProjectileForceOnStart = true; });
         return go;
     }
 
