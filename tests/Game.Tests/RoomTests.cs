@@ -34,6 +34,12 @@ public class RoomTests
         UnityEngine.Object.Instantiate(prefab, at, Quaternion.identity);
     }
 
+    /// <summary>What a remote player's client sends when the local player killed him.</summary>
+    static void KilledByMe(string victimTeam)
+    {
+        RoomMultiplayerMenu.instance.photonView.RPC("PlayerKilled", PhotonTargets.All, victimTeam, PhotonNetwork.player);
+    }
+
     static string Team { get { return (string)PhotonNetwork.player.CustomProperties["TeamName"]; } }
 
     [Fact]
@@ -262,6 +268,84 @@ public class RoomTests
             Blast(RoomMultiplayerMenu.instance.Player.transform.position, true);
             s.Run("wait 0.1");
             Assert.Equal(100, RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp);
+        }
+    }
+
+    [Fact]
+    public void KillingAnEnemyPlayerRaisesTheKillsAndTheTeamScore()
+    {
+        using (Session s = Room("TDM"))
+        {
+            KilledByMe("Team 2");
+            s.Run("wait 0.1");
+            Assert.Equal(1, PhotonNetwork.player.CustomProperties["Kills"]);
+            Assert.Equal(1, Authentication.instance.MyAccount.kills);
+            Assert.Contains("Canvas/TimeAndScoresTDM/TeamAScore: 1", s.Screen);
+            Assert.Contains("Canvas/Hud/Popup/Text: First Blood!", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void DeathMatchEndsWhenTheLeaderReachesTheKillLimit()
+    {
+        using (Session s = Room("DM", m => m.maxKills = 3))
+        {
+            KilledByMe("Team 1");
+            KilledByMe("Team 1");
+            s.Run("wait 0.1");
+            Assert.False(RoomMultiplayerMenu.instance.roundEnded);
+            Assert.Contains("Canvas/Hud/Popup/Text: Double Kill!", s.Screen);
+            KilledByMe("Team 1");
+            s.Run("wait 0.1");
+            Assert.Contains("Canvas/WinScreen/WinText: " + PhotonNetwork.player.NickName + " won!", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void GunGameShowsTheRankUpTextOnAKill()
+    {
+        using (Session s = Room("GunGame"))
+        {
+            KilledByMe("Team 1");
+            s.Run("wait 0.1");
+            Assert.Contains("Canvas/Hud/RankUp: Rank up!", s.Screen);
+            Assert.Equal(1, Authentication.instance.MyAccount.level);
+            s.Run("wait 2");
+            Assert.DoesNotContain("Rank up!", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void YouVsBotsBotsHuntThePlayerAndShootingThemRaisesTeam1()
+    {
+        using (Session s = Room("YouVsBots", m => m.maxAi = 2))
+        {
+            Authentication.instance.MyAccount.experience = 95;
+            s.Run("wait 0.5");
+            Assert.Equal(2, RoomMultiplayerMenu.instance.bots.Count);
+            GameObject bot = RoomMultiplayerMenu.instance.bots[0];
+            Vector3 player = RoomMultiplayerMenu.instance.Player.transform.position;
+            float before = Vector3.Distance(bot.transform.position, player);
+            s.Run("wait 1");
+            Assert.True(Vector3.Distance(bot.transform.position, player) < before - 2);
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject shot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("VehicleBullet"), bot.transform.position + new Vector3(0, 1, -3), Quaternion.identity);
+                shot.GetComponent<Bullet>().doDamage = true;
+                s.Run("wait 0.1");
+            }
+            Assert.True(bot == null);
+            Assert.Equal(1, PhotonNetwork.room.CustomProperties["Team1Score"]);
+            Assert.Equal(1, PhotonNetwork.player.CustomProperties["Kills"]);
+            // 4 hits of 20 and the kill's 100.
+            Assert.Contains("Canvas/Hud/UpgradePoints: +$ 1180", s.Screen);
+            Assert.Contains("Canvas/Hud/Popup/Text: First Blood!", s.Screen);
+            // 95 + 20 experience passes the 100 of level 1.
+            Assert.Equal(2, Authentication.instance.MyAccount.level);
+            Assert.Equal(2, PhotonNetwork.player.CustomProperties["level"]);
+            Assert.Contains("Canvas/Hud/RankUp: Rank up!", s.Screen);
+            s.Run("wait 0.1");
+            Assert.Equal(2, RoomMultiplayerMenu.instance.bots.Count);
         }
     }
 }
