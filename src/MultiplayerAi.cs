@@ -29,6 +29,8 @@ public class MultiplayerAi : Photon.MonoBehaviour
 
     NavMeshAgent agent;
     float attackTimer;
+    Vector3 remotePos;
+    Quaternion remoteRot;
 
     void Awake()
     {
@@ -41,7 +43,14 @@ public class MultiplayerAi : Photon.MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (!photonView.isMine || health <= 0)
+        if (!photonView.isMine)
+        {
+            // A remote copy eases toward where the master's bot is.
+            transform.position = Vector3.Lerp(transform.position, remotePos, 10f * Time.deltaTime);
+            transform.rotation = Quaternion.Lerp(transform.rotation, remoteRot, 10f * Time.deltaTime);
+            return;
+        }
+        if (health <= 0)
         {
             return;
         }
@@ -68,6 +77,18 @@ public class MultiplayerAi : Photon.MonoBehaviour
             attackTimer = 0;
             photonView.RPC("Attack", PhotonTargets.All, objectToAttack.transform.root.gameObject.GetPhotonView().viewID);
         }
+    }
+
+    public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+    {
+        if (stream.isWriting)
+        {
+            stream.SendNext(transform.position);
+            stream.SendNext(transform.rotation);
+            return;
+        }
+        remotePos = (Vector3)stream.ReceiveNext();
+        remoteRot = (Quaternion)stream.ReceiveNext();
     }
 
     GameObject Nearest()

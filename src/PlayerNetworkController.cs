@@ -11,6 +11,34 @@ public class PlayerNetworkController : Photon.MonoBehaviour
     /// </summary>
     public bool onVehicle;
 
+    Vector3 remotePos;
+    Quaternion remoteRot;
+
+    void Update()
+    {
+        // A remote copy eases toward where its owner's player is.
+        if (!photonView.isMine && !onVehicle)
+        {
+            transform.position = Vector3.Lerp(transform.position, remotePos, 10f * Time.deltaTime);
+            transform.rotation = Quaternion.Lerp(transform.rotation, remoteRot, 10f * Time.deltaTime);
+        }
+    }
+
+    public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
+    {
+        PlayerDamage damage = GetComponent<PlayerDamage>();
+        if (stream.isWriting)
+        {
+            stream.SendNext(transform.position);
+            stream.SendNext(transform.rotation);
+            stream.SendNext(damage.currentHp);
+            return;
+        }
+        remotePos = (Vector3)stream.ReceiveNext();
+        remoteRot = (Quaternion)stream.ReceiveNext();
+        damage.currentHp = (int)stream.ReceiveNext();
+    }
+
     /// <summary>
     /// RPC from RoomMultiplayerMenu when the player spawns in a team.
     /// </summary>
