@@ -1,5 +1,6 @@
 // The game's assets as the host registers them: rank icons and the objects that LOGIN creates and
 // that live on across scenes (Authentication, GameResources, ConnectMenu, Feedback).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,12 +16,23 @@ public static class Assets
         }
     }
 
+    /// <summary>The account service's base address, from GAME_ACCOUNT_SERVER; tests set their own.</summary>
+    public static string AccountServer = (Environment.GetEnvironmentVariable("GAME_ACCOUNT_SERVER") ?? DefaultAccountServer).TrimEnd('/') + "/";
+    public const string DefaultAccountServer = "http://127.0.0.1:8421/";
+
     public static readonly string[] GuestNames = { "Rookie", "Sniper", "Ghost", "Falcon", "Viper", "Hunter" };
 
     /// <summary>The objects LOGIN holds that keep themselves across scene loads.</summary>
     public static void Persistent()
     {
-        B.Go("Authentication").Add<Authentication>(a => a.possibleGuestNames = new List<string>(GuestNames));
+        B.Go("Authentication").Add<Authentication>(a =>
+        {
+            a.possibleGuestNames = new List<string>(GuestNames);
+            a.NameServer = a.DatabaseServer = AccountServer;
+        });
+        // LOGIN loads again after a log-out, which destroys only the Authentication object: the
+        // others are kept from the first load.
+        if (GameResources.instance) return;
 
         B.Go("GameResources").Add<GameResources>(g =>
         {

@@ -11,6 +11,7 @@ public class Authentication : MonoBehaviour
     public static Authentication instance;
     public Account MyAccount;
     public string NameServer = "http://auth.solvilia.com/mentol/";
+    public string DatabaseServer = "http://www.ralvevik.com/database/blockycombatswat/";
 
     private void Awake()
     {
@@ -422,7 +423,7 @@ public class Authentication : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("id", leaderboardId);
 
-        WWW www = new WWW("http://www.ralvevik.com/database/blockycombatswat/leaderboard.php", form);
+        WWW www = new WWW(DatabaseServer + "leaderboard.php", form);
         yield return www;
 
 
@@ -510,7 +511,7 @@ public class Authentication : MonoBehaviour
         WWWForm w = new WWWForm();
         w.AddField("email", username);
 
-        WWW www = new WWW("http://www.ralvevik.com/database/blockycombatswat/recover.php", w);
+        WWW www = new WWW(DatabaseServer + "recover.php", w);
         yield return www;
 
         if (!string.IsNullOrEmpty(www.error))

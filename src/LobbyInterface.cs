@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,8 +10,17 @@ public class LobbyInterface : MonoBehaviour
 {
     public static LobbyInterface instance;
 
+    /// <summary>
+    /// The lobby's panel: the account, the menu and the screens.
+    /// </summary>
+    public GameObject Panel;
+    /// <summary>
+    /// The screens' objects at index screen + 1 (see SetScreen); a scene may leave some out.
+    /// </summary>
+    public GameObject[] Screens;
+
     [Header("Account")]
-    public InputField PlayerNameField;
+    public Text PlayerNameField;
     public Slider ExperienceBar;
     public Text Level;
     public Text Rank;
@@ -19,6 +29,11 @@ public class LobbyInterface : MonoBehaviour
     /// The players screen: child 0 is the ranking and child 1 the other panel.
     /// </summary>
     public GameObject Players;
+    /// <summary>
+    /// The ranking's rows go under RankingList, one copy of RankingRow each.
+    /// </summary>
+    public Transform RankingList;
+    public Text RankingRow;
 
     [Header("Create match")]
     public InputField MatchPassword;
@@ -45,7 +60,20 @@ public class LobbyInterface : MonoBehaviour
     /// </summary>
     public void Feed()
     {
-        throw new System.NotImplementedException("issue 3");
+        Account account = Authentication.instance.MyAccount;
+        PlayerNameField.text = account.username.Split('@')[0];
+        ExperienceBar.maxValue = GameResources.instance.baseExp * account.level;
+        ExperienceBar.value = account.experience;
+        Level.text = account.level.ToString();
+        RankSprite.sprite = GameResources.instance.GetRankSpriteByLevel(account.level);
+        Rank.text = "Rank: #" + account.PositionInRanking;
+        StartCoroutine(FeedPosition());
+    }
+
+    IEnumerator FeedPosition()
+    {
+        yield return StartCoroutine(Authentication.instance._GetPositionInRanking());
+        Rank.text = "Rank: #" + Authentication.instance.MyAccount.PositionInRanking;
     }
 
     /// <summary>
@@ -54,12 +82,32 @@ public class LobbyInterface : MonoBehaviour
     /// </summary>
     public void SetScreen(int screen)
     {
-        throw new System.NotImplementedException("issue 3");
+        // In LOGIN the login panel lies over the lobby, which shows once that panel is gone.
+        Panel.SetActive(!LoginInterface.instance || !LoginInterface.instance.gameObject.activeInHierarchy);
+        for (int i = 0; i < Screens.Length; i++)
+        {
+            if (Screens[i])
+            {
+                Screens[i].SetActive(i == screen + 1);
+            }
+        }
     }
 
+    /// <summary>
+    /// One row per account, in the order given.
+    /// </summary>
     public void FeedRanking(LeaderboardAccount[] accounts)
     {
-        throw new System.NotImplementedException("issue 3");
+        foreach (Transform row in RankingList)
+        {
+            Destroy(row.gameObject);
+        }
+        for (int i = 0; i < accounts.Length; i++)
+        {
+            LeaderboardAccount a = accounts[i];
+            Text row = Instantiate(RankingRow, RankingList);
+            row.text = (i + 1) + ". " + a.username.Split('@')[0] + " - Level " + a.level + " - Kills " + a.kills + " - Played " + a.gamesPlayed;
+        }
     }
 
     public void FeedMatchList()

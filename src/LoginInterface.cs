@@ -16,8 +16,14 @@ public class LoginInterface : MonoBehaviour
     {
         Login,
         Register,
-        Authenticating
+        Authenticating,
+        Recover
     }
+
+    /// <summary>
+    /// The screens' objects, in the order of Screen.
+    /// </summary>
+    public GameObject[] Screens;
 
     [Header("Login")]
     public InputField Username;
@@ -51,6 +57,9 @@ public class LoginInterface : MonoBehaviour
     /// </summary>
     public void SetScreen(int screen)
     {
-        throw new System.NotImplementedException("issue 3");
+        for (int i = 0; i < Screens.Length; i++)
+        {
+            Screens[i].SetActive(i == screen);
+        }
     }
 }

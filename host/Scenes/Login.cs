@@ -1,5 +1,6 @@
-// The LOGIN scene: the login screen with the guest button, the user-info panel and the settings,
-// and the objects that live on across scenes.
+// The LOGIN scene: the login panel (log in, register, recover, the guest button), the user-info
+// panel, the settings, the e-mail popup, the lobby shown after a log-in, and the objects that live
+// on across scenes.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,10 +19,9 @@ public static class Login
         settings.QualityLevel = B.Text(settingsPanel, "Quality");
         Slider sensitivity = settings.SensitivitySider = B.Slider(settingsPanel, "Sensitivity", 0f, 20f, 2f);
 
-        GameObject login = B.Ui("Login", canvas.transform);
-        B.Button(login.transform, "Guest", ButtonAction.PlayAsGuest, "Play as guest");
-
-        GameObject info = B.Ui("UserInfo", canvas.transform, false);
+        // The user-info panel is up from the start, so its Start makes the guest account from this
+        // device's progress; the login panel lies over it until a log-in or "play as guest".
+        GameObject info = B.Ui("UserInfo", canvas.transform);
         info.Add<WelcomeWindowBehaviour>(w =>
         {
             Transform t = info.transform;
@@ -49,7 +49,13 @@ public static class Login
         B.Button(info.transform, "EU", ButtonAction.JoinRegionEU, "Europe");
         B.Button(info.transform, "Asia", ButtonAction.JoinRegionAS, "Asia");
         B.Button(info.transform, "Singleplayer", ButtonAction.Singleplayer, "Singleplayer");
+        GameObject login = B.Ui("Login", canvas.transform);
+        B.Button(login.transform, "Guest", ButtonAction.PlayAsGuest, "Play as guest");
+        LoginPanel(login);
+
         canvas.Add<UIHandler>(u => { u.LoginInterface = login; u.UserInfoAndRegionSelect = info; });
+        EmailPopup(canvas.transform, login.GetComponent<LoginInterface>());
+        Lobby.Build(canvas.transform, false);
 
         B.Ui("PrevQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
         B.Ui("NextQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
@@ -61,5 +67,57 @@ public static class Login
         Slider volume = B.Slider(settingsPanel, "Volume", 0f, 1f, 1f);
         AudioSetting audio = volume.gameObject.Add<AudioSetting>();
         volume.onValueChanged.AddListener(v => audio.SetVolume());
+    }
+
+    static void LoginPanel(GameObject login)
+    {
+        LoginInterface li = login.Add<LoginInterface>();
+        Transform t = login.transform;
+        li.Feedback = B.Text(t, "Feedback");
+
+        Transform main = B.Ui("Main", t).transform;
+        li.Username = B.Field(main, "Username");
+        li.Password = B.Field(main, "Password");
+        B.Button(main, "Login", ButtonAction.Login, "Log in");
+        B.Button(main, "ShowRegister", ButtonAction.ShowRegister, "Create an account");
+        Button forgot = B.Ui("Forgot", main).Add<Button>();
+        B.Text(forgot.transform, "Label", "Forgot your password?");
+        forgot.onClick.AddListener(() => li.SetScreen(LoginInterface.Screen.Recover));
+
+        Transform register = B.Ui("Register", t, false).transform;
+        li.Register = B.Ui("Form", register);
+        li.RegisterUsername = B.Field(li.Register.transform, "Email");
+        li.RegisterPassword = B.Field(li.Register.transform, "Password");
+        li.RegisterPasswordConfirm = B.Field(li.Register.transform, "Confirm");
+        B.Button(li.Register.transform, "Register", ButtonAction.Register, "Register");
+        // Behind the form: what to do with this device's progress once the account exists.
+        B.Text(register, "Progress", "Keep the progress saved on this device, or start again?");
+        B.Button(register, "Keep", ButtonAction.Keep, "Keep progress");
+        B.Button(register, "Reset", ButtonAction.Reset, "Reset progress");
+        B.Button(register, "Back", ButtonAction.GoLoginMain, "Back");
+
+        Transform authenticating = B.Ui("Authenticating", t, false).transform;
+        B.Button(authenticating, "Back", ButtonAction.GoLoginMain, "Back");
+
+        Transform recover = B.Ui("Recover", t, false).transform;
+        li.RecoverField = B.Field(recover, "Email");
+        B.Button(recover, "Recover", ButtonAction.Recover, "Send recovery email");
+        B.Button(recover, "Back", ButtonAction.GoLoginMain, "Back");
+
+        li.Screens = new[] { main.gameObject, register.gameObject, authenticating.gameObject, recover.gameObject };
+    }
+
+    /// <summary>Asks an account whose username is no e-mail for one.</summary>
+    static void EmailPopup(Transform canvas, LoginInterface li)
+    {
+        GameObject popup = B.Ui("EmailPopup", canvas, false);
+        li.m_emailIsALiePopup = popup;
+        B.Text(popup.transform, "Text", "Your account needs a valid email. Please enter it:");
+        ResubmitEmailField resubmit = popup.Add<ResubmitEmailField>();
+        resubmit.m_inputField = B.Field(popup.transform, "Email");
+        resubmit.feedback = B.Text(popup.transform, "Feedback");
+        Button submit = B.Ui("Submit", popup.transform).Add<Button>();
+        B.Text(submit.transform, "Label", "Submit");
+        submit.onClick.AddListener(resubmit.Resubmit);
     }
 }

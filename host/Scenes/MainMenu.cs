@@ -5,5 +5,15 @@ public static class MainMenu
 {
     public static void Register()
     {
+        Engine.RegisterScene("Main", Build);
+    }
+
+    static void Build()
+    {
+        B.EventSystem();
+        B.Go("MenuButtonHandler").Add<MenuButtonHandler>();
+        B.Go("Settings").Add<Settings>();
+        GameObject canvas = B.Canvas("Canvas");
+        Lobby.Build(canvas.transform, true);
     }
 }
