@@ -48,6 +48,9 @@ public static class Assets
         {
             c.GameVersion = "1.0";
             c.defaultGameMode = "TDM";
+            c.allMaps = new List<ConnectMenu.AllMaps>();
+            foreach (string map in MultiplayerMaps.Names)
+                c.allMaps.Add(new ConnectMenu.AllMaps { mapName = map, mapPreview = B.Texture(map) });
         });
 
         GameObject feedback = B.Canvas("Feedback");

@@ -36,6 +36,8 @@ public class LobbyInterface : MonoBehaviour
     public Text RankingRow;
 
     [Header("Create match")]
+    public Text MapName;
+    public RawImage MapPreview;
     public InputField MatchPassword;
     public GameObject MaxAiOption;
     public GameObject MaxAiOption2;
@@ -45,6 +47,13 @@ public class LobbyInterface : MonoBehaviour
     public GameObject TdmKillNumber;
     public GameObject DmKilNumber;
     public GameObject BotKillNumber;
+
+    /// <summary>
+    /// The match list's rows go under MatchList, one copy of MatchRow each.
+    /// </summary>
+    [Header("Find match")]
+    public Transform MatchList;
+    public Text MatchRow;
 
     [Header("Settings")]
     public Slider Sensitivity;
@@ -110,13 +119,30 @@ public class LobbyInterface : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// One row per open room: its name (with the mode), map, players and whether it has a password.
+    /// </summary>
     public void FeedMatchList()
     {
-        throw new System.NotImplementedException("issue 4");
+        foreach (Transform row in MatchList)
+        {
+            Destroy(row.gameObject);
+        }
+        foreach (RoomInfo room in PhotonNetwork.GetRoomList())
+        {
+            Text row = Instantiate(MatchRow, MatchList);
+            row.text = room.name + " - " + room.CustomProperties["MapName"] + " - " + room.playerCount + "/" + room.maxPlayers
+                + (string.IsNullOrEmpty((string)room.CustomProperties["Password"]) ? "" : " - password");
+        }
     }
 
+    /// <summary>
+    /// Shows the selected map's name and preview.
+    /// </summary>
     public void UpdateMapPreview()
     {
-        throw new System.NotImplementedException("issue 4");
+        ConnectMenu.AllMaps map = ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap];
+        MapName.text = map.mapName;
+        MapPreview.texture = map.mapPreview;
     }
 }

@@ -80,6 +80,11 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
     }
 
+    public class RawImage : Graphic
+    {
+        public Texture texture;
+    }
+
     public class Selectable : Behaviour
     {
         public bool interactable = true;

@@ -66,7 +66,7 @@ public sealed class AccountSite : IDisposable
 public class AccountTests
 {
     /// <summary>Boots the game on PlayerPrefs that already hold what set writes, as a device that was played on.</summary>
-    static Session Device(Action set)
+    internal static Session Device(Action set)
     {
         using (Session first = new Session())
         {
