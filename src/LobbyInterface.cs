@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,8 +10,17 @@ public class LobbyInterface : MonoBehaviour
 {
     public static LobbyInterface instance;
 
+    /// <summary>
+    /// The lobby's panel: the account, the menu and the screens.
+    /// </summary>
+    public GameObject Panel;
+    /// <summary>
+    /// The screens' objects at index screen + 1 (see SetScreen); a scene may leave some out.
+    /// </summary>
+    public GameObject[] Screens;
+
     [Header("Account")]
-    public InputField PlayerNameField;
+    public Text PlayerNameField;
     public Slider ExperienceBar;
     public Text Level;
     public Text Rank;
@@ -19,8 +29,15 @@ public class LobbyInterface : MonoBehaviour
     /// The players screen: child 0 is the ranking and child 1 the other panel.
     /// </summary>
     public GameObject Players;
+    /// <summary>
+    /// The ranking's rows go under RankingList, one copy of RankingRow each.
+    /// </summary>
+    public Transform RankingList;
+    public Text RankingRow;
 
     [Header("Create match")]
+    public Text MapName;
+    public RawImage MapPreview;
     public InputField MatchPassword;
     public GameObject MaxAiOption;
     public GameObject MaxAiOption2;
@@ -30,6 +47,13 @@ public class LobbyInterface : MonoBehaviour
     public GameObject TdmKillNumber;
     public GameObject DmKilNumber;
     public GameObject BotKillNumber;
+
+    /// <summary>
+    /// The match list's rows go under MatchList, one copy of MatchRow each.
+    /// </summary>
+    [Header("Find match")]
+    public Transform MatchList;
+    public Text MatchRow;
 
     [Header("Settings")]
     public Slider Sensitivity;
@@ -45,7 +69,20 @@ public class LobbyInterface : MonoBehaviour
     /// </summary>
     public void Feed()
     {
-        throw new System.NotImplementedException("issue 3");
+        Account account = Authentication.instance.MyAccount;
+        PlayerNameField.text = account.username.Split('@')[0];
+        ExperienceBar.maxValue = GameResources.instance.baseExp * account.level;
+        ExperienceBar.value = account.experience;
+        Level.text = account.level.ToString();
+        RankSprite.sprite = GameResources.instance.GetRankSpriteByLevel(account.level);
+        Rank.text = "Rank: #" + account.PositionInRanking;
+        StartCoroutine(FeedPosition());
+    }
+
+    IEnumerator FeedPosition()
+    {
+        yield return StartCoroutine(Authentication.instance._GetPositionInRanking());
+        Rank.text = "Rank: #" + Authentication.instance.MyAccount.PositionInRanking;
     }
 
     /// <summary>
@@ -54,21 +91,58 @@ public class LobbyInterface : MonoBehaviour
     /// </summary>
     public void SetScreen(int screen)
     {
-        throw new System.NotImplementedException("issue 3");
+        // In LOGIN the login panel lies over the lobby, which shows once that panel is gone.
+        Panel.SetActive(!LoginInterface.instance || !LoginInterface.instance.gameObject.activeInHierarchy);
+        for (int i = 0; i < Screens.Length; i++)
+        {
+            if (Screens[i])
+            {
+                Screens[i].SetActive(i == screen + 1);
+            }
+        }
     }
 
+    /// <summary>
+    /// One row per account, in the order given.
+    /// </summary>
     public void FeedRanking(LeaderboardAccount[] accounts)
     {
-        throw new System.NotImplementedException("issue 3");
+        foreach (Transform row in RankingList)
+        {
+            Destroy(row.gameObject);
+        }
+        for (int i = 0; i < accounts.Length; i++)
+        {
+            LeaderboardAccount a = accounts[i];
+            Text row = Instantiate(RankingRow, RankingList);
+            row.text = (i + 1) + ". " + a.username.Split('@')[0] + " - Level " + a.level + " - Kills " + a.kills + " - Played " + a.gamesPlayed;
+        }
     }
 
+    /// <summary>
+    /// One row per open room: its name (with the mode), map, players and whether it has a password.
+    /// </summary>
     public void FeedMatchList()
     {
-        throw new System.NotImplementedException("issue 4");
+        foreach (Transform row in MatchList)
+        {
+            Destroy(row.gameObject);
+        }
+        foreach (RoomInfo room in PhotonNetwork.GetRoomList())
+        {
+            Text row = Instantiate(MatchRow, MatchList);
+            row.text = room.name + " - " + room.CustomProperties["MapName"] + " - " + room.playerCount + "/" + room.maxPlayers
+                + (string.IsNullOrEmpty((string)room.CustomProperties["Password"]) ? "" : " - password");
+        }
     }
 
+    /// <summary>
+    /// Shows the selected map's name and preview.
+    /// </summary>
     public void UpdateMapPreview()
     {
-        throw new System.NotImplementedException("issue 4");
+        ConnectMenu.AllMaps map = ConnectMenu.instance.allMaps[ConnectMenu.instance.selectedMap];
+        MapName.text = map.mapName;
+        MapPreview.texture = map.mapPreview;
     }
 }
