@@ -202,6 +202,13 @@ public class Commands
         GameObject target = Find(path);
         Camera cam = Camera.main;
         if (cam == null) throw new CommandException("no main camera");
+        // A player's camera is turned as the mouse turns him: his body about Y, the camera up and down
+        // (SinglePlayerDamage turns a hit player's camera back to its rest, so a camera turn alone fades).
+        Transform root = cam.transform.root;
+        Vector3 flat = target.transform.position - root.position;
+        flat.y = 0;
+        if (root != cam.transform && root.GetComponent<CharacterController>() != null && flat.sqrMagnitude > 1e-6f)
+            root.rotation = Quaternion.LookRotation(flat);
         cam.transform.LookAt(target.transform.position);
         Engine.Step();
     }

@@ -34,7 +34,23 @@ public class AiSpawner : Singleton<AiSpawner>
     /// </summary>
     public void SetGameMode(string mode, Dictionary<string, string> settings)
     {
-        throw new NotImplementedException("issue 7");
+        gameMode = mode;
+        maxAi = Setting(settings, "MaxAi");
+        enemyType = settings.ContainsKey("EnemyType") ? settings["EnemyType"] : "";
+        aiToKill = Setting(settings, "AiToKill");
+        matchTimeInSeconds = Setting(settings, "Match time");
+        refTime = DateTime.Now.Subtract(DateTime.MinValue).TotalSeconds;
+    }
+
+    string gameMode;
+    string enemyType;
+    int maxAi;
+    int aiToKill;
+
+    static int Setting(Dictionary<string, string> settings, string key)
+    {
+        int value;
+        return settings.ContainsKey(key) && int.TryParse(settings[key], out value) ? value : 0;
     }
 
     /// <summary>
@@ -42,6 +58,9 @@ public class AiSpawner : Singleton<AiSpawner>
     /// </summary>
     public static IEnumerator WaitForSecondsRealtime(float seconds, Action callback)
     {
-        throw new NotImplementedException("issue 7");
+        // Whole real-time seconds, as SinglePlayerGameManager's: 2.5 waits three seconds.
+        for (int i = 0; i < seconds; i++)
+            yield return new UnityEngine.WaitForSecondsRealtime(1f);
+        callback();
     }
 }

@@ -195,7 +195,9 @@ public class WeaponManager : MonoBehaviour
         allWeapons.Clear();
         foreach (Transform weapon in transform)
         {
-            Destroy(weapon.gameObject);
+            // Weapons placed under the manager that the loadout does not bring stay, to be picked up.
+            if (ConnectMenu.instance.Loadout.Exists(w => w.Name == weapon.GetComponent<WeaponScript>().weaponName))
+                Destroy(weapon.gameObject);
         }
         foreach (Weapon weap in ConnectMenu.instance.Loadout)
         {
