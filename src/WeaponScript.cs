@@ -215,18 +215,35 @@ public class WeaponScript : MonoBehaviour
     {
         nextFire = Time.time + fireRate;
         fire = true;
+        // Bullets leave the muzzle toward what the camera looks at.
+        Quaternion aim = Quaternion.LookRotation(ViewHit(1000f, out RaycastHit hit) ? hit.point - muzzle.position : View().forward);
         if (GunType == gunType.SHOTGUN)
         {
             ShotGun.bulletsLeft--;
             for (int i = 0; i < ShotGun.pellets; i++)
-                SpawnBullet(muzzle.rotation * Quaternion.Euler(Random.Range(-ShotGun.spread, ShotGun.spread), Random.Range(-ShotGun.spread, ShotGun.spread), 0));
+                SpawnBullet(aim * Quaternion.Euler(Random.Range(-ShotGun.spread, ShotGun.spread), Random.Range(-ShotGun.spread, ShotGun.spread), 0));
         }
         else
         {
             machineGun.bulletsLeft--;
-            SpawnBullet(muzzle.rotation);
+            SpawnBullet(aim);
         }
         PlayFire();
+    }
+
+    /// <summary>
+    /// The player's camera, which the weapon hangs under.
+    /// </summary>
+    Transform View()
+    {
+        Camera view = GetComponentInParent<Camera>();
+        return view ? view.transform : muzzle;
+    }
+
+    bool ViewHit(float distance, out RaycastHit hit)
+    {
+        Transform view = View();
+        return Physics.Raycast(view.position, view.forward, out hit, distance);
     }
 
     void SpawnBullet(Quaternion rotation)
@@ -318,13 +335,13 @@ public class WeaponScript : MonoBehaviour
     }
 
     /// <summary>
-    /// The knife hurts what is within range in front of it.
+    /// The knife hurts what the player looks at within range.
     /// </summary>
     void Stab()
     {
         PlayFire();
         RaycastHit hit;
-        if (!Physics.Raycast(muzzle.position, muzzle.forward, out hit, range))
+        if (!ViewHit(range, out hit))
             return;
         AI ai = hit.transform.root.GetComponent<AI>();
         if (ai)

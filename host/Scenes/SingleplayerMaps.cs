@@ -10,6 +10,8 @@ public static class SingleplayerMaps
     public static void Register()
     {
         Engine.RegisterPrefab("SpPlayer", Player);
+        Engine.RegisterPrefab("SpZombie", () => Enemy("SpZombie", false));
+        Engine.RegisterPrefab("SpSoldier", () => Enemy("SpSoldier", true));
         Engine.RegisterScene("SpEmpire", () => Map("SpCity", -1));
         Engine.RegisterScene("SpCity", () => Map("", 1));
     }
@@ -72,8 +74,20 @@ public static class SingleplayerMaps
         B.Text(findObject.transform, "Title", "Find Object");
         B.Text(findObject.transform, "Description");
         Text remaining = B.Text(findObject.transform, "Remaining");
-        GameObject spawner = B.Go("AiSpawner");
-        AiSpawner ai = spawner.Add<AiSpawner>(a => { a.findObjectModeUI = findObject; a.objectsRemainingText = remaining; });
+        GameObject zombie = Resources.Load<GameObject>("SpZombie"), soldier = Resources.Load<GameObject>("SpSoldier");
+        Transform[] aiSpawns = Points("AiSpawns", new Vector3(0, 0, 30), new Vector3(25, 0, 25), new Vector3(-25, 0, 25), new Vector3(0, 0, -30));
+        B.Go("AiSpawner").Add<AiSpawner>(a =>
+        {
+            a.findObjectModeUI = findObject;
+            a.objectsRemainingText = remaining;
+            a.waveText = B.Text(hud, "Wave", "", false);
+            a.waveMessageText = B.Text(hud, "WaveMessage", "", false);
+            a.spawnPoints = aiSpawns;
+            a.zombies = new[] { zombie };
+            a.humans = new[] { soldier };
+            a.zombieWaves = new List<Wave> { Wave("Wave 1: the dead walk", zombie, 2), Wave("Wave 2: they keep coming", zombie, 3) };
+            a.humanWaves = new List<Wave> { Wave("Wave 1: a patrol is coming", soldier, 2), Wave("Wave 2: the squad is here", soldier, 3) };
+        });
 
         GameObject manager = B.Go("GameManager");
         SinglePlayerGameManager gm = manager.Add<SinglePlayerGameManager>(m =>
@@ -255,6 +269,100 @@ public static class SingleplayerMaps
         gm.buttonRestart = screen.transform.Find("Restart").gameObject;
         UiButton(screen.transform, "Exit", win.DisConn);
         gm.buttonExit = screen.transform.Find("Exit").gameObject;
+    }
+
+    static Wave Wave(string msg, GameObject prefab, int count)
+    {
+        return new Wave(msg, new List<WaveAi> { new WaveAi(prefab, count) }, B.Clip("wave"), new List<Transform>());
+    }
+
+    // ---- the enemies --------------------------------------------------------------------------------
+    /// <summary>
+    /// A zombie, or a soldier with a gun: AI with the clips it asks for (Walk, Run, Attack, React, and
+    /// Reload for the gun), NavMeshAgent, Animation, a body collider with a "Head" above it, the body
+    /// parts that randomTexture dresses, a PhotonView (randomTexture asks it who owns the enemy), and
+    /// the ragdoll it turns into.
+    /// </summary>
+    static GameObject Enemy(string name, bool soldier)
+    {
+        GameObject go = B.Go(name);
+        go.Add<PhotonView>();
+        // The box reaches a little below the feet, so that AI's line of sight from its feet leaves it.
+        go.Add<BoxCollider>(b => { b.center = new Vector3(0, 0.85f, 0); b.size = new Vector3(0.6f, 1.8f, 0.6f); });
+        GameObject head = B.Go("Head", go.transform);
+        head.transform.localPosition = new Vector3(0, 1.95f, 0);
+        head.Add<BoxCollider>(b => b.size = Vector3.one * 0.4f);
+        go.Add<randomTexture>(r => Dress(go));
+
+        Animation anim = go.Add<Animation>();
+        Func<string, float, WrapMode, AnimationClip> clip = (n, length, wrap) =>
+        {
+            AnimationClip c = B.Anim(n, length, wrap);
+            anim.AddClip(c, n);
+            return c;
+        };
+        List<Clip> clips = new List<Clip>
+        {
+            new Clip { name = "Run", animationClip = clip("Run", 0.8f, WrapMode.Loop), wrapMode = WrapMode.Loop },
+            new Clip { name = "React", animationClip = clip("React", 0.5f, WrapMode.Once), wrapMode = WrapMode.Once },
+        };
+        if (soldier)
+            clips.Add(new Clip { name = "Reload", animationClip = clip("Reload", 1f, WrapMode.Once), wrapMode = WrapMode.Once });
+        WalkClip walk = new WalkClip { name = "Walk", animationClip = clip("Walk", 1f, WrapMode.Loop), wrapMode = WrapMode.Loop, walkSpeed = 1.5f };
+        AttackClip attack = new AttackClip { name = "Attack", animationClip = clip("Attack", 1f, WrapMode.Once), wrapMode = WrapMode.Once, secondsToDoAttack = 0.4f };
+
+        go.Add<AI>(ai =>
+        {
+            ai.clips = clips.ToArray();
+            ai.walkClips = new[] { walk };
+            ai.attackClips = new[] { attack };
+            ai.health = 100;
+            ai.damage = 15;
+            ai.AggroRadius = soldier ? 25 : 20;
+            ai.distanceToNextPatrolPoint = 8;
+            ai.run = true;
+            ai.runSpeed = 4.5f;
+            ai.distanceToWalk = 4;
+            ai.soundVolume = 1;
+            ai.aggroSounds = new[] { B.Clip(name + "Aggro") };
+            ai.attackSounds = new[] { B.Clip(name + "Attack") };
+            ai.hitReactSound = B.Clip(name + "Hit");
+            ai.usesGuns = soldier;
+            ai.ragdoll = Ragdoll(name + "Ragdoll", Dress);
+        });
+        go.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 1.5f;
+        go.GetComponent<UnityEngine.AI.NavMeshAgent>().angularSpeed = 360;
+        go.GetComponent<UnityEngine.AI.NavMeshAgent>().stoppingDistance = soldier ? 10 : 1.5f;
+        if (soldier)
+        {
+            GameObject gun = B.Go("Gun", go.transform);
+            gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
+            Transform firePoint = B.Go("FirePoint", gun.transform).transform;
+            firePoint.localPosition = new Vector3(0, 0, 0.3f);
+            gun.Add<WeaponSync>(w => { w.firePoint = firePoint; w.bullet = Weapons.Bullet("EnemyBullet", 10); w.fireSound = B.Clip("enemyFire"); });
+        }
+        return go;
+    }
+
+    /// <summary>The six body parts and two looks that randomTexture picks from; a ragdoll wears the look its enemy had.</summary>
+    static void Dress(GameObject go)
+    {
+        Func<string, float, float, SkinnedMeshRenderer> part = (n, x, y) =>
+        {
+            GameObject p = B.Go(n, go.transform);
+            p.transform.localPosition = new Vector3(x, y, 0);
+            return p.Add<SkinnedMeshRenderer>();
+        };
+        randomTexture r = go.GetComponent<randomTexture>() ?? go.Add<randomTexture>(t => t.isRagdoll = true);
+        r.headMesh = part("HeadMesh", 0, 1.95f);
+        r.bodyMesh = part("BodyMesh", 0, 1.2f);
+        r.hand01Mesh = part("Hand01", -0.4f, 1.2f);
+        r.hand02Mesh = part("Hand02", 0.4f, 1.2f);
+        r.leg01Mesh = part("Leg01", -0.15f, 0.45f);
+        r.leg02Mesh = part("Leg02", 0.15f, 0.45f);
+        r.possibleTextures = new TextureGroup[2];
+        for (int i = 0; i < 2; i++)
+            r.possibleTextures[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
     }
 
     // ---- the player ---------------------------------------------------------------------------------
