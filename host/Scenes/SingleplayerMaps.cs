@@ -22,13 +22,13 @@ public static class SingleplayerMaps
         B.EventSystem();
         B.Go("MenuButtonHandler").Add<MenuButtonHandler>();
         B.Go("Audio").Add<Audio>();
-        Solid("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
-        Solid("WallNorth", null, new Vector3(0, 2, 40), new Vector3(80, 4, 1));
-        Solid("WallSouth", null, new Vector3(0, 2, -40), new Vector3(80, 4, 1));
-        Solid("WallEast", null, new Vector3(40, 2, 0), new Vector3(1, 4, 80));
-        Solid("WallWest", null, new Vector3(-40, 2, 0), new Vector3(1, 4, 80));
-        Ladder(new Vector3(8 * side, 0, 8));
-        WeaponItem("Shotgun").transform.position = new Vector3(-6 * side, 0.1f, 6);
+        Solid("Ground", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
+        Solid("WallNorth", new Vector3(0, 2, 40), new Vector3(80, 4, 1));
+        Solid("WallSouth", new Vector3(0, 2, -40), new Vector3(80, 4, 1));
+        Solid("WallEast", new Vector3(40, 2, 0), new Vector3(1, 4, 80));
+        Solid("WallWest", new Vector3(-40, 2, 0), new Vector3(1, 4, 80));
+        Ladder(new Vector3(8 * side, 0, 14));
+        WeaponItem("Shotgun").transform.position = new Vector3(-6 * side, 0.1f, 2);
 
         GameObject roomCamera = B.Go("RoomCamera");
         roomCamera.transform.position = new Vector3(0, 20, -30);
@@ -127,10 +127,10 @@ public static class SingleplayerMaps
             .transform.position = new Vector3(0, 0.1f, 0);
     }
 
-    static GameObject Solid(string name, Transform parent, Vector3 position, Vector3 size)
+    static GameObject Solid(string name, Vector3 position, Vector3 size)
     {
-        GameObject go = B.Go(name, parent);
-        go.transform.localPosition = position;
+        GameObject go = B.Go(name);
+        go.transform.position = position;
         go.Add<BoxCollider>(b => b.size = size);
         go.Add<MeshRenderer>();
         return go;
@@ -159,7 +159,7 @@ public static class SingleplayerMaps
     /// <summary>A ladder 8 high facing -Z: its body, and in front of it the trigger that latches the player.</summary>
     static void Ladder(Vector3 position)
     {
-        GameObject ladder = Solid("Ladder", null, position, new Vector3(1.2f, 8, 0.3f));
+        GameObject ladder = Solid("Ladder", position, new Vector3(1.2f, 8, 0.3f));
         ladder.GetComponent<BoxCollider>().center = new Vector3(0, 4, 0);
         GameObject climb = B.Go("Climb", ladder.transform);
         climb.Add<BoxCollider>(b => { b.isTrigger = true; b.center = new Vector3(0, 4, -0.3f); b.size = new Vector3(1.2f, 8, 0.3f); });
@@ -193,9 +193,9 @@ public static class SingleplayerMaps
     /// <summary>The two shops in the map and their menus; there are none when the player is the zombie.</summary>
     static void Shops(Transform canvas, SinglePlayerGameManager gm, RoomMultiplayerMenu room, int side)
     {
-        GameObject hpShop = Solid("HealthShop", null, new Vector3(12 * side, 1, 0), new Vector3(2, 2, 2));
+        GameObject hpShop = Solid("HealthShop", new Vector3(12 * side, 1, 0), new Vector3(2, 2, 2));
         hpShop.tag = "BuyHealthAndAmmoObject";
-        GameObject gunShop = Solid("GunShop", null, new Vector3(-12 * side, 1, 0), new Vector3(2, 2, 2));
+        GameObject gunShop = Solid("GunShop", new Vector3(-12 * side, 1, 0), new Vector3(2, 2, 2));
         gunShop.tag = "BuyGunObject";
 
         // RoomMultiplayerMenu.buyMenu: child 0/0 holds the rows, each row's child 1 its price.
