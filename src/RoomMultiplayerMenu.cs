@@ -191,6 +191,14 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Out of the room there is no match to run until the next scene.
+    /// </summary>
+    void OnLeftRoom()
+    {
+        enabled = false;
+    }
+
     int SecondsLeft()
     {
         object start = PhotonNetwork.room.customProperties["StartTime"];

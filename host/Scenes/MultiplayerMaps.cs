@@ -5,11 +5,12 @@ using UnityEngine.UI;
 
 public static class MultiplayerMaps
 {
-    public const string MapName = "MpMap";
+    /// <summary>The maps as ConnectMenu.allMaps lists them; each name is its scene's.</summary>
+    public static readonly string[] Names = { "Empire" };
 
     public static void Register()
     {
-        Engine.RegisterScene(MapName, Map);
+        foreach (string name in Names) Engine.RegisterScene(name, Map);
         Engine.RegisterPrefab("MultiplayerPlayer", Player);
         Engine.RegisterPrefab("MultiplayerZombie", Zombie);
         Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
@@ -364,25 +365,19 @@ public static class MultiplayerMaps
 
     // ---- network prefabs ------------------------------------------------------------------------
 
-    /// <summary>The network player: the player's parts, PhotonView, PlayerNetworkController, PlayerDamage and hit boxes.</summary>
+    /// <summary>The network player: the player's common parts, PhotonView, PlayerNetworkController, PlayerDamage and a hit box.</summary>
     static GameObject Player()
     {
-        GameObject root = B.Go("Player");
-        root.tag = "Player";
-        root.Add<CharacterController>(c => { c.center = new Vector3(0, 1, 0); c.radius = 0.4f; });
+        GameObject root = SingleplayerMaps.PlayerParts("Player");
         root.Add<PhotonView>();
         root.Add<PlayerNetworkController>();
         PlayerDamage damage = root.Add<PlayerDamage>(d => { d.bloodyScreen = B.Texture("bloodyScreen"); d.hitMarkTexture = B.Texture("hitMark"); });
-        GameObject body = Box("Body", root.transform, Vector3.zero, new Vector3(1, 2.1f, 1), "Capsule");
-        body.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
+        // The hit box wraps the CharacterController, so shots meet it first; the bots' shots hit it by its tag.
+        GameObject body = Box("HitBox", root.transform, Vector3.zero, new Vector3(1, 2.1f, 1), "Capsule");
+        body.GetComponent<BoxCollider>().center = new Vector3(0, 0.95f, 0);
         body.Add<HitBox>(h => h.playerDamage = damage);
-
-        GameObject cam = B.Go("Camera", root.transform);
-        cam.tag = "MainCamera";
-        cam.transform.localPosition = new Vector3(0, 1.6f, 0);
-        cam.Add<Camera>();
-        B.Go("Bob", cam.transform).Add<CameraBob>();
-        cam.Add<VehicleDetector>();
+        Transform cam = root.transform.Find("MainCamera");
+        cam.GetComponent<VehicleDetector>().ObjectsToDisableWhenUsingVehicle.Add(cam.Find("WeaponHolder").gameObject);
         return root;
     }
 

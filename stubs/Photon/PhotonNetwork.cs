@@ -17,6 +17,7 @@ public static class PhotonNetwork
     static int s_ConnectionSerial;
     static Room s_Room;          // the process's room, from CreateRoom until it is left
     static bool s_Joined;        // the local player has joined s_Room (its callbacks ran)
+    static bool s_Leaving;       // LeaveRoom was called; the room goes on the next frame
     static PhotonPlayer s_Player = new PhotonPlayer(1, true);
     static bool s_MessageQueueRunning = true;
     static int s_LastViewId;
@@ -34,6 +35,7 @@ public static class PhotonNetwork
         s_ConnectionSerial++;
         s_Room = null;
         s_Joined = false;
+        s_Leaving = false;
         s_Player = new PhotonPlayer(LocalPlayerId, true);
         s_MessageQueueRunning = true;
         s_LastViewId = 0;
@@ -101,7 +103,7 @@ public static class PhotonNetwork
     internal static int PlayersIn(RoomInfo r) { return r != null && s_Joined && ReferenceEquals(r, s_Room) ? 1 : 0; }
 
     // ---- rooms ---------------------------------------------------------------------------------------
-    /// <summary>The room the local player is in; null before OnJoinedRoom and after LeaveRoom.</summary>
+    /// <summary>The room the local player is in; null before OnJoinedRoom and once LeaveRoom is done.</summary>
     public static Room room { get { CheckSession(); return s_Joined ? s_Room : null; } }
 
     /// <summary>The rooms of this process: the one room while it exists, visible or not.</summary>
@@ -151,18 +153,28 @@ public static class PhotonNetwork
         return true;
     }
 
-    /// <summary>Leaves the room at once (it closes, having no players left); OnLeftRoom follows on the next frame.</summary>
+    /// <summary>
+    /// Leaves the room. As the client waits for the server's answer, the room is still there until the next
+    /// frame; then it closes (it has no players left) and OnLeftRoom goes out.
+    /// </summary>
     public static bool LeaveRoom(bool becomeInactive = true)
     {
         CheckSession();
-        if (s_Room == null)
+        if (s_Room == null || s_Leaving)
         {
             Debug.LogWarning("LeaveRoom() called while not in a room.");
             return false;
         }
-        s_Room = null;
-        s_Joined = false;
-        PhotonRunner.Later(() => Engine.Broadcast("OnLeftRoom"));
+        Room left = s_Room;
+        s_Leaving = true;
+        PhotonRunner.Later(() =>
+        {
+            s_Leaving = false;
+            if (!ReferenceEquals(s_Room, left)) return;
+            s_Room = null;
+            s_Joined = false;
+            Engine.Broadcast("OnLeftRoom");
+        });
         return true;
     }
 

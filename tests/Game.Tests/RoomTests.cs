@@ -7,22 +7,15 @@ using Xunit;
 
 public class RoomTests
 {
-    /// <summary>Plays as guest, connects to a region and creates a room of the mode, as the lobby's Create button does.</summary>
+    /// <summary>Plays as guest, connects to a region and creates a room of the mode with the lobby's Create button.</summary>
     internal static Session Room(string mode, Action<ConnectMenu> setup = null)
     {
         Session s = new Session();
-        s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/EU", "wait 0.1");
-        // The lobby's create screen, until the Main scene lands.
-        GameObject lobby = new GameObject("Lobby");
-        lobby.AddComponent<VersionChecker>();
-        lobby.AddComponent<LobbyInterface>().MatchPassword = lobby.AddComponent<InputField>();
-        ConnectMenu menu = ConnectMenu.instance;
-        if (menu.allMaps.Count == 0) menu.allMaps.Add(new ConnectMenu.AllMaps { mapName = MultiplayerMaps.MapName });
-        menu.gameMode = mode;
-        if (setup != null) setup(menu);
-        menu.CreateRoom();
-        s.Run("wait 1.5");
-        Assert.Equal(MultiplayerMaps.MapName, Engine.ActiveSceneName);
+        s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/EU", "wait 0.1", "click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/" + mode);
+        // What the lobby has no stepper for (the number of AI), or a kill limit below its steppers'.
+        if (setup != null) setup(ConnectMenu.instance);
+        s.Run("click Canvas/Lobby/Create/CreateRoom", "wait 1.1");
+        Assert.Equal(MultiplayerMaps.Names[0], Engine.ActiveSceneName);
         return s;
     }
 
