@@ -135,7 +135,7 @@ public static class MultiplayerMaps
     /// <summary>The ammo and health shop (not in GunGame and FindObject) and the gun shop (Survival).</summary>
     static void Shops(HudCanvas hud)
     {
-        GameObject ammo = Box("AmmoShop", null, new Vector3(-14, 1, -12), new Vector3(2, 2, 2), "BuyHealthAndAmmoObject");
+        GameObject ammo = Box("AmmoShop", null, new Vector3(-27, 1, -12), new Vector3(2, 2, 2), "BuyHealthAndAmmoObject");
         MultiplayerBuyAmmoAndHp shop = ammo.Add<MultiplayerBuyAmmoAndHp>(m =>
         {
             m.m_costOfHp = 200;
@@ -151,7 +151,7 @@ public static class MultiplayerMaps
         UiButton(items.GetChild(2), "Buy", shop.BuyNades);
         UiButton(hud.buyMenu.transform, "Close", shop.HideMenu);
 
-        GameObject guns = Box("GunShop", null, new Vector3(-14, 1, 12), new Vector3(2, 2, 2), "BuyGunObject");
+        GameObject guns = Box("GunShop", null, new Vector3(-27, 1, 12), new Vector3(2, 2, 2), "BuyGunObject");
         MultiplayerBuyGunMenu gunShop = guns.Add<MultiplayerBuyGunMenu>(m => m.m_buySound = B.Clip("buyGun"));
         guns.Add<GameObjectModeBasedEnabler>();
         UiButton(hud.buyGunMenu.transform, "Close", gunShop.HideMenu);

@@ -33,6 +33,15 @@ public class RoomTests
         RoomMultiplayerMenu.instance.photonView.RPC("PlayerKilled", PhotonTargets.All, victimTeam, PhotonNetwork.player);
     }
 
+    /// <summary>Turns to the first zombie and shoots until it is dead; false when there is none.</summary>
+    static bool ShootAZombie(Session s)
+    {
+        GameObject zombie = GameObject.Find("MultiplayerZombie(Clone)");
+        if (!zombie) return false;
+        for (int i = 0; i < 20 && zombie; i++) s.Run("look MultiplayerZombie(Clone)", "key Mouse0", "wait 0.3");
+        return true;
+    }
+
     static string Team { get { return (string)PhotonNetwork.player.CustomProperties["TeamName"]; } }
 
     [Fact]
@@ -339,6 +348,78 @@ public class RoomTests
             Assert.Contains("Canvas/Hud/RankUp: Rank up!", s.Screen);
             s.Run("wait 0.1");
             Assert.Equal(2, RoomMultiplayerMenu.instance.bots.Count);
+        }
+    }
+
+    [Fact]
+    public void DisconnectLeavesTheRoomForMain()
+    {
+        using (Session s = Room("TDM"))
+        {
+            s.Run("key Escape", "click Canvas/Menu/Disconnect", "wait 0.1");
+            Assert.Equal("Main", Engine.ActiveSceneName);
+            Assert.Null(PhotonNetwork.room);
+        }
+    }
+
+    [Fact]
+    public void SurvivalCountsDownToAWaveOfZombiesThatHuntAndPayWhenKilled()
+    {
+        using (Session s = Room("Survival", m => m.maxAi = 2))
+        {
+            Authentication.instance.MyAccount.experience = 95;
+            string screen = s.Screen;
+            Assert.Contains("Canvas/Wave/Countdown: The next wave begins in 10 seconds.", screen);
+            Assert.Contains("Canvas/Wave/Wave: Wave#: 1/2", screen);
+            s.Run("wait 11");
+            screen = s.Screen;
+            Assert.Contains("Canvas/Wave/Message: Wave 1: they are coming!", screen);
+            Assert.Contains("Canvas/Wave/AiRemaining: Ai remaining: 2", screen);
+            GameObject zombie = GameObject.Find("MultiplayerZombie(Clone)");
+            Vector3 player = RoomMultiplayerMenu.instance.Player.transform.position;
+            float before = Vector3.Distance(zombie.transform.position, player);
+            s.Run("wait 1");
+            Assert.True(Vector3.Distance(zombie.transform.position, player) < before - 2);
+            Assert.True(ShootAZombie(s));
+            screen = s.Screen;
+            // Two wounds of 34 and the kill's 100.
+            Assert.Contains("Canvas/Hud/UpgradePoints: +$ 1168", screen);
+            Assert.Contains("Canvas/Wave/Kills: Kills: 1", screen);
+            Assert.Contains("Canvas/Hud/Popup/Text: First Blood!", screen);
+            Assert.Contains("Canvas/Hud/RankUp: Rank up!", screen);
+            Assert.Equal(2, Authentication.instance.MyAccount.level);
+            Assert.True(ShootAZombie(s));
+            Assert.Contains("Canvas/Hud/Popup/Text: Double Kill!", s.Screen);
+            Assert.Equal(20, Authentication.instance.MyAccount.experience);
+        }
+    }
+
+    [Fact]
+    public void SurvivalIsWonAfterTheLastWave()
+    {
+        using (Session s = Room("Survival", m => m.maxAi = 2))
+        {
+            s.Run("wait 11");
+            for (int i = 0; i < 40 && !RoomMultiplayerMenu.instance.roundEnded; i++)
+                if (!ShootAZombie(s)) s.Run("wait 1");
+            Assert.Contains("Canvas/WinScreen/WinText: Your Team Won!", s.Screen);
+            Assert.True(Session.Find<Transform>("Canvas/WinScreen/WinMatch").gameObject.activeSelf);
+            Assert.Equal(5, PhotonNetwork.player.CustomProperties["Kills"]);
+        }
+    }
+
+    [Fact]
+    public void SurvivalIsLostWhenEveryPlayerIsDead()
+    {
+        using (Session s = Room("Survival", m => m.maxAi = 2))
+        {
+            s.Run("wait 28");
+            Assert.InRange(RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp, 1, 99);
+            for (int i = 0; i < 30 && RoomMultiplayerMenu.instance.Player; i++) s.Run("wait 1");
+            Assert.True(RoomMultiplayerMenu.instance.roundEnded);
+            Assert.True(Session.Find<Transform>("Canvas/WinScreen/LoseMatch").gameObject.activeSelf);
+            Assert.Contains("Canvas/Hud/Death: You died", s.Screen);
+            Assert.Empty(WaveHumanSpectatorManager.instance.players);
         }
     }
 }
