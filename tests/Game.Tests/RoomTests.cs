@@ -422,4 +422,34 @@ public class RoomTests
             Assert.Empty(WaveHumanSpectatorManager.instance.players);
         }
     }
+
+    [Fact]
+    public void ShopsInTheRoomSpendTheUpgradePoints()
+    {
+        using (Session s = Room("Survival"))
+        {
+            Authentication.instance.MyAccount.level = 4;
+            GameObject player = RoomMultiplayerMenu.instance.Player;
+            player.GetComponent<PlayerDamage>().currentHp = 50;
+            player.transform.position = new Vector3(-27, 0, -8);
+            s.Run("look AmmoShop");
+            Assert.Contains("Canvas/Interact/Text: Press E to buy HP and ammo", s.Screen);
+            s.Run("key E");
+            Assert.Contains("Canvas/BuyMenu/Panel/Items/Hp/Price: $200", s.Screen);
+            s.Run("click Canvas/BuyMenu/Panel/Items/Hp/Buy");
+            Assert.Equal(100, player.GetComponent<PlayerDamage>().currentHp);
+            Assert.Contains("Canvas/Hud/UpgradePoints: +$ 800", s.Screen);
+            Assert.False(Session.Find<Transform>("Canvas/BuyMenu").gameObject.activeSelf);
+
+            player.transform.position = new Vector3(-27, 0, 8);
+            s.Run("wait 0.1", "look GunShop", "key E", "click Canvas/BuyGunMenu/ACR");
+            Assert.Contains("Feedback/Popup/Text: Requirement: / Rank 6", s.Screen);
+            s.Run("click Canvas/BuyGunMenu/Shotgun", "wait 0.6");
+            Assert.Contains("Feedback/Popup/Text: You brought a Shotgun for $400", s.Screen);
+            Assert.Equal(400, IngameInterface.instance.upgradePoints);
+            Assert.Equal("Shotgun", WeaponManager.instance.allWeapons[4].weaponName);
+            s.Run("key E", "click Canvas/BuyGunMenu/Sniper");
+            Assert.Contains("Feedback/Popup/Text: You need $600 to buy a Sniper", s.Screen);
+        }
+    }
 }
