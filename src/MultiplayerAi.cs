@@ -118,7 +118,7 @@ public class MultiplayerAi : Photon.MonoBehaviour
         }
         if (weapon)
         {
-            weapon.firePoint.LookAt(view.transform.position);
+            weapon.firePoint.LookAt(view.transform.position + Vector3.up);
             weapon.Fire(!photonView.isMine);
         }
         else

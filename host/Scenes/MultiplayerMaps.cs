@@ -12,7 +12,8 @@ public static class MultiplayerMaps
     {
         foreach (string name in Names) Engine.RegisterScene(name, Map);
         Engine.RegisterPrefab("MultiplayerPlayer", Player);
-        Engine.RegisterPrefab("MultiplayerZombie", Zombie);
+        Engine.RegisterPrefab("MultiplayerZombie", () => Bot(false));
+        Engine.RegisterPrefab("MultiplayerSoldier", () => Bot(true));
         Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
         Engine.RegisterPrefab("Collectible", Collectible);
         Engine.RegisterPrefab("Explosion", Explosion);
@@ -75,7 +76,7 @@ public static class MultiplayerMaps
             r.team_2_Color = new Color(1f, 0.2f, 0.2f);
             r.playerPrefab = Resources.Load<GameObject>("MultiplayerPlayer");
             r.roomCamera = roomCamera;
-            r.botPrefab = Resources.Load<GameObject>("MultiplayerZombie");
+            r.botPrefab = Resources.Load<GameObject>("MultiplayerSoldier");
             r.botSpawnPoints = wavePoints;
             r.collectibleObjectPrefab = Resources.Load<GameObject>("Collectible");
             r.collectibleSpawnPoints = collectPoints;
@@ -395,10 +396,10 @@ public static class MultiplayerMaps
         return looks;
     }
 
-    /// <summary>The room's enemy: a zombie that hunts the players.</summary>
-    static GameObject Zombie()
+    /// <summary>The room's enemies: a zombie that hunts the players and hits them, or a soldier who shoots them.</summary>
+    static GameObject Bot(bool soldier)
     {
-        GameObject root = B.Go("Zombie");
+        GameObject root = B.Go("Bot");
         root.Add<BoxCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.size = new Vector3(0.8f, 1.8f, 0.8f); });
         Box("Head", root.transform, new Vector3(0, 2f, 0), new Vector3(0.4f, 0.4f, 0.4f));
         root.Add<PhotonView>();
@@ -410,10 +411,22 @@ public static class MultiplayerMaps
             a.killHeadshotMoneyReward = 150;
             a.killXpReward = 20;
             a.killHeadshotXpReward = 30;
-            a.attackDistance = 1.5f;
+            a.attackDistance = soldier ? 12 : 1.5f;
             a.attackDamage = 10;
             a.ragdoll = Resources.Load<GameObject>("ZombieRagdoll");
         });
+        if (soldier)
+        {
+            GameObject gun = B.Go("Gun", root.transform);
+            gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
+            root.GetComponent<MultiplayerAi>().weapon = gun.Add<WeaponSync>(w =>
+            {
+                w.firePoint = B.Go("FirePoint", gun.transform).transform;
+                w.firePoint.localPosition = new Vector3(0, 0, 0.3f);
+                w.bullet = Weapons.Bullet("EnemyBullet", 10);
+                w.fireSound = B.Clip("enemyFire");
+            });
+        }
         SkinnedMeshRenderer mesh;
         BodyParts(root, out mesh);
         root.Add<randomTexture>(t =>

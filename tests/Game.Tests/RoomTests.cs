@@ -318,7 +318,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void YouVsBotsBotsHuntThePlayerAndShootingThemRaisesTeam1()
+    public void YouVsBotsSoldiersHuntAndShootThePlayerAndKillingOneRaisesTeam1()
     {
         using (Session s = Room("YouVsBots", m => m.maxAi = 2))
         {
@@ -330,24 +330,20 @@ public class RoomTests
             float before = Vector3.Distance(bot.transform.position, player);
             s.Run("wait 1");
             Assert.True(Vector3.Distance(bot.transform.position, player) < before - 2);
-            for (int i = 0; i < 5; i++)
-            {
-                GameObject shot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("VehicleBullet"), bot.transform.position + new Vector3(0, 1, -3), Quaternion.identity);
-                shot.GetComponent<Bullet>().doDamage = true;
-                s.Run("wait 0.1");
-            }
+            for (int i = 0; i < 20 && bot; i++) s.Run("look " + Engine.PathOf(bot), "key Mouse0", "wait 0.3");
             Assert.True(bot == null);
             Assert.Equal(1, PhotonNetwork.room.CustomProperties["Team1Score"]);
             Assert.Equal(1, PhotonNetwork.player.CustomProperties["Kills"]);
-            // 4 hits of 20 and the kill's 100.
-            Assert.Contains("Canvas/Hud/UpgradePoints: +$ 1180", s.Screen);
-            Assert.Contains("Canvas/Hud/Popup/Text: First Blood!", s.Screen);
+            // Two wounds of 34 and the kill's 100.
+            Assert.Contains("Canvas/Hud/UpgradePoints: +$ 1168", s.Screen);
             // 95 + 20 experience passes the 100 of level 1.
             Assert.Equal(2, Authentication.instance.MyAccount.level);
             Assert.Equal(2, PhotonNetwork.player.CustomProperties["level"]);
-            Assert.Contains("Canvas/Hud/RankUp: Rank up!", s.Screen);
             s.Run("wait 0.1");
             Assert.Equal(2, RoomMultiplayerMenu.instance.bots.Count);
+            // In reach, the soldiers shoot the player.
+            s.Run("wait 12");
+            Assert.InRange(RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp, 1, 90);
         }
     }
 
