@@ -373,9 +373,11 @@ public static class MultiplayerMaps
         root.Add<PhotonView>();
         root.Add<PlayerNetworkController>();
         PlayerDamage damage = root.Add<PlayerDamage>(d => { d.bloodyScreen = B.Texture("bloodyScreen"); d.hitMarkTexture = B.Texture("hitMark"); });
-        // The hit box wraps the CharacterController, so shots meet it first; the bots' shots hit it by its tag.
+        // The hit box wraps the CharacterController, so shots meet it first; the bots' shots hit it by its
+        // tag. It is a trigger: shots find it, bodies pass.
         GameObject body = Box("HitBox", root.transform, Vector3.zero, new Vector3(1, 2.1f, 1), "Capsule");
         body.GetComponent<BoxCollider>().center = new Vector3(0, 0.95f, 0);
+        body.GetComponent<BoxCollider>().isTrigger = true;
         body.Add<HitBox>(h => h.playerDamage = damage);
         Transform cam = root.transform.Find("MainCamera");
         cam.GetComponent<VehicleDetector>().ObjectsToDisableWhenUsingVehicle.Add(cam.Find("WeaponHolder").gameObject);
@@ -472,24 +474,26 @@ public static class MultiplayerMaps
     static GameObject Car(int level)
     {
         GameObject root = B.Go("Car");
-        root.Add<Rigidbody>(r => r.mass = 10);
+        root.Add<Rigidbody>(r => { r.mass = 10; r.drag = 1; });
         root.Add<BoxCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.size = new Vector3(2, 0.8f, 4); });
         root.Add<PhotonView>();
         root.Add<VehicleDamage>(d => d.Health = 100);
         if (level > 0) root.Add<LevelRequirement>(l => l.Level = level);
         GameObject turret = B.Go("Turret", root.transform);
-        turret.transform.localPosition = new Vector3(0, 1.6f, 0);
-        Transform gun = B.Go("Gun", turret.transform).transform;
-        gun.localPosition = new Vector3(0, 0, 2.5f);
-        Transform left = B.Go("RocketLeft", turret.transform).transform, right = B.Go("RocketRight", turret.transform).transform;
-        left.localPosition = new Vector3(-0.5f, 0, 2.5f);
-        right.localPosition = new Vector3(0.5f, 0, 2.5f);
+        turret.transform.localPosition = new Vector3(0, 1f, 0);
+        // Two barrels for the machine gun; one launcher, as rockets aimed at one point would meet.
+        Transform left = B.Go("GunLeft", turret.transform).transform, right = B.Go("GunRight", turret.transform).transform;
+        left.localPosition = new Vector3(-0.3f, 0, 2.5f);
+        right.localPosition = new Vector3(0.3f, 0, 2.5f);
+        Transform launcher = B.Go("Launcher", turret.transform).transform;
+        launcher.localPosition = new Vector3(0, 0.4f, 2.5f);
         VehicleBehaviour car = root.Add<VehicleBehaviour>(v =>
         {
             v.turret = turret.transform;
             v.mMaxSpeed = 10;
-            v.Weapons.Add(WeaponSet("Machine gun", new[] { gun }, "VehicleBullet", 0.2f, false));
-            v.Weapons.Add(WeaponSet("Rockets", new[] { left, right }, "Rocket", 1f, true));
+            v.mSteerForce = 30;
+            v.Weapons.Add(WeaponSet("Machine gun", new[] { left, right }, "VehicleBullet", 0.2f, false));
+            v.Weapons.Add(WeaponSet("Rockets", new[] { launcher }, "Rocket", 1f, true));
         });
         foreach (Vector3 at in new[] { new Vector3(-1, 0.4f, 1.5f), new Vector3(1, 0.4f, 1.5f), new Vector3(-1, 0.4f, -1.5f), new Vector3(1, 0.4f, -1.5f) })
         {
@@ -527,7 +531,7 @@ public static class MultiplayerMaps
     static GameObject VehicleBullet()
     {
         GameObject go = B.Go("VehicleBullet");
-        go.Add<Bullet>(b => { b.damage = 20; b.aiDamage = 20; b.aiHeadshotDamage = 40; b.HitSound = B.Clip("bulletHit"); });
+        go.Add<Bullet>(b => { b.damage = 20; b.aiDamage = 20; b.aiHeadshotDamage = 40; b.impactForce = 2; b.impactHoles = false; b.HitSound = B.Clip("bulletHit"); });
         return go;
     }
 
