@@ -384,10 +384,13 @@ public static class MultiplayerMaps
         return root;
     }
 
-    static void BodyParts(GameObject root, out SkinnedMeshRenderer mesh)
+    /// <summary>The six body parts that randomTexture and ZombieRagdollTexturizer dress: head, body, hands, legs.</summary>
+    static SkinnedMeshRenderer[] BodyParts(GameObject root)
     {
-        GameObject body = B.Go("Mesh", root.transform);
-        mesh = body.Add<SkinnedMeshRenderer>();
+        string[] names = { "Head", "Body", "Hand01", "Hand02", "Leg01", "Leg02" };
+        SkinnedMeshRenderer[] parts = new SkinnedMeshRenderer[names.Length];
+        for (int i = 0; i < names.Length; i++) parts[i] = B.Go(names[i] + "Mesh", root.transform).Add<SkinnedMeshRenderer>();
+        return parts;
     }
 
     static TextureGroup[] Looks()
@@ -429,11 +432,10 @@ public static class MultiplayerMaps
                 w.fireSound = B.Clip("enemyFire");
             });
         }
-        SkinnedMeshRenderer mesh;
-        BodyParts(root, out mesh);
+        SkinnedMeshRenderer[] m = BodyParts(root);
         root.Add<randomTexture>(t =>
         {
-            t.headMesh = t.bodyMesh = t.hand01Mesh = t.hand02Mesh = t.leg01Mesh = t.leg02Mesh = mesh;
+            t.headMesh = m[0]; t.bodyMesh = m[1]; t.hand01Mesh = m[2]; t.hand02Mesh = m[3]; t.leg01Mesh = m[4]; t.leg02Mesh = m[5];
             t.possibleTextures = Looks();
         });
         return root;
@@ -442,11 +444,10 @@ public static class MultiplayerMaps
     static GameObject Ragdoll()
     {
         GameObject root = B.Go("Ragdoll");
-        SkinnedMeshRenderer mesh;
-        BodyParts(root, out mesh);
+        SkinnedMeshRenderer[] m = BodyParts(root);
         root.Add<ZombieRagdollTexturizer>(t =>
         {
-            t.headMesh = t.bodyMesh = t.hand01Mesh = t.hand02Mesh = t.leg01Mesh = t.leg02Mesh = mesh;
+            t.headMesh = m[0]; t.bodyMesh = m[1]; t.hand01Mesh = m[2]; t.hand02Mesh = m[3]; t.leg01Mesh = m[4]; t.leg02Mesh = m[5];
             t.possibleTextures = Looks();
         });
         root.Add<DestroyAfter>();

@@ -376,7 +376,10 @@ public class RoomTests
             float before = Vector3.Distance(zombie.transform.position, player);
             s.Run("wait 1");
             Assert.True(Vector3.Distance(zombie.transform.position, player) < before - 2);
+            int look = zombie.GetComponent<randomTexture>().activeTexture;
             Assert.True(ShootAZombie(s));
+            // The ragdoll wears the zombie's look.
+            Assert.Equal("body" + look, GameObject.Find("ZombieRagdoll(Clone)").GetComponent<ZombieRagdollTexturizer>().bodyMesh.material.mainTexture.name);
             screen = s.Screen;
             // Two wounds of 34 and the kill's 100.
             Assert.Contains("Canvas/Hud/UpgradePoints: +$ 1168", screen);
