@@ -40,7 +40,9 @@ public static class Assets
             g.ExpForKill = 10f;
             g.levelUpClip = B.Clip("levelUp");
             g.KillSpreeClips = new AudioClip[10];
-            for (int i = 0; i < 10; i++) g.KillSpreeClips[i] = B.Clip("killSpree" + i);
+            // The single-player HUD shows a kill streak by its clip's name.
+            string[] spree = { "First Blood", "Double Kill", "Triple Kill", "Killing Spree", "Mega Kill", "Ultra Kill", "Wicked Sick", "Monster Kill", "Holy Shit", "Rampage" };
+            for (int i = 0; i < 10; i++) g.KillSpreeClips[i] = B.Clip(spree[i]);
             Weapons.AddTo(g);
         });
 

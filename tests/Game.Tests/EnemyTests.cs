@@ -77,12 +77,12 @@ public class EnemyTests
             string screen = s.Screen;
             Assert.Contains("Canvas/HUD/MoneyGain: +$100", screen);
             Assert.Contains("Canvas/HUD/Money: $ 2668", screen);
-            Assert.Contains("Canvas/HUD/KillStreak: killSpree0", screen);
+            Assert.Contains("Canvas/HUD/KillStreak: First Blood", screen);
             s.Run("wait 0.3", "look Second/Head", "key Mouse0", "wait 0.1");
             screen = s.Screen;
             Assert.Contains("Canvas/HUD/MoneyGain: +$130<color=red> HEADSHOT !!!</color>", screen);
             Assert.Contains("Canvas/HUD/Money: $ 2798", screen);
-            Assert.Contains("Canvas/HUD/KillStreak: killSpree1", screen);
+            Assert.Contains("Canvas/HUD/KillStreak: Double Kill", screen);
             Assert.Equal(2, Spawner.kills);
         }
     }

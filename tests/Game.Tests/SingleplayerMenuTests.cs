@@ -14,13 +14,7 @@ public class SingleplayerMenuTests
     /// <summary>Guest, then the user-info panel's Singleplayer button.</summary>
     static void OpenMenu(Session s)
     {
-        s.Run("click Canvas/Login/Guest");
-        // "Canvas/UserInfo/Singleplayer" first names the panel of single-player stats (LOGIN), so
-        // the button is found by its action and clicked as the host's click does.
-        MenuButton button = Session.Find<Transform>("Canvas/UserInfo").GetComponentsInChildren<MenuButton>()
-            .Single(b => b.action == ButtonAction.Singleplayer);
-        button.OnPointerClick(new PointerEventData(EventSystem.current) { clickTime = Time.unscaledTime + 0.01f });
-        s.Run("wait 0.5");
+        s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/Singleplayer", "wait 0.5");
     }
 
     static bool Active(string path) { return Session.Find<Transform>(path).gameObject.activeInHierarchy; }
