@@ -329,6 +329,14 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
     }
 
     /// <summary>
+    /// Sent by the join buttons and the waves' respawn once the local player joined a team.
+    /// </summary>
+    void PlayerJoinedTeam(string teamName)
+    {
+        PopupInfoMessage.instance.ShowMessage("You joined " + teamName, teamName == team_1.teamName ? team_1_Color : team_2_Color);
+    }
+
+    /// <summary>
     /// Run as a coroutine by PlayerDamage once the local player has died: the death text counts
     /// down to the new spawn.
     /// </summary>

@@ -77,6 +77,8 @@ public class RoomTests
             s.Run("click Canvas/Scores/JoinA");
             Assert.NotNull(RoomMultiplayerMenu.instance.Player);
             Assert.Equal("Team 1", Team);
+            Assert.Contains("Canvas/Hud/Popup/Text: You joined Team 1", s.Screen);
+            Assert.False(Session.Find<Transform>("Canvas/Scores").gameObject.activeSelf);
         }
     }
 
