@@ -120,9 +120,9 @@ public static class Lobby
         Steps(players, p.Previous, p.Next);
 
         // No lobby script steps the number of AI (ConnectMenu.maxAi): these panels only name it.
-        lobby.MaxAiOption = Option(screen, "MaxAiOption", "Max AI", false).gameObject;
+        lobby.MaxAiOption = MaxAi(screen, "MaxAiOption", 2, 4, 6, 8, 10);
         lobby.MaxAiOption2 = Option(screen, "MaxAiOption2", "Max AI", false).gameObject;
-        lobby.MaxAiOption3 = Option(screen, "MaxAiOption3", "Max AI", false).gameObject;
+        lobby.MaxAiOption3 = MaxAi(screen, "MaxAiOption3", 1, 2, 3, 4, 5);
 
         lobby.TdmKillNumber = Kills(screen, "TdmKillNumber", 25, 50, 75, 100);
         lobby.DmKilNumber = Kills(screen, "DmKilNumber", 10, 20, 30, 50);
@@ -140,6 +140,15 @@ public static class Lobby
         Transform panel = Option(screen, name, "Kills to win", false);
         ListHandlerMaxKills k = panel.gameObject.Add<ListHandlerMaxKills>(h => { h.text = panel.Find("Value").GetComponent<Text>(); h.numbers = numbers; });
         Steps(panel, k.Previous, k.Next);
+        return panel.gameObject;
+    }
+
+    /// <summary>The enemies per player of Survival and YouVsBots: the stepper that sets ConnectMenu.maxAi.</summary>
+    static GameObject MaxAi(Transform screen, string name, params int[] numbers)
+    {
+        Transform panel = Option(screen, name, "Max AI", false);
+        ListHandlerMaxAiSP m = panel.gameObject.Add<ListHandlerMaxAiSP>(h => { h.text = panel.Find("Value").GetComponent<Text>(); h.numbers = numbers; });
+        Steps(panel, m.Previous, m.Next);
         return panel.gameObject;
     }
 

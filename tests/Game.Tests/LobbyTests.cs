@@ -128,6 +128,10 @@ public class LobbyTests
             Assert.Equal(100, c.maxKills);
             s.Run("click Canvas/Lobby/Create/Modes/DM", "click Canvas/Lobby/Create/DmKilNumber/Previous");
             Assert.Equal(10, c.maxKills);
+            s.Run("click Canvas/Lobby/Create/Modes/Survival", "click Canvas/Lobby/Create/MaxAiOption/Next");
+            Assert.Equal(4, c.maxAi);
+            s.Run("click Canvas/Lobby/Create/Modes/YouVsBots", "click Canvas/Lobby/Create/MaxAiOption3/Next");
+            Assert.Equal(2, c.maxAi);
             s.Run("click Canvas/Lobby/Create/Modes/FindObject", "click Canvas/Lobby/Create/ObjectFind/Next");
             Assert.Equal(10, c.objectsToSpawn);
             Assert.Equal("10", Session.Find<Text>("Canvas/Lobby/Create/ObjectFind/Value").text);
