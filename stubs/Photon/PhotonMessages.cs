@@ -43,7 +43,6 @@ public class PhotonStream
     }
 
     public bool isWriting { get { return m_Write; } }
-    public bool isReading { get { return !m_Write; } }
 
     public void SendNext(object obj)
     {

@@ -790,7 +790,6 @@ namespace UnityEngine
             while (Time.s_FixedAccum >= Time.fixedDeltaTime - 1e-6f)
             {
                 Time.s_FixedAccum -= Time.fixedDeltaTime;
-                Time.s_FixedTime += Time.fixedDeltaTime;
                 Time.s_InFixed = true;
                 CallAll("FixedUpdate");
                 foreach (Component c in s_FixedTicking.ToArray()) if (Live(c)) ((IFixedTick)c).FixedTick(Time.fixedDeltaTime);

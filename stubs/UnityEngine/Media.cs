@@ -23,13 +23,11 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material = new Material();
         public Material[] materials = new Material[0];
-        public Material sharedMaterial;
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
     public class Light : Behaviour
     {
-        public float intensity = 1f;
         public float range = 10f;
         public Color color = Color.white;
     }
@@ -49,8 +47,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
@@ -75,15 +71,6 @@ namespace UnityEngine
             float ny = (position.y / Screen.height * 2 - 1) * h;
             return new Ray(transform.position, transform.rotation * new Vector3(nx, ny, 1));
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 local = transform.InverseTransformDirection(p - transform.position);
-            float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-            if (Math.Abs(local.z) < 1e-5f) local.z = 1e-5f;
-            float nx = local.x / local.z / (h * Screen.width / Screen.height);
-            float ny = local.y / local.z / h;
-            return new Vector3((nx + 1) / 2 * Screen.width, (ny + 1) / 2 * Screen.height, local.z);
-        }
     }
 
     // ---- audio ----------------------------------------------------------------------------------
@@ -104,9 +91,7 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
-        public float spatialBlend;
         [NonSerialized] float m_Left;
         [NonSerialized] bool m_Playing;
         /// <summary>Every clip this source has played, for the host and the tests.</summary>
@@ -158,7 +143,6 @@ namespace UnityEngine
         public AnimationClip clip { get { return m_Clip; } }
         public string name { get { return m_Name; } }
         public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
-        public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
     }
 
     public class Animation : Behaviour, IEngineTick
@@ -181,10 +165,8 @@ namespace UnityEngine
             if (this[newName] != null) return;
             m_States.Add(new AnimationState { m_Clip = c, m_Name = newName, wrapMode = c != null ? c.wrapMode : WrapMode.Default });
         }
-        public int GetClipCount() { return m_States.Count; }
 
         public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation)
@@ -208,12 +190,10 @@ namespace UnityEngine
             if (isPlaying) m_Queued.Add(animation); else Play(animation);
             return s;
         }
-        public AnimationState PlayQueued(string animation) { return CrossFadeQueued(animation); }
         public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0; } m_Queued.Clear(); }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
         public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
         public void Rewind() { foreach (AnimationState s in m_States) s.time = 0; }
-        public void Sample() { }
 
         internal override void OnEngineEnable()
         {

@@ -174,18 +174,14 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
-        public float slopeLimit = 45f;
         public float stepOffset = 0.3f;
         [NonSerialized] CollisionFlags m_Flags;
         [NonSerialized] Vector3 m_Velocity;
 
         internal override void Shape(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius); }
 
-        /// <summary>Whether the last Move stood on something.</summary>
-        public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }
         /// <summary>The last Move's displacement per second.</summary>
         public Vector3 velocity { get { return m_Velocity; } }
-        public CollisionFlags collisionFlags { get { return m_Flags; } }
 
         /// <summary>Moves by motion, sliding along and pushed out of the non-trigger colliders of other objects.</summary>
         public CollisionFlags Move(Vector3 motion)

@@ -10,14 +10,14 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_Time, s_Unscaled, s_FixedTime;
+        internal static double s_Time, s_Unscaled;
         internal static float s_Delta, s_FixedAccum, s_TimeScale = 1f;
         internal static int s_FrameCount;
         internal static bool s_InFixed;
 
         internal static void Reset()
         {
-            s_Time = s_Unscaled = s_FixedTime = 0; s_Delta = 0; s_FixedAccum = 0; s_TimeScale = 1f; s_FrameCount = 0; s_InFixed = false;
+            s_Time = s_Unscaled = 0; s_Delta = 0; s_FixedAccum = 0; s_TimeScale = 1f; s_FrameCount = 0; s_InFixed = false;
         }
         internal static void BeginFrame(float frame)
         {
@@ -29,12 +29,9 @@ namespace UnityEngine
 
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static float timeSinceLevelLoad { get { return (float)s_Time; } }
         public static float fixedDeltaTime { get { return 0.02f; } set { } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
     }
@@ -55,11 +52,10 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Prev = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-        static Vector3? s_Mouse;
 
         internal static void Reset()
         {
-            s_Held.Clear(); s_Prev.Clear(); s_Down.Clear(); s_Up.Clear(); s_Axes.Clear(); s_Mouse = null;
+            s_Held.Clear(); s_Prev.Clear(); s_Down.Clear(); s_Up.Clear(); s_Axes.Clear();
         }
         internal static void BeginFrame()
         {
@@ -73,15 +69,13 @@ namespace UnityEngine
         // The host's side.
         public static void SetKey(KeyCode key, bool held) { if (held) s_Held.Add(key); else s_Held.Remove(key); }
         public static void SetAxis(string name, float value) { if (value == 0) s_Axes.Remove(name); else s_Axes[name] = value; }
-        public static void SetMousePosition(Vector3 p) { s_Mouse = p; }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static Vector3 mousePosition { get { return s_Mouse ?? new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
+        public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
 
         public static float GetAxis(string name) { return GetAxisRaw(name); }
         public static float GetAxisRaw(string name)
@@ -102,12 +96,9 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
 
         public static string absoluteURL { get { return ""; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string loadedLevelName { get { return Engine.ActiveSceneName; } }
-        public static int loadedLevel { get { return Engine.ActiveSceneIndex; } }
         public static ThreadPriority backgroundLoadingPriority { get; set; }
-        public static int targetFrameRate { get; set; }
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
         public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneNameAt(index) ?? index.ToString()); }
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
@@ -151,7 +142,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (s_Values.Remove(key)) Save(); }
-        public static void DeleteAll() { s_Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
@@ -211,7 +201,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogException(Exception e) { Engine.ReportException(e, null, "LogException"); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         static void Write(object message)
         {
             string s = message == null ? "Null" : message.ToString();
@@ -224,7 +213,6 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, s_Options); }
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), s_Options); }
     }
 }
 
@@ -235,7 +223,6 @@ namespace UnityEngine.SceneManagement
         internal string m_Name;
         internal int m_Index;
         public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_Index; } }
     }
 
     public static class SceneManager

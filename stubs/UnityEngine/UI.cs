@@ -34,8 +34,6 @@ namespace UnityEngine.EventSystems
             get { return s_Current ? s_Current : s_Current = Object.FindObjectOfType<EventSystem>(); }
             set { s_Current = value; }
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
     }
 
     public class PointerEventData
@@ -60,7 +58,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        public bool raycastTarget = true;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -70,14 +67,12 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         public int fontSize = 14;
         public TextAnchor alignment;
-        public bool supportRichText = true;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class RawImage : Graphic
@@ -87,7 +82,6 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
     }
 
     public class Button : Selectable
@@ -125,7 +119,6 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [NonSerialized] bool m_Focused;
         [NonSerialized] int m_FocusFrame;
-        public int characterLimit;
         public SubmitEvent onEndEdit = new SubmitEvent();
 
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
@@ -147,7 +140,6 @@ namespace UnityEngine.UI
     public class ScrollRect : Behaviour
     {
         public RectTransform content;
-        public float verticalNormalizedPosition;
     }
 
     public abstract class LayoutGroup : Behaviour
