@@ -21,8 +21,15 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material = new Material();
-        public Material[] materials = new Material[0];
+        [SerializeField] Material m_Material = new Material();
+        [NonSerialized] bool m_Instanced;
+
+        /// <summary>The renderer's own copy of its material, made on first use, as in the engine.</summary>
+        public Material material
+        {
+            get { if (!m_Instanced) { m_Material = Instantiate(m_Material); m_Instanced = true; } return m_Material; }
+            set { m_Material = value; m_Instanced = true; }
+        }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
