@@ -209,13 +209,11 @@ public class AiSpawner : Singleton<AiSpawner>
     }
 
     /// <summary>
-    /// Run as a coroutine: calls callback after the given real-time seconds.
+    /// Run as a coroutine: calls callback after the given real-time seconds, as
+    /// SinglePlayerGameManager's does.
     /// </summary>
     public static IEnumerator WaitForSecondsRealtime(float seconds, Action callback)
     {
-        // Whole real-time seconds, as SinglePlayerGameManager's: 2.5 waits three seconds.
-        for (int i = 0; i < seconds; i++)
-            yield return new UnityEngine.WaitForSecondsRealtime(1f);
-        callback();
+        return SinglePlayerGameManager.WaitForSecondsRealtime(seconds, callback);
     }
 }
