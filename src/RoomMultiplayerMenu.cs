@@ -142,9 +142,9 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
         int bestKills = -1;
         foreach (PhotonPlayer p in PhotonNetwork.playerList)
         {
-            if (p.customProperties["TeamName"] != null && KillsOf(p) > bestKills)
+            if (p.customProperties["TeamName"] != null && IntOf(p, "Kills") > bestKills)
             {
-                bestKills = KillsOf(p);
+                bestKills = IntOf(p, "Kills");
                 leadingPlayer = p.NickName;
             }
         }
@@ -209,11 +209,6 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
         return Mathf.Max(0, Mathf.CeilToInt((float)(roundSeconds - (PhotonNetwork.time - (double)start))));
     }
 
-    static int KillsOf(PhotonPlayer p)
-    {
-        return p.customProperties["Kills"] != null ? (int)p.customProperties["Kills"] : 0;
-    }
-
     static int IntOf(PhotonPlayer p, string key)
     {
         return p.customProperties[key] != null ? (int)p.customProperties[key] : 0;
@@ -232,7 +227,7 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
             PlayerData data = playerData.Find(d => d.name == p.NickName);
             if (data == null && team != null)
             {
-                playerData.Add(new PlayerData(p.NickName, team, KillsOf(p), IntOf(p, "Deaths"), IntOf(p, "level"), IntOf(p, "Ping")));
+                playerData.Add(new PlayerData(p.NickName, team, IntOf(p, "Kills"), IntOf(p, "Deaths"), IntOf(p, "level"), IntOf(p, "Ping")));
             }
             else if (data != null)
             {
@@ -240,7 +235,7 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
                 {
                     data.teamName = team;
                 }
-                data.kills = KillsOf(p);
+                data.kills = IntOf(p, "Kills");
                 data.deaths = IntOf(p, "Deaths");
                 data.level = IntOf(p, "level");
                 data.ping = IntOf(p, "Ping");
@@ -362,7 +357,7 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
     {
         if (killer == PhotonNetwork.player)
         {
-            int kills = KillsOf(PhotonNetwork.player) + 1;
+            int kills = IntOf(PhotonNetwork.player, "Kills") + 1;
             PhotonNetwork.player.customProperties["Kills"] = kills;
             PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Kills", kills } });
             Authentication.instance.MyAccount.kills++;
