@@ -254,25 +254,12 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
 
     public int Team1Count()
     {
-        return CountTeam(team_1.teamName);
+        return team1Count;
     }
 
     public int Team2Count()
     {
-        return CountTeam(team_2.teamName);
-    }
-
-    static int CountTeam(string teamName)
-    {
-        int n = 0;
-        foreach (PhotonPlayer p in PhotonNetwork.playerList)
-        {
-            if ((p.customProperties["TeamName"] as string) == teamName)
-            {
-                n++;
-            }
-        }
-        return n;
+        return team2Count;
     }
 
     /// <summary>
