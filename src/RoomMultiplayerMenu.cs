@@ -329,10 +329,7 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
             IngameInterface.instance.deathUIText.text = deathText + "\nRespawning in " + left;
             yield return new WaitForSeconds(1);
         }
-        if (!roundEnded)
-        {
-            SpawnPlayer(PhotonNetwork.player.customProperties["TeamName"] as string);
-        }
+        SpawnPlayer(PhotonNetwork.player.customProperties["TeamName"] as string);
     }
 
     /// <summary>
