@@ -342,7 +342,6 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
         if (killer == PhotonNetwork.player)
         {
             int kills = IntOf(PhotonNetwork.player, "Kills") + 1;
-            PhotonNetwork.player.customProperties["Kills"] = kills;
             PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Kills", kills } });
             Authentication.instance.MyAccount.kills++;
             GameResources.instance.GetExp(GameResources.instance.ExpForKill);
