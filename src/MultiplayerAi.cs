@@ -138,12 +138,6 @@ public class MultiplayerAi : Photon.MonoBehaviour
             return;
         }
         health -= damage;
-        // A bot turns on the player who shot it.
-        if (!objectToAttack && attacker == PhotonNetwork.player && RoomMultiplayerMenu.instance.Player)
-        {
-            objectToAttack = RoomMultiplayerMenu.instance.Player;
-            state = AiStates.Attack;
-        }
         if (health > 0)
         {
             return;
