@@ -195,15 +195,10 @@ public class AiSpawner : Singleton<AiSpawner>
     void Win()
     {
         Save save = Save.Instance ? Save.Instance : ConnectMenu.instance.gameObject.AddComponent<Save>();
-        save.levelName = Application.loadedLevelName;
-        save.spGameMode = gameMode;
-        save.enemyType = enemyType;
         save.maxAi = maxAi;
-        save.kills = kills;
         save.aiToKill = aiToKill;
         save.matchTimeInSeconds = matchTimeInSeconds;
         save.numberOfCollectibleObjectsToSpawn = SinglePlayerGameManager.Instance.numberOfCollectibleObjectsToSpawn;
-        save.currentWave = currentWave;
         save.upgradePoints = SinglePlayerGameManager.Instance.upgradePoints;
         SinglePlayerGameManager.Instance.EndGame(true);
     }
