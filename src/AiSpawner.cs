@@ -195,27 +195,20 @@ public class AiSpawner : Singleton<AiSpawner>
     void Win()
     {
         Save save = Save.Instance ? Save.Instance : ConnectMenu.instance.gameObject.AddComponent<Save>();
-        save.levelName = Application.loadedLevelName;
-        save.spGameMode = gameMode;
-        save.enemyType = enemyType;
         save.maxAi = maxAi;
-        save.kills = kills;
         save.aiToKill = aiToKill;
         save.matchTimeInSeconds = matchTimeInSeconds;
         save.numberOfCollectibleObjectsToSpawn = SinglePlayerGameManager.Instance.numberOfCollectibleObjectsToSpawn;
-        save.currentWave = currentWave;
         save.upgradePoints = SinglePlayerGameManager.Instance.upgradePoints;
         SinglePlayerGameManager.Instance.EndGame(true);
     }
 
     /// <summary>
-    /// Run as a coroutine: calls callback after the given real-time seconds.
+    /// Run as a coroutine: calls callback after the given real-time seconds, as
+    /// SinglePlayerGameManager's does.
     /// </summary>
     public static IEnumerator WaitForSecondsRealtime(float seconds, Action callback)
     {
-        // Whole real-time seconds, as SinglePlayerGameManager's: 2.5 waits three seconds.
-        for (int i = 0; i < seconds; i++)
-            yield return new UnityEngine.WaitForSecondsRealtime(1f);
-        callback();
+        return SinglePlayerGameManager.WaitForSecondsRealtime(seconds, callback);
     }
 }
