@@ -48,7 +48,7 @@ public static class B
     }
 
     /// <summary>A MenuButton (with its Image and a label) doing the given action.</summary>
-    public static MenuButton Button(Transform parent, string name, ButtonAction action, string label = null, string kind = "", bool selectedOnStart = false)
+    public static MenuButton Button(Transform parent, string name, ButtonAction action, string label = null, string kind = "")
     {
         GameObject go = Ui(name, parent);
         go.Add<Image>(i => i.color = new Color(0.2f, 0.2f, 0.2f, 1f));
@@ -56,18 +56,27 @@ public static class B
         {
             m.action = action;
             m.kind = kind;
-            m.SetSelectedOnStart = selectedOnStart;
             m.SelectedColor = new Color(1f, 0.6f, 0f, 1f);
         });
         if (label != null) Text(go.transform, "Label", label);
         return b;
     }
 
-    public static InputField Field(Transform parent, string name, string text = "")
+    /// <summary>A UI Button (with its Image and a label) wired to what its click does, as a scene wires one.</summary>
+    public static Button UiButton(Transform parent, string name, string label, Action onClick)
     {
         GameObject go = Ui(name, parent);
         go.Add<Image>();
-        return go.Add<InputField>(f => f.text = text);
+        Button b = go.Add<Button>(x => x.onClick.AddListener(onClick));
+        Text(go.transform, "Label", label);
+        return b;
+    }
+
+    public static InputField Field(Transform parent, string name)
+    {
+        GameObject go = Ui(name, parent);
+        go.Add<Image>();
+        return go.Add<InputField>();
     }
 
     public static Slider Slider(Transform parent, string name, float min, float max, float value)
@@ -80,7 +89,7 @@ public static class B
     // Blank placeholder art: named objects with no content.
     public static Sprite Sprite(string name) { return new Sprite { name = name }; }
     public static Texture2D Texture(string name) { return new Texture2D { name = name }; }
-    public static AudioClip Clip(string name, float length = 1f) { return new AudioClip { name = name, m_Length = length }; }
+    public static AudioClip Clip(string name) { return new AudioClip { name = name, m_Length = 1f }; }
     public static AnimationClip Anim(string name, float length = 1f, WrapMode wrap = WrapMode.Default)
     {
         return new AnimationClip { name = name, m_Length = length, wrapMode = wrap };

@@ -161,15 +161,11 @@ public static class Lobby
         return t;
     }
 
-    /// <summary>The option's previous and next buttons, wired as the scene's UI buttons are.</summary>
+    /// <summary>The option's previous and next buttons.</summary>
     static void Steps(Transform option, System.Action previous, System.Action next)
     {
-        foreach (var b in new[] { ("Previous", previous), ("Next", next) })
-        {
-            Button button = B.Ui(b.Item1, option).Add<Button>();
-            B.Text(button.transform, "Label", b.Item1 == "Next" ? ">" : "<");
-            button.onClick.AddListener(b.Item2);
-        }
+        B.UiButton(option, "Previous", "<", previous);
+        B.UiButton(option, "Next", ">", next);
     }
 
     static void SettingsScreen(LobbyInterface lobby, Transform settings)

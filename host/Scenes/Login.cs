@@ -80,9 +80,7 @@ public static class Login
         li.Password = B.Field(main, "Password");
         B.Button(main, "Login", ButtonAction.Login, "Log in");
         B.Button(main, "ShowRegister", ButtonAction.ShowRegister, "Create an account");
-        Button forgot = B.Ui("Forgot", main).Add<Button>();
-        B.Text(forgot.transform, "Label", "Forgot your password?");
-        forgot.onClick.AddListener(() => li.SetScreen(LoginInterface.Screen.Recover));
+        B.UiButton(main, "Forgot", "Forgot your password?", () => li.SetScreen(LoginInterface.Screen.Recover));
 
         Transform register = B.Ui("Register", t, false).transform;
         li.Register = B.Ui("Form", register);
@@ -116,8 +114,6 @@ public static class Login
         ResubmitEmailField resubmit = popup.Add<ResubmitEmailField>();
         resubmit.m_inputField = B.Field(popup.transform, "Email");
         resubmit.feedback = B.Text(popup.transform, "Feedback");
-        Button submit = B.Ui("Submit", popup.transform).Add<Button>();
-        B.Text(submit.transform, "Label", "Submit");
-        submit.onClick.AddListener(resubmit.Resubmit);
+        B.UiButton(popup.transform, "Submit", "Submit", resubmit.Resubmit);
     }
 }

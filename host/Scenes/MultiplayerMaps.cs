@@ -147,15 +147,15 @@ public static class MultiplayerMaps
         });
         ammo.Add<DisableIfNewMod>();
         Transform items = hud.buyMenu.transform.GetChild(0).GetChild(0);
-        UiButton(items.GetChild(0), "Buy", shop.BuyHp);
-        UiButton(items.GetChild(1), "Buy", shop.BuyAmmo);
-        UiButton(items.GetChild(2), "Buy", shop.BuyNades);
-        UiButton(hud.buyMenu.transform, "Close", shop.HideMenu);
+        B.UiButton(items.GetChild(0), "Buy", "Buy", shop.BuyHp);
+        B.UiButton(items.GetChild(1), "Buy", "Buy", shop.BuyAmmo);
+        B.UiButton(items.GetChild(2), "Buy", "Buy", shop.BuyNades);
+        B.UiButton(hud.buyMenu.transform, "Close", "Close", shop.HideMenu);
 
         GameObject guns = Box("GunShop", null, new Vector3(-27, 1, 12), new Vector3(2, 2, 2), "BuyGunObject");
         MultiplayerBuyGunMenu gunShop = guns.Add<MultiplayerBuyGunMenu>(m => m.m_buySound = B.Clip("buyGun"));
         guns.Add<GameObjectModeBasedEnabler>();
-        UiButton(hud.buyGunMenu.transform, "Close", gunShop.HideMenu);
+        B.UiButton(hud.buyGunMenu.transform, "Close", "Close", gunShop.HideMenu);
     }
 
     /// <summary>The vehicles' spawn points (the armored car needs rank 5) and a tank of the full game.</summary>
@@ -173,14 +173,6 @@ public static class MultiplayerMaps
         GameObject tank = Box("Tank", null, new Vector3(20, 1, -20), new Vector3(3, 2, 5));
         tank.Add<MeshRenderer>();
         tank.Add<DemoRequirement>(d => d.Requirement = "Tanks are in the full game");
-    }
-
-    static void UiButton(Transform parent, string name, System.Action action)
-    {
-        GameObject go = B.Ui(name, parent);
-        go.Add<Image>();
-        go.Add<Button>(b => b.onClick.AddListener(action));
-        B.Text(go.transform, "Label", name);
     }
 
     static void Protection(string name, Vector3 position, string team)

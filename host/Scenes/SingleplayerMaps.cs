@@ -42,8 +42,8 @@ public static class SingleplayerMaps
         GameObject pause = B.Ui("Pause", c);
         B.Text(pause.transform, "Title", "Paused");
         tabmenusp tab = pause.Add<tabmenusp>();
-        UiButton(pause.transform, "Continue", tab.Continue);
-        UiButton(pause.transform, "Disconnect", tab.DisConn);
+        B.UiButton(pause.transform, "Continue", "Continue", tab.Continue);
+        B.UiButton(pause.transform, "Disconnect", "Disconnect", tab.DisConn);
         GameObject settings = B.Ui("Settings", c, false);
         B.Text(settings.transform, "Title", "Settings");
 
@@ -148,14 +148,6 @@ public static class SingleplayerMaps
         return points;
     }
 
-    static void UiButton(Transform parent, string name, Action onClick)
-    {
-        GameObject go = B.Ui(name, parent);
-        go.Add<Image>();
-        go.Add<Button>(b => b.onClick.AddListener(onClick));
-        B.Text(go.transform, "Label", name);
-    }
-
     /// <summary>A ladder 8 high facing -Z: its body, and in front of it the trigger that latches the player.</summary>
     static void Ladder(Vector3 position)
     {
@@ -209,11 +201,11 @@ public static class SingleplayerMaps
             s.m_buySound = B.Clip("buy");
         });
         Transform hp = B.Ui("Health", items).transform, ammo = B.Ui("Ammo", items).transform, nades = B.Ui("Grenades", items).transform;
-        UiButton(hp, "Buy", shop.BuyHp);
+        B.UiButton(hp, "Buy", "Buy", shop.BuyHp);
         B.Text(hp, "Price");
-        UiButton(ammo, "Buy", shop.BuyAmmo);
+        B.UiButton(ammo, "Buy", "Buy", shop.BuyAmmo);
         B.Text(ammo, "Price");
-        UiButton(nades, "Buy", shop.BuyNades);
+        B.UiButton(nades, "Buy", "Buy", shop.BuyNades);
         shop.nadePriceText = B.Text(nades, "Price").gameObject;
 
         GameObject gunMenu = B.Ui("BuyGunMenu", canvas, false);
@@ -265,10 +257,8 @@ public static class SingleplayerMaps
         gm.winScreen = screen;
         gm.unlockedMessage = B.Text(screen.transform, "Unlocked", "", false);
         gm.buttonContinue = B.Button(screen.transform, "Continue", ButtonAction.ContinueToNextMap, "Continue").gameObject;
-        UiButton(screen.transform, "Restart", gm.Restart);
-        gm.buttonRestart = screen.transform.Find("Restart").gameObject;
-        UiButton(screen.transform, "Exit", win.DisConn);
-        gm.buttonExit = screen.transform.Find("Exit").gameObject;
+        gm.buttonRestart = B.UiButton(screen.transform, "Restart", "Restart", gm.Restart).gameObject;
+        gm.buttonExit = B.UiButton(screen.transform, "Exit", "Exit", win.DisConn).gameObject;
     }
 
     static Wave Wave(string msg, GameObject prefab, int count)

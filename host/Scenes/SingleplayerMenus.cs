@@ -1,5 +1,4 @@
 // The host's builder of the "Singleplayer menu" and "CampaignMenu" scenes.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -68,15 +67,15 @@ public static class SingleplayerMenus
         menu.matchTimeText = Stepper(values, "MatchTime", "Match time (minutes)", MatchTime, 2, ListHandler.MatchValue.MatchTime);
         menu.maxAiPerPlayerText = MaxAiStepper(values, MaxAi, 1);
 
-        UiButton(main, "ChooseMap", "Choose map", () => menu.SetScreen(1));
-        UiButton(main, "Campaign", "Campaign", () => ConnectMenu.instance.LoadScene("CampaignMenu"));
+        B.UiButton(main, "ChooseMap", "Choose map", () => menu.SetScreen(1));
+        B.UiButton(main, "Campaign", "Campaign", () => ConnectMenu.instance.LoadScene("CampaignMenu"));
 
         B.Text(maps, "Title", "Choose a map");
         Transform content = Scroll(maps);
         MapSlot(content, "SpEmpire", "Empire", true);
         MapSlot(content, "SpCity", "City", false);
         B.Button(maps, "Play", ButtonAction.LoadMapSp, "Play");
-        UiButton(maps, "Back", "Back", () => menu.SetScreen(0));
+        B.UiButton(maps, "Back", "Back", () => menu.SetScreen(0));
     }
 
     /// <summary>
@@ -97,8 +96,8 @@ public static class SingleplayerMenus
         Node(map, "2", "3", Mission.PrincipleModNames.SpKill, Mission.EnemyTypes.Zombies, "SpCity", false, unlocked, locked, completed);
         Node(map, "3", "4", Mission.PrincipleModNames.SpTime, Mission.EnemyTypes.Humans, "SpEmpire", false, unlocked, locked, completed);
         Node(map, "4", "", Mission.PrincipleModNames.SpWave, Mission.EnemyTypes.ImZombie, "SpCity", false, unlocked, locked, completed);
-        UiButton(canvas.transform, "Reset", "Reset campaign", () => first.ResetAllMissions());
-        UiButton(canvas.transform, "Back", "Back", () => ConnectMenu.instance.LoadScene("Singleplayer menu"));
+        B.UiButton(canvas.transform, "Reset", "Reset campaign", () => first.ResetAllMissions());
+        B.UiButton(canvas.transform, "Back", "Back", () => ConnectMenu.instance.LoadScene("Singleplayer menu"));
 
         // Laid out as its Awake reads it in the singleplayer menu: the map slots are at
         // child 1 / 2 / 0 / 0 / 1.
@@ -141,8 +140,8 @@ public static class SingleplayerMenus
         B.Text(go.transform, "Label", label);
         Text text = B.Text(go.transform, "Value", numbers[start].ToString());
         ListHandler h = go.Add<ListHandler>(l => { l.text = text; l.numbers = numbers; l.startIndex = start; l.value = value; });
-        UiButton(go.transform, "Previous", "<", h.Previous);
-        UiButton(go.transform, "Next", ">", h.Next);
+        B.UiButton(go.transform, "Previous", "<", h.Previous);
+        B.UiButton(go.transform, "Next", ">", h.Next);
         return text.gameObject;
     }
 
@@ -152,8 +151,8 @@ public static class SingleplayerMenus
         B.Text(go.transform, "Label", "Max enemies");
         Text text = B.Text(go.transform, "Value", numbers[start].ToString());
         ListHandlerMaxAiSP h = go.Add<ListHandlerMaxAiSP>(l => { l.text = text; l.numbers = numbers; l.startIndex = start; });
-        UiButton(go.transform, "Previous", "<", h.Previous);
-        UiButton(go.transform, "Next", ">", h.Next);
+        B.UiButton(go.transform, "Previous", "<", h.Previous);
+        B.UiButton(go.transform, "Next", ">", h.Next);
         return text.gameObject;
     }
 
@@ -211,14 +210,5 @@ public static class SingleplayerMenus
             m.m_lockedIcon = locked;
             m.m_completedIcon = completed;
         });
-    }
-
-    /// <summary>A UI Button wired to what its click does.</summary>
-    static void UiButton(Transform parent, string name, string label, Action onClick)
-    {
-        GameObject go = B.Ui(name, parent);
-        go.Add<Image>();
-        go.Add<Button>(b => b.onClick.AddListener(onClick));
-        B.Text(go.transform, "Label", label);
     }
 }
