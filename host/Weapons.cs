@@ -43,6 +43,16 @@ public static class Weapons
         return go;
     }
 
+    /// <summary>An enemy soldier's gun, in his right hand: its bullets hurt the player by 10.</summary>
+    public static WeaponSync EnemyGun(Transform body)
+    {
+        GameObject gun = B.Go("Gun", body);
+        gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
+        Transform firePoint = B.Go("FirePoint", gun.transform).transform;
+        firePoint.localPosition = new Vector3(0, 0, 0.3f);
+        return gun.Add<WeaponSync>(w => { w.firePoint = firePoint; w.bullet = Bullet("EnemyBullet", 10); w.fireSound = B.Clip("enemyFire"); });
+    }
+
     /// <summary>A thrown grenade: it explodes two seconds after it leaves the hand.</summary>
     static GameObject Nade()
     {

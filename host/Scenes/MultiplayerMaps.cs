@@ -15,7 +15,7 @@ public static class MultiplayerMaps
         Engine.RegisterPrefab("MultiplayerZombie", () => Bot(false));
         Engine.RegisterPrefab("MultiplayerSoldier", () => Bot(true));
         Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
-        Engine.RegisterPrefab("Collectible", Collectible);
+        Engine.RegisterPrefab("Collectible", SingleplayerMaps.Collectible);
         Engine.RegisterPrefab("Explosion", Explosion);
         Engine.RegisterPrefab("VehicleBullet", VehicleBullet);
         Engine.RegisterPrefab("Rocket", Rocket);
@@ -376,23 +376,6 @@ public static class MultiplayerMaps
         return root;
     }
 
-    /// <summary>The six body parts that randomTexture and ZombieRagdollTexturizer dress: head, body, hands, legs.</summary>
-    static SkinnedMeshRenderer[] BodyParts(GameObject root)
-    {
-        string[] names = { "Head", "Body", "Hand01", "Hand02", "Leg01", "Leg02" };
-        SkinnedMeshRenderer[] parts = new SkinnedMeshRenderer[names.Length];
-        for (int i = 0; i < names.Length; i++) parts[i] = B.Go(names[i] + "Mesh", root.transform).Add<SkinnedMeshRenderer>();
-        return parts;
-    }
-
-    static TextureGroup[] Looks()
-    {
-        TextureGroup[] looks = new TextureGroup[2];
-        for (int i = 0; i < looks.Length; i++)
-            looks[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
-        return looks;
-    }
-
     /// <summary>The room's enemies: a zombie that hunts the players and hits them, or a soldier who shoots them.</summary>
     static GameObject Bot(bool soldier)
     {
@@ -412,23 +395,12 @@ public static class MultiplayerMaps
             a.attackDamage = 10;
             a.ragdoll = Resources.Load<GameObject>("ZombieRagdoll");
         });
-        if (soldier)
-        {
-            GameObject gun = B.Go("Gun", root.transform);
-            gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
-            root.GetComponent<MultiplayerAi>().weapon = gun.Add<WeaponSync>(w =>
-            {
-                w.firePoint = B.Go("FirePoint", gun.transform).transform;
-                w.firePoint.localPosition = new Vector3(0, 0, 0.3f);
-                w.bullet = Weapons.Bullet("EnemyBullet", 10);
-                w.fireSound = B.Clip("enemyFire");
-            });
-        }
-        SkinnedMeshRenderer[] m = BodyParts(root);
+        if (soldier) root.GetComponent<MultiplayerAi>().weapon = Weapons.EnemyGun(root.transform);
+        SkinnedMeshRenderer[] m = SingleplayerMaps.BodyParts(root);
         root.Add<randomTexture>(t =>
         {
             t.headMesh = m[0]; t.bodyMesh = m[1]; t.hand01Mesh = m[2]; t.hand02Mesh = m[3]; t.leg01Mesh = m[4]; t.leg02Mesh = m[5];
-            t.possibleTextures = Looks();
+            t.possibleTextures = SingleplayerMaps.Looks();
         });
         return root;
     }
@@ -436,11 +408,11 @@ public static class MultiplayerMaps
     static GameObject Ragdoll()
     {
         GameObject root = B.Go("Ragdoll");
-        SkinnedMeshRenderer[] m = BodyParts(root);
+        SkinnedMeshRenderer[] m = SingleplayerMaps.BodyParts(root);
         root.Add<ZombieRagdollTexturizer>(t =>
         {
             t.headMesh = m[0]; t.bodyMesh = m[1]; t.hand01Mesh = m[2]; t.hand02Mesh = m[3]; t.leg01Mesh = m[4]; t.leg02Mesh = m[5];
-            t.possibleTextures = Looks();
+            t.possibleTextures = SingleplayerMaps.Looks();
         });
         root.Add<DestroyAfter>();
         return root;
@@ -536,16 +508,6 @@ public static class MultiplayerMaps
         go.Add<BoxCollider>(c => c.size = new Vector3(0.2f, 0.2f, 0.6f));
         go.Add<PhotonView>();
         go.Add<Projectile>(p => { p.explosion = Resources.Load<GameObject>("Explosion"); p.isRemote = false; p.ApplyProjectileForceOnStart = true; });
-        return go;
-    }
-
-    static GameObject Collectible()
-    {
-        GameObject go = B.Go("Collectible");
-        go.tag = "PickUpObject";
-        go.Add<BoxCollider>(c => c.size = new Vector3(0.5f, 0.5f, 0.5f));
-        go.Add<MeshRenderer>();
-        go.Add<AudioSource>(a => a.clip = B.Clip("pickup"));
         return go;
     }
 }

@@ -172,7 +172,8 @@ public static class SingleplayerMaps
         return go;
     }
 
-    static GameObject Collectible()
+    /// <summary>An object to find; its sound plays when it is picked up.</summary>
+    public static GameObject Collectible()
     {
         GameObject go = B.Go("Collectible");
         go.tag = "PickUpObject";
@@ -323,36 +324,41 @@ public static class SingleplayerMaps
         go.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 1.5f;
         go.GetComponent<UnityEngine.AI.NavMeshAgent>().angularSpeed = 360;
         go.GetComponent<UnityEngine.AI.NavMeshAgent>().stoppingDistance = soldier ? 10 : 1.5f;
-        if (soldier)
-        {
-            GameObject gun = B.Go("Gun", go.transform);
-            gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
-            Transform firePoint = B.Go("FirePoint", gun.transform).transform;
-            firePoint.localPosition = new Vector3(0, 0, 0.3f);
-            gun.Add<WeaponSync>(w => { w.firePoint = firePoint; w.bullet = Weapons.Bullet("EnemyBullet", 10); w.fireSound = B.Clip("enemyFire"); });
-        }
+        if (soldier) Weapons.EnemyGun(go.transform);
         return go;
     }
 
-    /// <summary>The six body parts and two looks that randomTexture picks from; a ragdoll wears the look its enemy had.</summary>
+    /// <summary>The body parts and looks that randomTexture picks from; a ragdoll wears the look its enemy had.</summary>
     static void Dress(GameObject go)
     {
-        Func<string, float, float, SkinnedMeshRenderer> part = (n, x, y) =>
-        {
-            GameObject p = B.Go(n, go.transform);
-            p.transform.localPosition = new Vector3(x, y, 0);
-            return p.Add<SkinnedMeshRenderer>();
-        };
+        SkinnedMeshRenderer[] m = BodyParts(go);
         randomTexture r = go.GetComponent<randomTexture>() ?? go.Add<randomTexture>(t => t.isRagdoll = true);
-        r.headMesh = part("HeadMesh", 0, 1.95f);
-        r.bodyMesh = part("BodyMesh", 0, 1.2f);
-        r.hand01Mesh = part("Hand01", -0.4f, 1.2f);
-        r.hand02Mesh = part("Hand02", 0.4f, 1.2f);
-        r.leg01Mesh = part("Leg01", -0.15f, 0.45f);
-        r.leg02Mesh = part("Leg02", 0.15f, 0.45f);
-        r.possibleTextures = new TextureGroup[2];
-        for (int i = 0; i < 2; i++)
-            r.possibleTextures[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
+        r.headMesh = m[0]; r.bodyMesh = m[1]; r.hand01Mesh = m[2]; r.hand02Mesh = m[3]; r.leg01Mesh = m[4]; r.leg02Mesh = m[5];
+        r.possibleTextures = Looks();
+    }
+
+    /// <summary>An enemy's six body parts, as randomTexture and ZombieRagdollTexturizer dress them: head, body, hands, legs.</summary>
+    public static SkinnedMeshRenderer[] BodyParts(GameObject go)
+    {
+        string[] names = { "HeadMesh", "BodyMesh", "Hand01", "Hand02", "Leg01", "Leg02" };
+        Vector3[] at = { new Vector3(0, 1.95f, 0), new Vector3(0, 1.2f, 0), new Vector3(-0.4f, 1.2f, 0), new Vector3(0.4f, 1.2f, 0), new Vector3(-0.15f, 0.45f, 0), new Vector3(0.15f, 0.45f, 0) };
+        SkinnedMeshRenderer[] parts = new SkinnedMeshRenderer[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            GameObject p = B.Go(names[i], go.transform);
+            p.transform.localPosition = at[i];
+            parts[i] = p.Add<SkinnedMeshRenderer>();
+        }
+        return parts;
+    }
+
+    /// <summary>The two looks an enemy is dressed in.</summary>
+    public static TextureGroup[] Looks()
+    {
+        TextureGroup[] looks = new TextureGroup[2];
+        for (int i = 0; i < looks.Length; i++)
+            looks[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
+        return looks;
     }
 
     // ---- the player ---------------------------------------------------------------------------------
