@@ -61,7 +61,6 @@ public static class MultiplayerMaps
         Protection("ShieldTeam2", new Vector3(24, 1, 0), "Team 2");
 
         HudCanvas hud = Hud();
-        Shops(hud);
         Vehicles();
 
         GameObject room = B.Go("Room");
@@ -133,8 +132,8 @@ public static class MultiplayerMaps
         });
     }
 
-    /// <summary>The ammo and health shop (not in GunGame and FindObject) and the gun shop (Survival).</summary>
-    static void Shops(HudCanvas hud)
+    /// <summary>The ammo and health shop (not in GunGame and FindObject) and the gun shop (Survival), with their menus on the canvas.</summary>
+    static void Shops(HudCanvas hud, Transform canvas)
     {
         GameObject ammo = Box("AmmoShop", null, new Vector3(-27, 1, -12), new Vector3(2, 2, 2), "BuyHealthAndAmmoObject");
         MultiplayerBuyAmmoAndHp shop = ammo.Add<MultiplayerBuyAmmoAndHp>(m =>
@@ -143,18 +142,15 @@ public static class MultiplayerMaps
             m.m_costOfAmmo = 150;
             m.m_costOfNades = 100;
             m.m_buySound = B.Clip("buy");
-            m.nadePriceText = hud.nadePrice;
         });
         ammo.Add<DisableIfNewMod>();
-        Transform items = hud.buyMenu.transform.GetChild(0).GetChild(0);
-        B.UiButton(items.GetChild(0), "Buy", "Buy", shop.BuyHp);
-        B.UiButton(items.GetChild(1), "Buy", "Buy", shop.BuyAmmo);
-        B.UiButton(items.GetChild(2), "Buy", "Buy", shop.BuyNades);
+        hud.buyMenu = SingleplayerMaps.BuyMenu(canvas, shop);
         B.UiButton(hud.buyMenu.transform, "Close", "Close", shop.HideMenu);
 
         GameObject guns = Box("GunShop", null, new Vector3(-27, 1, 12), new Vector3(2, 2, 2), "BuyGunObject");
         MultiplayerBuyGunMenu gunShop = guns.Add<MultiplayerBuyGunMenu>(m => m.m_buySound = B.Clip("buyGun"));
         guns.Add<GameObjectModeBasedEnabler>();
+        hud.buyGunMenu = SingleplayerMaps.BuyGunMenu(canvas, 3, 300, 400, 600, 800, 1000);
         B.UiButton(hud.buyGunMenu.transform, "Close", "Close", gunShop.HideMenu);
     }
 
@@ -186,7 +182,7 @@ public static class MultiplayerMaps
     class HudCanvas
     {
         public Text objectsRemaining, ammo, hp, waveCountdown, waveMessage, wave, aiRemaining, survivors, spectators, kills;
-        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup, nadePrice;
+        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup;
         public ScrollRect chatScroll;
         public InputField chatInput;
     }
@@ -297,36 +293,7 @@ public static class MultiplayerMaps
         h.chatInput = B.Field(chat.transform, "Input");
         h.chatInput.gameObject.SetActive(false);
 
-        // The shop reads its prices at fixed children: Panel/Items/{Hp, Ammo}/Price.
-        h.buyMenu = B.Ui("BuyMenu", c, false);
-        Transform items = B.Ui("Items", B.Ui("Panel", h.buyMenu.transform).transform).transform;
-        foreach (string item in new[] { "Hp", "Ammo", "Nades" })
-        {
-            Transform row = B.Ui(item, items).transform;
-            B.Text(row, "Label", item == "Hp" ? "Full health" : item == "Ammo" ? "Full ammo" : "Grenades");
-            Text price = B.Text(row, "Price");
-            if (item == "Nades") h.nadePrice = price.gameObject;
-        }
-        h.buyGunMenu = B.Ui("BuyGunMenu", c, false);
-        int[] prices = { 0, 0, 0, 300, 400, 600, 800, 1000 };
-        for (int i = 3; i < Weapons.List.Length; i++)
-        {
-            int id = i;
-            GameObject slot = B.Ui(Weapons.List[i].name, h.buyGunMenu.transform);
-            slot.Add<Image>();
-            slot.Add<LevelRequirement>(l => l.Level = Weapons.List[id].level);
-            slot.Add<WeaponSlot>(w =>
-            {
-                w.WeaponId = id;
-                w.price = prices[id];
-                w.priceText = B.Text(slot.transform, "Price");
-                w.Ico = B.Image(slot.transform, "Icon");
-                w.Lock = B.Image(slot.transform, "Lock").gameObject;
-                w.selected = B.Sprite("slotSelected");
-                w.unselected = B.Sprite("slotUnselected");
-                w.locked = B.Sprite("slotLocked");
-            });
-        }
+        Shops(h, c);
 
         GameObject interact = B.Ui("Interact", c);
         interact.Add<IngameFeedback>(f =>

@@ -191,9 +191,6 @@ public static class SingleplayerMaps
         GameObject gunShop = Solid("GunShop", new Vector3(-12 * side, 1, 0), new Vector3(2, 2, 2));
         gunShop.tag = "BuyGunObject";
 
-        // RoomMultiplayerMenu.buyMenu: child 0/0 holds the rows, each row's child 1 its price.
-        GameObject buyMenu = B.Ui("BuyMenu", canvas, false);
-        Transform items = B.Ui("Items", B.Ui("Panel", buyMenu.transform).transform).transform;
         MultiplayerBuyAmmoAndHp shop = hpShop.Add<MultiplayerBuyAmmoAndHp>(s =>
         {
             s.m_costOfHp = 500;
@@ -201,46 +198,58 @@ public static class SingleplayerMaps
             s.m_costOfNades = 400;
             s.m_buySound = B.Clip("buy");
         });
-        Transform hp = B.Ui("Health", items).transform, ammo = B.Ui("Ammo", items).transform, nades = B.Ui("Grenades", items).transform;
-        B.UiButton(hp, "Buy", "Buy", shop.BuyHp);
-        B.Text(hp, "Price");
-        B.UiButton(ammo, "Buy", "Buy", shop.BuyAmmo);
-        B.Text(ammo, "Price");
-        B.UiButton(nades, "Buy", "Buy", shop.BuyNades);
-        shop.nadePriceText = B.Text(nades, "Price").gameObject;
-
-        GameObject gunMenu = B.Ui("BuyGunMenu", canvas, false);
         gunShop.Add<MultiplayerBuyGunMenu>(s => s.m_buySound = B.Clip("buy"));
-        int[] prices = { 1000, 1500, 2000, 2500 };
-        for (int id = 4; id < 8; id++)
+        room.buyMenu = gm.buyMenu = BuyMenu(canvas, shop);
+        room.buyGunMenu = gm.buyGunMenu = BuyGunMenu(canvas, 4, 1000, 1500, 2000, 2500);
+        hpShop.Add<GameObjectModeBasedEnabler>();
+        gunShop.Add<GameObjectModeBasedEnabler>();
+    }
+
+    /// <summary>
+    /// The hp and ammo shop's menu (RoomMultiplayerMenu.buyMenu), laid out as the shop reads it: child
+    /// 0/0 holds the rows, each row's child 1 its price.
+    /// </summary>
+    public static GameObject BuyMenu(Transform canvas, MultiplayerBuyAmmoAndHp shop)
+    {
+        GameObject menu = B.Ui("BuyMenu", canvas, false);
+        Transform items = B.Ui("Items", B.Ui("Panel", menu.transform).transform).transform;
+        Func<string, string, Action, Text> row = (name, label, buy) =>
         {
-            string name = Weapons.List[id].name;
-            int level = Weapons.List[id].level, price = prices[id - 4];
-            GameObject slot = B.Ui(name, gunMenu.transform);
+            Transform r = B.Ui(name, items).transform;
+            B.Text(r, "Label", label);
+            Text price = B.Text(r, "Price");
+            B.UiButton(r, "Buy", "Buy", buy);
+            return price;
+        };
+        row("Health", "Full health", shop.BuyHp);
+        row("Ammo", "Full ammo", shop.BuyAmmo);
+        shop.nadePriceText = row("Grenades", "Grenades", shop.BuyNades).gameObject;
+        return menu;
+    }
+
+    /// <summary>The gun shop's menu: a slot for each weapon from the first one on, at its price, locked below its level.</summary>
+    public static GameObject BuyGunMenu(Transform canvas, int first, params int[] prices)
+    {
+        GameObject menu = B.Ui("BuyGunMenu", canvas, false);
+        for (int i = 0; i < prices.Length; i++)
+        {
+            int id = first + i, price = prices[i];
+            GameObject slot = B.Ui(Weapons.List[id].name, menu.transform);
             slot.Add<Image>();
-            slot.Add<LevelRequirement>(l => l.Level = level);
-            Text priceText = B.Text(slot.transform, "Price");
-            Image icon = B.Image(slot.transform, "Icon");
-            GameObject lockIcon = B.Image(slot.transform, "Lock").gameObject;
+            slot.Add<LevelRequirement>(l => l.Level = Weapons.List[id].level);
             slot.Add<WeaponSlot>(w =>
             {
                 w.WeaponId = id;
                 w.price = price;
-                w.priceText = priceText;
-                w.Ico = icon;
-                w.Lock = lockIcon;
-                w.selected = B.Sprite("selected");
-                w.unselected = B.Sprite("unselected");
-                w.locked = B.Sprite("locked");
+                w.priceText = B.Text(slot.transform, "Price");
+                w.Ico = B.Image(slot.transform, "Icon");
+                w.Lock = B.Image(slot.transform, "Lock").gameObject;
+                w.selected = B.Sprite("slotSelected");
+                w.unselected = B.Sprite("slotUnselected");
+                w.locked = B.Sprite("slotLocked");
             });
         }
-
-        room.buyMenu = buyMenu;
-        room.buyGunMenu = gunMenu;
-        gm.buyMenu = buyMenu;
-        gm.buyGunMenu = gunMenu;
-        hpShop.Add<GameObjectModeBasedEnabler>();
-        gunShop.Add<GameObjectModeBasedEnabler>();
+        return menu;
     }
 
     /// <summary>The end-of-game screen: win or lose, kills, best time, and where to go next.</summary>

@@ -436,8 +436,8 @@ public class RoomTests
             s.Run("look AmmoShop");
             Assert.Contains("Canvas/Interact/Text: Press E to buy HP and ammo", s.Screen);
             s.Run("key E");
-            Assert.Contains("Canvas/BuyMenu/Panel/Items/Hp/Price: $200", s.Screen);
-            s.Run("click Canvas/BuyMenu/Panel/Items/Hp/Buy");
+            Assert.Contains("Canvas/BuyMenu/Panel/Items/Health/Price: $200", s.Screen);
+            s.Run("click Canvas/BuyMenu/Panel/Items/Health/Buy");
             Assert.Equal(100, player.GetComponent<PlayerDamage>().currentHp);
             Assert.Contains("Canvas/Hud/UpgradePoints: +$ 800", s.Screen);
             Assert.False(Session.Find<Transform>("Canvas/BuyMenu").gameObject.activeSelf);
