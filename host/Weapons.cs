@@ -57,7 +57,7 @@ public static class Weapons
     static GameObject Nade()
     {
         GameObject explosion = B.Go("Explosion");
-        explosion.Add<ExplosionDamage>(e => { e.explosionRadius = 5; e.explosionDamage = 100; e.explosionTimeout = 2; });
+        explosion.Add<ExplosionDamage>(e => { e.explosionRadius = 5; e.explosionDamage = 100; });
         explosion.Add<ParticleSystem>();
         GameObject go = B.Go("ThrownGrenade");
         go.Add<SphereCollider>(c => c.radius = 0.1f);

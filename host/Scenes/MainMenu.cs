@@ -15,7 +15,7 @@ public static class MainMenu
         B.EventSystem();
         B.Go("MenuButtonHandler").Add<MenuButtonHandler>();
         B.Go("Settings").Add<Settings>();
-        B.Go("VersionChecker").Add<VersionChecker>(v => v.popup = B.Text(v.transform, "Popup", "A new version is out: please update.", false).gameObject);
+        B.Go("VersionChecker").Add<VersionChecker>();
         GameObject canvas = B.Canvas("Canvas");
         LobbyInterface lobby = Lobby.Build(canvas.transform, true);
 

@@ -57,8 +57,8 @@ public static class MultiplayerMaps
         foreach (Transform t in team2) t.rotation = Quaternion.Euler(0, -90, 0);
         List<Transform> wavePoints = new List<Transform> { Point("Wave1", spawns, new Vector3(-20, 0, 40)), Point("Wave2", spawns, new Vector3(20, 0, 40)), Point("Wave3", spawns, new Vector3(0, 0, 50)) };
         List<Transform> collectPoints = new List<Transform> { Point("Object1", spawns, new Vector3(-10, 0.5f, 20)), Point("Object2", spawns, new Vector3(10, 0.5f, 20)), Point("Object3", spawns, new Vector3(0, 0.5f, 30)) };
-        Protection("ShieldTeam1", new Vector3(-24, 1, 0), "Team 1");
-        Protection("ShieldTeam2", new Vector3(24, 1, 0), "Team 2");
+        Protection("ShieldTeam1", new Vector3(-24, 1, 0));
+        Protection("ShieldTeam2", new Vector3(24, 1, 0));
 
         HudCanvas hud = Hud();
         Vehicles();
@@ -115,7 +115,6 @@ public static class MultiplayerMaps
             w.timeBetweenWaves = 10;
             w.WaveMultiplayerWinSound = B.Clip("waveWin");
             w.startWaveSound = B.Clip("waveStart");
-            w.endWaveSound = B.Clip("waveEnd");
             w.zombieWaves = new List<Wave>
             {
                 new Wave("Wave 1: they are coming!", new List<WaveAi> { new WaveAi(zombie, 2) }, B.Clip("wave1"), new List<Transform>()),
@@ -171,11 +170,11 @@ public static class MultiplayerMaps
         tank.Add<DemoRequirement>(d => d.Requirement = "Tanks are in the full game");
     }
 
-    static void Protection(string name, Vector3 position, string team)
+    static void Protection(string name, Vector3 position)
     {
         GameObject shield = Box(name, null, position, new Vector3(1, 3, 6), "Shield");
         shield.Add<MeshRenderer>();
-        shield.Add<SpawnProtection>(p => { p.Team = team; p.HitClip = B.Clip("shieldHit"); });
+        shield.Add<SpawnProtection>(p => p.HitClip = B.Clip("shieldHit"));
     }
 
     /// <summary>The in-match canvas and the objects the room's scripts are wired to.</summary>
@@ -198,12 +197,10 @@ public static class MultiplayerMaps
         h.hp = B.Text(hud, "Hp");
         h.ammo = B.Text(hud, "Ammo");
         h.weapons = B.Ui("Weapons", hud);
-        h.weapons.Add<GridLayoutGroup>();
         ui.nadeCount = B.Text(hud, "Nades");
         ui.upgradePointsText = B.Text(hud, "UpgradePoints", "+$ 1000");
         ui.expForKillText = B.Text(hud, "ExpForKill", "", false);
         ui.deathUIText = B.Text(hud, "Death", "", false);
-        ui.leadingPlayerScore = B.Text(hud, "LeadingPlayerScore");
         h.rankUp = B.Text(hud, "RankUp", "Rank up!", false).gameObject;
         h.rankUp.Add<DisableAfterXSeconds>(d => d.lifeTime = 2);
         GameObject popup = B.Ui("Popup", hud);
@@ -451,8 +448,6 @@ public static class MultiplayerMaps
         rockets.localPosition = new Vector3(0, 0.2f, 3.5f);
         root.Add<HelicopterBehaviour>(h =>
         {
-            h.ShootingPoints = new[] { gun };
-            h.Projectile = Resources.Load<GameObject>("VehicleBullet");
             h.Weapons.Add(WeaponSet("Chain gun", new[] { gun }, "VehicleBullet", 0.2f, false));
             h.Weapons.Add(WeaponSet("Heli rockets", new[] { rockets }, "Rocket", 1f, true));
         });

@@ -35,8 +35,7 @@ public static class SingleplayerMaps
         Camera roomCam = roomCamera.Add<Camera>(c => c.enabled = false);
         AudioListener roomAL = roomCamera.Add<AudioListener>(l => l.enabled = false);
 
-        GameObject canvas = B.Canvas("Canvas");
-        Transform c = canvas.transform;
+        Transform c = B.Canvas("Canvas").transform;
         // The pause menu comes before the game manager, so that the Tab press that opens it is not
         // also read by its own Update in that frame.
         GameObject pause = B.Ui("Pause", c);
@@ -49,7 +48,6 @@ public static class SingleplayerMaps
 
         Transform hud = B.Ui("HUD", c).transform;
         GameObject grid = B.Ui("Weapons", hud);
-        grid.Add<GridLayoutGroup>();
         Text ammo = B.Text(hud, "Ammo");
         Text grenades = B.Text(hud, "Grenades");
         GameObject rankUp = B.Text(hud, "RankUp", "Rank up!", false).gameObject;
@@ -94,7 +92,6 @@ public static class SingleplayerMaps
         {
             m.firstMapName = "SpEmpire";
             m.nextMap = nextMap;
-            m.canvas = canvas;
             m.roomCam = roomCam;
             m.roomAL = roomAL;
             m.settingsMenu = settings;

@@ -190,7 +190,6 @@ public static class SingleplayerMenus
         go.Add<Image>();
         Image icon = B.Image(go.transform, "Icon");
         B.Text(go.transform, "Label", "Mission " + id);
-        GameObject selected = B.Image(go.transform, "Selected", false).gameObject;
         GameObject rotate = B.Image(go.transform, "RotateCircle", false).gameObject;
         GameObject white = B.Image(go.transform, "WhiteCircle", false).gameObject;
         return go.Add<Mission>(m =>
@@ -203,7 +202,6 @@ public static class SingleplayerMenus
             m.isDefault = isDefault;
             m.m_state = isDefault ? Mission.State.Unlocked : Mission.State.Locked;
             m.m_icon = icon;
-            m.m_selectedIndicator = selected;
             m.rotateCircle = rotate;
             m.m_whiteCircle = white;
             m.m_unlockedIcon = unlocked;
