@@ -72,8 +72,7 @@ public static class SingleplayerMenus
 
         B.Text(maps, "Title", "Choose a map");
         Transform content = Scroll(maps);
-        MapSlot(content, "SpEmpire", "Empire", true);
-        MapSlot(content, "SpCity", "City", false);
+        MapSlots(content, false);
         B.Button(maps, "Play", ButtonAction.LoadMapSp, "Play");
         B.UiButton(maps, "Back", "Back", () => menu.SetScreen(0));
     }
@@ -116,8 +115,7 @@ public static class SingleplayerMenus
         Transform content = Scroll(maps);
         B.Text(content, "Title", "Maps");
         Transform slots = B.Ui("Slots", content).transform;
-        MapSlotSP(slots, "SpEmpire", "Empire", true);
-        MapSlotSP(slots, "SpCity", "City", false);
+        MapSlots(slots, true);
     }
 
     /// <summary>A mode or enemy button with its check mark and padlock.</summary>
@@ -165,22 +163,19 @@ public static class SingleplayerMenus
         return content.transform;
     }
 
-    static void MapSlot(Transform parent, string scene, string label, bool selectedOnStart)
+    /// <summary>A slot for each map, the first selected on start: SingleplayerMapSlot in the menu, SingleplayerMapSlotSP in the campaign's settings.</summary>
+    static void MapSlots(Transform parent, bool campaign)
     {
-        GameObject go = B.Ui(scene, parent);
-        go.Add<Image>(i => i.sprite = B.Sprite(scene));
-        B.Text(go.transform, "Label", label);
-        GameObject lockIcon = B.Image(go.transform, "Lock", false).gameObject, tick = B.Image(go.transform, "Tick", false).gameObject;
-        go.Add<SingleplayerMapSlot>(s => { s.mapName = scene; s.setSelectedOnStart = selectedOnStart; s.lockIcon = lockIcon; s.tickIcon = tick; });
-    }
-
-    static void MapSlotSP(Transform parent, string scene, string label, bool selectedOnStart)
-    {
-        GameObject go = B.Ui(scene, parent);
-        go.Add<Image>(i => i.sprite = B.Sprite(scene));
-        B.Text(go.transform, "Label", label);
-        GameObject lockIcon = B.Image(go.transform, "Lock", false).gameObject, tick = B.Image(go.transform, "Tick", false).gameObject;
-        go.Add<SingleplayerMapSlotSP>(s => { s.mapName = scene; s.setSelectedOnStart = selectedOnStart; s.lockIcon = lockIcon; s.tickIcon = tick; });
+        foreach (var (scene, label) in new[] { ("SpEmpire", "Empire"), ("SpCity", "City") })
+        {
+            GameObject go = B.Ui(scene, parent);
+            go.Add<Image>(i => i.sprite = B.Sprite(scene));
+            B.Text(go.transform, "Label", label);
+            GameObject lockIcon = B.Image(go.transform, "Lock", false).gameObject, tick = B.Image(go.transform, "Tick", false).gameObject;
+            bool first = scene == "SpEmpire";
+            if (campaign) go.Add<SingleplayerMapSlotSP>(s => { s.mapName = scene; s.setSelectedOnStart = first; s.lockIcon = lockIcon; s.tickIcon = tick; });
+            else go.Add<SingleplayerMapSlot>(s => { s.mapName = scene; s.setSelectedOnStart = first; s.lockIcon = lockIcon; s.tickIcon = tick; });
+        }
     }
 
     static Mission Node(Transform parent, string id, string next, Mission.PrincipleModNames mode, Mission.EnemyTypes enemy, string scene, bool isDefault,
