@@ -56,7 +56,7 @@ public static class Lobby
         B.Text(B.Ui("Guest", players).transform, "Text", "Log in with an account to be ranked.");
 
         // 3: settings.
-        if (main) SettingsScreen(lobby, Screen(lobby, panel, "Settings", 3));
+        if (main) lobby.Sensitivity = QualityAndSensitivity(Screen(lobby, panel, "Settings", 3), out lobby.QualityLevel);
 
         // 4: change region.
         Transform region = Screen(lobby, panel, "Region", 4);
@@ -168,13 +168,15 @@ public static class Lobby
         B.UiButton(option, "Next", ">", next);
     }
 
-    static void SettingsScreen(LobbyInterface lobby, Transform settings)
+    /// <summary>A settings panel's quality, with its steppers, and its sensitivity slider, as SettingsModifier works them.</summary>
+    public static Slider QualityAndSensitivity(Transform settings, out Text quality)
     {
-        lobby.QualityLevel = B.Text(settings, "Quality");
+        quality = B.Text(settings, "Quality");
         B.Ui("PrevQuality", settings).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
         B.Ui("NextQuality", settings).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
-        lobby.Sensitivity = B.Slider(settings, "Sensitivity", 0f, 20f, 2f);
-        lobby.Sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        Slider sensitivity = B.Slider(settings, "Sensitivity", 0f, 20f, 2f);
+        sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        return sensitivity;
     }
 
     static Transform Screen(LobbyInterface lobby, Transform panel, string name, int screen)

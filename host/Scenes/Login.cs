@@ -16,8 +16,7 @@ public static class Login
         B.Go("AudioManager").Add<AudioManager>();
         GameObject canvas = B.Canvas("Canvas");
         Transform settingsPanel = B.Ui("Settings", canvas.transform).transform;
-        settings.QualityLevel = B.Text(settingsPanel, "Quality");
-        Slider sensitivity = settings.SensitivitySider = B.Slider(settingsPanel, "Sensitivity", 0f, 20f, 2f);
+        settings.SensitivitySider = Lobby.QualityAndSensitivity(settingsPanel, out settings.QualityLevel);
 
         // The user-info panel is up from the start, so its Start makes the guest account from this
         // device's progress; the login panel lies over it until a log-in or "play as guest".
@@ -57,9 +56,6 @@ public static class Login
         EmailPopup(canvas.transform, login.GetComponent<LoginInterface>());
         Lobby.Build(canvas.transform, false);
 
-        B.Ui("PrevQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
-        B.Ui("NextQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
-        sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
         B.Button(settingsPanel, "WASD", ButtonAction.None, "WASD", "style").gameObject
             .Add<SettingsModifier>(m => m.type = SettingsModifierType.SetStyleWASD);
         B.Button(settingsPanel, "ZQSD", ButtonAction.None, "ZQSD", "style").gameObject

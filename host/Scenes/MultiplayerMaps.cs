@@ -251,11 +251,7 @@ public static class MultiplayerMaps
 
         GameObject settings = B.Ui("Settings", c, false);
         ui.Settings = settings;
-        ui.QualityLevel = B.Text(settings.transform, "Quality");
-        B.Ui("PrevQuality", settings.transform).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
-        B.Ui("NextQuality", settings.transform).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
-        ui.Sensitivity = B.Slider(settings.transform, "Sensitivity", 0f, 20f, 2f);
-        ui.Sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        ui.Sensitivity = Lobby.QualityAndSensitivity(settings.transform, out ui.QualityLevel);
         B.Button(settings.transform, "Back", ButtonAction.IngameResume, "Back");
 
         GameObject win = B.Ui("WinScreen", c);
