@@ -115,11 +115,7 @@ public static class MultiplayerMaps
             w.timeBetweenWaves = 10;
             w.WaveMultiplayerWinSound = B.Clip("waveWin");
             w.startWaveSound = B.Clip("waveStart");
-            w.zombieWaves = new List<Wave>
-            {
-                new Wave("Wave 1: they are coming!", new List<WaveAi> { new WaveAi(zombie, 2) }, B.Clip("wave1"), new List<Transform>()),
-                new Wave("Wave 2: more of them!", new List<WaveAi> { new WaveAi(zombie, 3) }, B.Clip("wave2"), new List<Transform>()),
-            };
+            w.zombieWaves = new List<Wave> { SingleplayerMaps.Wave("Wave 1: they are coming!", zombie, 2), SingleplayerMaps.Wave("Wave 2: more of them!", zombie, 3) };
             w.timeBetweenWavesCountdownText = hud.waveCountdown;
             w.waveMessagePopupText = hud.waveMessage;
             w.currentWaveText = hud.wave;

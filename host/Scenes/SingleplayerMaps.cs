@@ -268,7 +268,8 @@ public static class SingleplayerMaps
         gm.buttonExit = B.UiButton(screen.transform, "Exit", "Exit", win.DisConn).gameObject;
     }
 
-    static Wave Wave(string msg, GameObject prefab, int count)
+    /// <summary>A wave of count enemies of the prefab, announced by the message.</summary>
+    public static Wave Wave(string msg, GameObject prefab, int count)
     {
         return new Wave(msg, new List<WaveAi> { new WaveAi(prefab, count) }, B.Clip("wave"), new List<Transform>());
     }
