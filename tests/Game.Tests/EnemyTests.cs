@@ -185,7 +185,7 @@ public class EnemyTests
         }
     }
 
-    static void KillAll(Session s)
+    internal static void KillAll(Session s)
     {
         foreach (GameObject ai in Spawner.aiAlive.ToArray()) ai.GetComponent<AI>().ApplyDamage(500);
         s.Run("wait 0.1");

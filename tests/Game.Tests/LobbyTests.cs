@@ -1,6 +1,5 @@
 // Issue 4's jobs from the host start, as a guest: regions, game modes, options, loadout, creating a
 // room and the lobby's screens.
-using System;
 using System.Linq;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -9,15 +8,13 @@ using Xunit;
 
 public class LobbyTests
 {
-    /// <summary>Boots (on a device whose PlayerPrefs set writes, if given) and goes to Main as a guest through US.</summary>
-    static Session InMain(Action set = null)
+    /// <summary>Goes to Main as a guest through US, from a new start or the given one (a device played on, a next start).</summary>
+    internal static Session InMain(Session s = null)
     {
-        Session s = set == null ? new Session() : AccountTests.Device(set);
+        s = s ?? new Session();
         s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/US", "wait 0.1");
         return s;
     }
-
-    static bool Active(string path) { return Session.Find<Transform>(path).gameObject.activeSelf; }
 
     static string[] News()
     {
@@ -35,8 +32,8 @@ public class LobbyTests
             s.Run("wait 0.1");
             Assert.Equal("Main", Engine.ActiveSceneName);
             Assert.Equal("USA", ConnectMenu.instance.regionConnected);
-            Assert.False(Active("Feedback/Popup"));
-            Assert.True(Active("Canvas/Lobby/Find"));
+            Assert.False(Session.Active("Feedback/Popup"));
+            Assert.True(Session.Active("Canvas/Lobby/Find"));
             string screen = s.Screen;
             Assert.Contains("Canvas/Lobby/Stats/OpenRooms: <color=yellow>0</color> Open Rooms", screen);
             Assert.Contains("Canvas/Lobby/Stats/Online: <color=yellow>1</color> Online Players", screen);
@@ -55,7 +52,7 @@ public class LobbyTests
         {
             s.Run("click Canvas/Lobby/Menu/Region");
             Assert.False(PhotonNetwork.connected);
-            Assert.True(Active("Canvas/Lobby/Region"));
+            Assert.True(Session.Active("Canvas/Lobby/Region"));
             s.Run("click Canvas/Lobby/Region/EU", "wait 0.1");
             Assert.True(PhotonNetwork.connected);
             Assert.Equal("Europe", ConnectMenu.instance.regionConnected);
@@ -67,7 +64,7 @@ public class LobbyTests
 
     static readonly string[] Panels = { "MaxAiOption", "MaxAiOption2", "MaxAiOption3", "RoundTime", "ObjectFind", "TdmKillNumber", "DmKilNumber", "BotKillNumber" };
 
-    static string[] Shown() { return Panels.Where(p => Active("Canvas/Lobby/Create/" + p)).ToArray(); }
+    static string[] Shown() { return Panels.Where(p => Session.Active("Canvas/Lobby/Create/" + p)).ToArray(); }
 
     [Fact]
     public void EachGameModeShowsItsOptionsAndTheLastOneComesUpSelected()
@@ -143,14 +140,14 @@ public class LobbyTests
     [Fact]
     public void LoadoutEquipsAndUnequipsAndItsPresetComesBackOnTheNextStart()
     {
-        using (Session s = InMain(() => PlayerPrefs.SetInt("Level", 8)))
+        using (Session s = InMain(AccountTests.Device(() => PlayerPrefs.SetInt("Level", 8))))
         {
             Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "AK47" }, Loadout());
             s.Run("click Canvas/Lobby/Menu/Loadout", "click Canvas/Lobby/Loadout/Shotgun", "click Canvas/Lobby/Loadout/AK47");
             Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "Shotgun" }, Loadout());
             Assert.Equal("[WEP4]", PlayerPrefs.GetString("weaponPreset"));
             Assert.False(Session.Find<WeaponSlot>("Canvas/Lobby/Loadout/AK47").IsSelected);
-            using (Session next = InMainAgain(s))
+            using (Session next = InMain(s.Restart()))
             {
                 Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "Shotgun" }, Loadout());
                 next.Run("click Canvas/Lobby/Menu/Loadout", "wait 0.1");
@@ -160,13 +157,6 @@ public class LobbyTests
         }
     }
 
-    static Session InMainAgain(Session s)
-    {
-        Session next = s.Restart();
-        next.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/US", "wait 0.1");
-        return next;
-    }
-
     [Fact]
     public void LoadoutRefusesLockedAndDemoWeaponsAndKeepsItsCountLimits()
     {
@@ -174,14 +164,14 @@ public class LobbyTests
         {
             s.Run("click Canvas/Lobby/Menu/Loadout", "click Canvas/Lobby/Loadout/Sniper");
             Assert.Contains("Feedback/Popup/Text: Requirement: / Rank 4", s.Screen);
-            Assert.True(Active("Canvas/Lobby/Loadout/Sniper/Lock"));
+            Assert.True(Session.Active("Canvas/Lobby/Loadout/Sniper/Lock"));
             s.Run("click Canvas/Lobby/Loadout/MPA1");
             Assert.Contains("Feedback/Popup/Text: Requirement: / Full game only", s.Screen);
             s.Run("click Canvas/Lobby/Loadout/AK47");
             Assert.Contains("Feedback/Popup/Text: You must have one weapon equipped at all times!", s.Screen);
             Assert.Equal(4, ConnectMenu.instance.Loadout.Count);
         }
-        using (Session s = InMain(() => { PlayerPrefs.SetInt("Level", 6); PlayerPrefs.SetString("weaponPreset", "[WEP0][WEP1][WEP2][WEP3][WEP4][WEP5]"); }))
+        using (Session s = InMain(AccountTests.Device(() => { PlayerPrefs.SetInt("Level", 6); PlayerPrefs.SetString("weaponPreset", "[WEP0][WEP1][WEP2][WEP3][WEP4][WEP5]"); })))
         {
             s.Run("click Canvas/Lobby/Menu/Loadout", "click Canvas/Lobby/Loadout/ACR");
             Assert.Contains("Feedback/Popup/Text: You cannot equip more than 6 weapons", s.Screen);
@@ -227,7 +217,7 @@ public class LobbyTests
     [Fact]
     public void SurvivalSwapsTheLoadoutForTheMatchAndTheMenuRestoresIt()
     {
-        using (Session s = InMain(() => PlayerPrefs.SetString("weaponPreset", "[WEP3][WEP4]")))
+        using (Session s = InMain(AccountTests.Device(() => PlayerPrefs.SetString("weaponPreset", "[WEP3][WEP4]"))))
         {
             s.Run("click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/Survival", "click Canvas/Lobby/Create/CreateRoom");
             Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "AK47" }, Loadout());
@@ -251,7 +241,7 @@ public class LobbyTests
             foreach (var (button, screen) in screens)
             {
                 s.Run("click Canvas/Lobby/Menu/" + button);
-                Assert.Equal(new[] { screen }, screens.Select(x => x.Item2).Where(x => Active("Canvas/Lobby/" + x)).ToArray());
+                Assert.Equal(new[] { screen }, screens.Select(x => x.Item2).Where(x => Session.Active("Canvas/Lobby/" + x)).ToArray());
             }
             s.Run("click Canvas/Lobby/Menu/Create");
             Assert.Equal("Empire", Session.Find<Text>("Canvas/Lobby/Create/MapName").text);

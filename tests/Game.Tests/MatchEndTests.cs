@@ -45,8 +45,8 @@ public class MatchEndTests
             for (int wave = 1; wave <= 2; wave++)
             {
                 s.Run("wait 3");
-                foreach (GameObject ai in Spawner.aiAlive.ToArray()) ai.GetComponent<AI>().ApplyDamage(500);
-                s.Run("wait 5.1");
+                EnemyTests.KillAll(s);
+                s.Run("wait 5");
             }
             Assert.True(SinglePlayerGameManager.Instance.wonGame);
             Assert.Contains("Humans;", PlayerPrefs.GetString("UnlockedEnemys"));
@@ -84,8 +84,8 @@ public class MatchEndTests
         using (Session s = PlayerTests.StartMap("SpWave", "Zombies", 5))
         {
             s.Run("wait 3");
-            foreach (GameObject ai in Spawner.aiAlive.ToArray()) ai.GetComponent<AI>().ApplyDamage(500);
-            s.Run("wait 5.1");
+            EnemyTests.KillAll(s);
+            s.Run("wait 5");
             Assert.Equal(2, Spawner.currentWave);
             Player.GetComponent<SinglePlayerDamage>().DoDamage(200);
             s.Run("wait 4.2", "click Canvas/WinScreen/Restart", "wait 0.3");
@@ -114,12 +114,6 @@ public class MatchEndTests
         }
     }
 
-    static string Popup(Session s, params string[] lines)
-    {
-        s.Run(lines);
-        return s.Screen;
-    }
-
     [Fact]
     public void TheHpAndAmmoShopSellsHpAmmoAndGrenadesOrRefuses()
     {
@@ -131,32 +125,32 @@ public class MatchEndTests
             Assert.True(Engine.FindPath("Canvas/BuyMenu").activeSelf);
             Assert.Contains("Canvas/BuyMenu/Panel/Items/Health/Price: $500", s.Screen);
             Assert.Equal(CursorLockMode.None, Cursor.lockState);
-            Assert.Contains("You already have full hp", Popup(s, "click Canvas/BuyMenu/Panel/Items/Health/Buy"));
+            Assert.Contains("You already have full hp", s.Run("click Canvas/BuyMenu/Panel/Items/Health/Buy", "show"));
             Assert.False(Engine.FindPath("Canvas/BuyMenu").activeSelf);
 
             Player.GetComponent<SinglePlayerDamage>().DoDamage(40);
             // The hit shakes the camera; it settles back level.
-            string screen = Popup(s, "wait 1", "key E", "click Canvas/BuyMenu/Panel/Items/Health/Buy");
+            string screen = s.Run("wait 1", "key E", "click Canvas/BuyMenu/Panel/Items/Health/Buy", "show");
             Assert.Contains("You have brought full hp for $500", screen);
             Assert.Contains("Canvas/HUD/HP: :100", screen);
             Assert.Contains("Canvas/HUD/Money: $ 2000", screen);
 
-            Assert.Contains("Ammo full!", Popup(s, "key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy"));
+            Assert.Contains("Ammo full!", s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy", "show"));
             s.Run("key Mouse0", "wait 0.1");
-            screen = Popup(s, "key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy");
+            screen = s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy", "show");
             Assert.Contains("You have brought full ammo for $300", screen);
             Assert.Contains("Canvas/HUD/Ammo: 12 | 36", screen);
             Assert.Contains("Canvas/HUD/Money: $ 1700", screen);
 
-            screen = Popup(s, "key E", "click Canvas/BuyMenu/Panel/Items/Grenades/Buy", "wait 0.1");
+            screen = s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Grenades/Buy", "wait 0.1", "show");
             Assert.Contains("You brought 6 nades for $400", screen);
             Assert.Contains("Canvas/HUD/Grenades: 6", screen);
             Assert.Contains("Canvas/HUD/Money: $ 1300", screen);
-            Assert.Contains("You already have 6 nades!", Popup(s, "key E", "click Canvas/BuyMenu/Panel/Items/Grenades/Buy"));
+            Assert.Contains("You already have 6 nades!", s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Grenades/Buy", "show"));
 
             SinglePlayerGameManager.Instance.upgradePoints = 300;
             s.Run("key Mouse0", "wait 0.3");
-            Assert.Contains("You need $300 to buy full ammo.", Popup(s, "key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy"));
+            Assert.Contains("You need $300 to buy full ammo.", s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy", "show"));
             Assert.Contains("Canvas/HUD/Money: $ 300", s.Screen);
         }
     }
@@ -174,9 +168,9 @@ public class MatchEndTests
             Assert.Contains("Canvas/BuyGunMenu/Shotgun/Price: $1000", s.Screen);
             Assert.False(Engine.FindPath("Canvas/BuyGunMenu/Shotgun/Lock").activeSelf);
             Assert.True(Engine.FindPath("Canvas/BuyGunMenu/ACR/Lock").activeSelf);
-            Assert.Contains("Requirement: / Rank 6", Popup(s, "click Canvas/BuyGunMenu/ACR"));
+            Assert.Contains("Requirement: / Rank 6", s.Run("click Canvas/BuyGunMenu/ACR", "show"));
 
-            string screen = Popup(s, "click Canvas/BuyGunMenu/Shotgun", "wait 0.1");
+            string screen = s.Run("click Canvas/BuyGunMenu/Shotgun", "wait 0.1", "show");
             Assert.Contains("You brought a Shotgun for $1000", screen);
             Assert.Contains("Canvas/HUD/Money: $ 1500", screen);
             Assert.False(Engine.FindPath("Canvas/BuyGunMenu").activeSelf);
@@ -187,7 +181,7 @@ public class MatchEndTests
             Assert.Contains("Canvas/HUD/Ammo: 8 | 24", s.Screen);
 
             SinglePlayerGameManager.Instance.upgradePoints = 1000;
-            Assert.Contains("You need $1500 to buy a Sniper", Popup(s, "key E", "click Canvas/BuyGunMenu/Sniper"));
+            Assert.Contains("You need $1500 to buy a Sniper", s.Run("key E", "click Canvas/BuyGunMenu/Sniper", "show"));
             Assert.Equal(5, WeaponManager.instance.allWeapons.Count);
         }
     }

@@ -7,11 +7,11 @@ using Xunit;
 
 public class RoomTests
 {
-    /// <summary>Plays as guest, connects to a region and creates a room of the mode with the lobby's Create button.</summary>
+    /// <summary>Goes to the lobby as a guest and creates a room of the mode with the lobby's Create button.</summary>
     internal static Session Room(string mode, Action<ConnectMenu> setup = null)
     {
-        Session s = new Session();
-        s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/EU", "wait 0.1", "click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/" + mode);
+        Session s = LobbyTests.InMain();
+        s.Run("click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/" + mode);
         // What the lobby has no stepper for (the number of AI), or a kill limit below its steppers'.
         if (setup != null) setup(ConnectMenu.instance);
         s.Run("click Canvas/Lobby/Create/CreateRoom", "wait 1.1");
@@ -33,12 +33,18 @@ public class RoomTests
         RoomMultiplayerMenu.instance.photonView.RPC("PlayerKilled", PhotonTargets.All, victimTeam, PhotonNetwork.player);
     }
 
-    /// <summary>Turns to the first zombie and shoots until it is dead; false when there is none.</summary>
+    /// <summary>Turns to the enemy and shoots until it is dead.</summary>
+    static void ShootDead(Session s, GameObject enemy)
+    {
+        for (int i = 0; i < 20 && enemy; i++) s.Run("look " + Engine.PathOf(enemy), "key Mouse0", "wait 0.3");
+    }
+
+    /// <summary>Shoots the first zombie dead; false when there is none.</summary>
     static bool ShootAZombie(Session s)
     {
         GameObject zombie = GameObject.Find("MultiplayerZombie(Clone)");
         if (!zombie) return false;
-        for (int i = 0; i < 20 && zombie; i++) s.Run("look MultiplayerZombie(Clone)", "key Mouse0", "wait 0.3");
+        ShootDead(s, zombie);
         return true;
     }
 
@@ -332,7 +338,7 @@ public class RoomTests
             float before = Vector3.Distance(bot.transform.position, player);
             s.Run("wait 1");
             Assert.True(Vector3.Distance(bot.transform.position, player) < before - 2);
-            for (int i = 0; i < 20 && bot; i++) s.Run("look " + Engine.PathOf(bot), "key Mouse0", "wait 0.3");
+            ShootDead(s, bot);
             Assert.True(bot == null);
             Assert.Equal(1, PhotonNetwork.room.CustomProperties["Team1Score"]);
             Assert.Equal(1, PhotonNetwork.player.CustomProperties["Kills"]);

@@ -40,6 +40,8 @@ public sealed class Session : IDisposable
         return go.GetComponent<T>();
     }
 
+    public static bool Active(string path) { return Find<Transform>(path).gameObject.activeInHierarchy; }
+
     public void Dispose()
     {
         Assert.Empty(Engine.Errors);

@@ -17,8 +17,6 @@ public class SingleplayerMenuTests
         s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/Singleplayer", "wait 0.5");
     }
 
-    static bool Active(string path) { return Session.Find<Transform>(path).gameObject.activeInHierarchy; }
-
     static string Popup { get { return Session.Find<Text>("Feedback/Popup/Text").text; } }
 
     [Fact]
@@ -31,8 +29,8 @@ public class SingleplayerMenuTests
             Assert.Contains("Canvas/Screens/Main/Descriptions/FindObject: Find the objects hidden", s.Screen);
             Assert.Equal("Zombies", ConnectMenu.instance.enemyType);
             Assert.Equal("SpFind Object", ConnectMenu.instance.gameMode);
-            Assert.True(Active(Menu + "Enemies/Zombies/Check") && Active(Menu + "Modes/FindObject/Check"));
-            Assert.True(Active(Menu + "Enemies/Soldiers/Padlock") && Active(Menu + "Modes/Waves/Padlock"));
+            Assert.True(Session.Active(Menu + "Enemies/Zombies/Check") && Session.Active(Menu + "Modes/FindObject/Check"));
+            Assert.True(Session.Active(Menu + "Enemies/Soldiers/Padlock") && Session.Active(Menu + "Modes/Waves/Padlock"));
             Assert.Equal("SpFind Object;", PlayerPrefs.GetString("ZombiesUnlockedGameModes"));
         }
     }
@@ -59,8 +57,8 @@ public class SingleplayerMenuTests
                 Assert.True(before == null, "the menu was not reloaded");
                 Assert.Equal("Humans", PlayerPrefs.GetString("LastSpEnemy"));
                 Assert.Equal("Humans", ConnectMenu.instance.enemyType);
-                Assert.True(Active(Menu + "Enemies/Soldiers/Check"));
-                Assert.False(Active(Menu + "Enemies/Zombies/Check") || Active(Menu + "Enemies/Soldiers/Padlock"));
+                Assert.True(Session.Active(Menu + "Enemies/Soldiers/Check"));
+                Assert.False(Session.Active(Menu + "Enemies/Zombies/Check") || Session.Active(Menu + "Enemies/Soldiers/Padlock"));
                 Assert.Equal("SpFind Object;", PlayerPrefs.GetString("HumansUnlockedGameModes"));
             }
         }
@@ -88,8 +86,8 @@ public class SingleplayerMenuTests
                 Assert.Equal("SpKill a number of zombies", PlayerPrefs.GetString("LastSpMode"));
                 Assert.Equal("SpKill a number of zombies", ConnectMenu.instance.gameMode);
                 Assert.Contains("Descriptions/Kills: Kill the number of enemies", next.Screen);
-                Assert.False(Active(Menu + "Descriptions/FindObject") || Active(Menu + "Modes/FindObject/Check"));
-                Assert.True(Active(Menu + "Modes/Kills/Check"));
+                Assert.False(Session.Active(Menu + "Descriptions/FindObject") || Session.Active(Menu + "Modes/FindObject/Check"));
+                Assert.True(Session.Active(Menu + "Modes/Kills/Check"));
             }
         }
     }
@@ -103,8 +101,8 @@ public class SingleplayerMenuTests
             OpenMenu(s);
             SingleplayerCreateMenu menu = Singleton<SingleplayerCreateMenu>.Instance;
             Assert.Equal("SpEmpire", menu.selectedMap);
-            Assert.True(Active(Maps + "SpEmpire/Tick"));
-            Assert.False(Active(Maps + "SpEmpire/Lock"));
+            Assert.True(Session.Active(Maps + "SpEmpire/Tick"));
+            Assert.False(Session.Active(Maps + "SpEmpire/Lock"));
             // Entered from the lobby, ConnectMenu still holds the lobby's mode, whose list has
             // only the default map.
             s.Run("click " + Maps + "SpCity");
@@ -113,11 +111,11 @@ public class SingleplayerMenuTests
 
             // Choosing the mode reloads the menu with that mode's list.
             s.Run("click " + Menu + "Modes/FindObject", "wait 0.1");
-            Assert.False(Active(Maps + "SpCity/Lock"));
+            Assert.False(Session.Active(Maps + "SpCity/Lock"));
             s.Run("click " + Maps + "SpCity");
             Assert.Equal("SpCity", Singleton<SingleplayerCreateMenu>.Instance.selectedMap);
-            Assert.True(Active(Maps + "SpCity/Tick"));
-            Assert.False(Active(Maps + "SpEmpire/Tick"));
+            Assert.True(Session.Active(Maps + "SpCity/Tick"));
+            Assert.False(Session.Active(Maps + "SpEmpire/Tick"));
         }
     }
 
