@@ -106,8 +106,6 @@ public class MatchEndTests
     {
         using (Session s = PlayerTests.StartMap("SpKill a number of zombies"))
         {
-            if (!new System.Collections.Generic.List<string>(Engine.SceneNames).Contains("Singleplayer menu"))
-                Engine.RegisterScene("Singleplayer menu", () => { });
             Player.GetComponent<SinglePlayerDamage>().DoDamage(200);
             s.Run("wait 4.2", "click Canvas/WinScreen/Exit", "wait 1.2");
             Assert.Equal("Singleplayer menu", Engine.ActiveSceneName);
