@@ -223,10 +223,7 @@ public class LobbyTests
             Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "AK47" }, Loadout());
             s.Run("wait 1.1");
             Assert.Equal("Empire", Engine.ActiveSceneName);
-            // What the in-game disconnect button does.
-            PhotonNetwork.LeaveRoom(true);
-            Application.LoadLevel("Main");
-            s.Run("wait 0.1");
+            s.Run("key Escape", "click Canvas/Menu/Disconnect", "wait 0.1");
             Assert.Equal("Main", Engine.ActiveSceneName);
             Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "AK47", "Shotgun" }, Loadout());
         }
