@@ -119,7 +119,7 @@ public static class Lobby
         IntegerSettingController p = players.gameObject.Add<IntegerSettingController>(c => { c.type = SettingType.MaxPlayers; c.text = players.Find("Value").GetComponent<Text>(); });
         Steps(players, p.Previous, p.Next);
 
-        // No lobby script steps the number of AI (ConnectMenu.maxAi): these panels only name it.
+        // Survival's and YouVsBots' panels step the number of AI (ConnectMenu.maxAi); the other modes' only names it.
         lobby.MaxAiOption = MaxAi(screen, "MaxAiOption", 2, 4, 6, 8, 10);
         lobby.MaxAiOption2 = Option(screen, "MaxAiOption2", "Max AI", false).gameObject;
         lobby.MaxAiOption3 = MaxAi(screen, "MaxAiOption3", 1, 2, 3, 4, 5);

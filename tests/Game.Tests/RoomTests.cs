@@ -12,7 +12,7 @@ public class RoomTests
     {
         Session s = LobbyTests.InMain();
         s.Run("click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/" + mode);
-        // What the lobby has no stepper for (the number of AI), or a kill limit below its steppers'.
+        // A value away from where the lobby's steppers start, or below what they offer.
         if (setup != null) setup(ConnectMenu.instance);
         s.Run("click Canvas/Lobby/Create/CreateRoom", "wait 1.1");
         Assert.Equal(MultiplayerMaps.Names[0], Engine.ActiveSceneName);
@@ -369,7 +369,7 @@ public class RoomTests
     [Fact]
     public void SurvivalCountsDownToAWaveOfZombiesThatHuntAndPayWhenKilled()
     {
-        using (Session s = Room("Survival", m => m.maxAi = 2))
+        using (Session s = Room("Survival"))
         {
             Authentication.instance.MyAccount.experience = 95;
             string screen = s.Screen;
@@ -404,7 +404,7 @@ public class RoomTests
     [Fact]
     public void SurvivalIsWonAfterTheLastWave()
     {
-        using (Session s = Room("Survival", m => m.maxAi = 2))
+        using (Session s = Room("Survival"))
         {
             s.Run("wait 11");
             for (int i = 0; i < 40 && !RoomMultiplayerMenu.instance.roundEnded; i++)
@@ -418,7 +418,7 @@ public class RoomTests
     [Fact]
     public void SurvivalIsLostWhenEveryPlayerIsDead()
     {
-        using (Session s = Room("Survival", m => m.maxAi = 2))
+        using (Session s = Room("Survival"))
         {
             s.Run("wait 28");
             Assert.InRange(RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp, 1, 99);
