@@ -56,7 +56,7 @@ public static class Lobby
         B.Text(B.Ui("Guest", players).transform, "Text", "Log in with an account to be ranked.");
 
         // 3: settings.
-        if (main) SettingsScreen(lobby, Screen(lobby, panel, "Settings", 3));
+        if (main) lobby.Sensitivity = QualityAndSensitivity(Screen(lobby, panel, "Settings", 3), out lobby.QualityLevel);
 
         // 4: change region.
         Transform region = Screen(lobby, panel, "Region", 4);
@@ -119,7 +119,7 @@ public static class Lobby
         IntegerSettingController p = players.gameObject.Add<IntegerSettingController>(c => { c.type = SettingType.MaxPlayers; c.text = players.Find("Value").GetComponent<Text>(); });
         Steps(players, p.Previous, p.Next);
 
-        // No lobby script steps the number of AI (ConnectMenu.maxAi): these panels only name it.
+        // Survival's and YouVsBots' panels step the number of AI (ConnectMenu.maxAi); the other modes' only names it.
         lobby.MaxAiOption = MaxAi(screen, "MaxAiOption", 2, 4, 6, 8, 10);
         lobby.MaxAiOption2 = Option(screen, "MaxAiOption2", "Max AI", false).gameObject;
         lobby.MaxAiOption3 = MaxAi(screen, "MaxAiOption3", 1, 2, 3, 4, 5);
@@ -161,24 +161,22 @@ public static class Lobby
         return t;
     }
 
-    /// <summary>The option's previous and next buttons, wired as the scene's UI buttons are.</summary>
+    /// <summary>The option's previous and next buttons.</summary>
     static void Steps(Transform option, System.Action previous, System.Action next)
     {
-        foreach (var b in new[] { ("Previous", previous), ("Next", next) })
-        {
-            Button button = B.Ui(b.Item1, option).Add<Button>();
-            B.Text(button.transform, "Label", b.Item1 == "Next" ? ">" : "<");
-            button.onClick.AddListener(b.Item2);
-        }
+        B.UiButton(option, "Previous", "<", previous);
+        B.UiButton(option, "Next", ">", next);
     }
 
-    static void SettingsScreen(LobbyInterface lobby, Transform settings)
+    /// <summary>A settings panel's quality, with its steppers, and its sensitivity slider, as SettingsModifier works them.</summary>
+    public static Slider QualityAndSensitivity(Transform settings, out Text quality)
     {
-        lobby.QualityLevel = B.Text(settings, "Quality");
+        quality = B.Text(settings, "Quality");
         B.Ui("PrevQuality", settings).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
         B.Ui("NextQuality", settings).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
-        lobby.Sensitivity = B.Slider(settings, "Sensitivity", 0f, 20f, 2f);
-        lobby.Sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        Slider sensitivity = B.Slider(settings, "Sensitivity", 0f, 20f, 2f);
+        sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        return sensitivity;
     }
 
     static Transform Screen(LobbyInterface lobby, Transform panel, string name, int screen)

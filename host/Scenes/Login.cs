@@ -16,8 +16,7 @@ public static class Login
         B.Go("AudioManager").Add<AudioManager>();
         GameObject canvas = B.Canvas("Canvas");
         Transform settingsPanel = B.Ui("Settings", canvas.transform).transform;
-        settings.QualityLevel = B.Text(settingsPanel, "Quality");
-        Slider sensitivity = settings.SensitivitySider = B.Slider(settingsPanel, "Sensitivity", 0f, 20f, 2f);
+        settings.SensitivitySider = Lobby.QualityAndSensitivity(settingsPanel, out settings.QualityLevel);
 
         // The user-info panel is up from the start, so its Start makes the guest account from this
         // device's progress; the login panel lies over it until a log-in or "play as guest".
@@ -57,9 +56,6 @@ public static class Login
         EmailPopup(canvas.transform, login.GetComponent<LoginInterface>());
         Lobby.Build(canvas.transform, false);
 
-        B.Ui("PrevQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
-        B.Ui("NextQuality", settingsPanel).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
-        sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
         B.Button(settingsPanel, "WASD", ButtonAction.None, "WASD", "style").gameObject
             .Add<SettingsModifier>(m => m.type = SettingsModifierType.SetStyleWASD);
         B.Button(settingsPanel, "ZQSD", ButtonAction.None, "ZQSD", "style").gameObject
@@ -80,9 +76,7 @@ public static class Login
         li.Password = B.Field(main, "Password");
         B.Button(main, "Login", ButtonAction.Login, "Log in");
         B.Button(main, "ShowRegister", ButtonAction.ShowRegister, "Create an account");
-        Button forgot = B.Ui("Forgot", main).Add<Button>();
-        B.Text(forgot.transform, "Label", "Forgot your password?");
-        forgot.onClick.AddListener(() => li.SetScreen(LoginInterface.Screen.Recover));
+        B.UiButton(main, "Forgot", "Forgot your password?", () => li.SetScreen(LoginInterface.Screen.Recover));
 
         Transform register = B.Ui("Register", t, false).transform;
         li.Register = B.Ui("Form", register);
@@ -116,8 +110,6 @@ public static class Login
         ResubmitEmailField resubmit = popup.Add<ResubmitEmailField>();
         resubmit.m_inputField = B.Field(popup.transform, "Email");
         resubmit.feedback = B.Text(popup.transform, "Feedback");
-        Button submit = B.Ui("Submit", popup.transform).Add<Button>();
-        B.Text(submit.transform, "Label", "Submit");
-        submit.onClick.AddListener(resubmit.Resubmit);
+        B.UiButton(popup.transform, "Submit", "Submit", resubmit.Resubmit);
     }
 }

@@ -15,7 +15,7 @@ public static class MultiplayerMaps
         Engine.RegisterPrefab("MultiplayerZombie", () => Bot(false));
         Engine.RegisterPrefab("MultiplayerSoldier", () => Bot(true));
         Engine.RegisterPrefab("ZombieRagdoll", Ragdoll);
-        Engine.RegisterPrefab("Collectible", Collectible);
+        Engine.RegisterPrefab("Collectible", SingleplayerMaps.Collectible);
         Engine.RegisterPrefab("Explosion", Explosion);
         Engine.RegisterPrefab("VehicleBullet", VehicleBullet);
         Engine.RegisterPrefab("Rocket", Rocket);
@@ -57,11 +57,10 @@ public static class MultiplayerMaps
         foreach (Transform t in team2) t.rotation = Quaternion.Euler(0, -90, 0);
         List<Transform> wavePoints = new List<Transform> { Point("Wave1", spawns, new Vector3(-20, 0, 40)), Point("Wave2", spawns, new Vector3(20, 0, 40)), Point("Wave3", spawns, new Vector3(0, 0, 50)) };
         List<Transform> collectPoints = new List<Transform> { Point("Object1", spawns, new Vector3(-10, 0.5f, 20)), Point("Object2", spawns, new Vector3(10, 0.5f, 20)), Point("Object3", spawns, new Vector3(0, 0.5f, 30)) };
-        Protection("ShieldTeam1", new Vector3(-24, 1, 0), "Team 1");
-        Protection("ShieldTeam2", new Vector3(24, 1, 0), "Team 2");
+        Protection("ShieldTeam1", new Vector3(-24, 1, 0));
+        Protection("ShieldTeam2", new Vector3(24, 1, 0));
 
         HudCanvas hud = Hud();
-        Shops(hud);
         Vehicles();
 
         GameObject room = B.Go("Room");
@@ -116,12 +115,7 @@ public static class MultiplayerMaps
             w.timeBetweenWaves = 10;
             w.WaveMultiplayerWinSound = B.Clip("waveWin");
             w.startWaveSound = B.Clip("waveStart");
-            w.endWaveSound = B.Clip("waveEnd");
-            w.zombieWaves = new List<Wave>
-            {
-                new Wave("Wave 1: they are coming!", new List<WaveAi> { new WaveAi(zombie, 2) }, B.Clip("wave1"), new List<Transform>()),
-                new Wave("Wave 2: more of them!", new List<WaveAi> { new WaveAi(zombie, 3) }, B.Clip("wave2"), new List<Transform>()),
-            };
+            w.zombieWaves = new List<Wave> { SingleplayerMaps.Wave("Wave 1: they are coming!", zombie, 2), SingleplayerMaps.Wave("Wave 2: more of them!", zombie, 3) };
             w.timeBetweenWavesCountdownText = hud.waveCountdown;
             w.waveMessagePopupText = hud.waveMessage;
             w.currentWaveText = hud.wave;
@@ -133,8 +127,8 @@ public static class MultiplayerMaps
         });
     }
 
-    /// <summary>The ammo and health shop (not in GunGame and FindObject) and the gun shop (Survival).</summary>
-    static void Shops(HudCanvas hud)
+    /// <summary>The ammo and health shop (not in GunGame and FindObject) and the gun shop (Survival), with their menus on the canvas.</summary>
+    static void Shops(HudCanvas hud, Transform canvas)
     {
         GameObject ammo = Box("AmmoShop", null, new Vector3(-27, 1, -12), new Vector3(2, 2, 2), "BuyHealthAndAmmoObject");
         MultiplayerBuyAmmoAndHp shop = ammo.Add<MultiplayerBuyAmmoAndHp>(m =>
@@ -143,19 +137,16 @@ public static class MultiplayerMaps
             m.m_costOfAmmo = 150;
             m.m_costOfNades = 100;
             m.m_buySound = B.Clip("buy");
-            m.nadePriceText = hud.nadePrice;
         });
         ammo.Add<DisableIfNewMod>();
-        Transform items = hud.buyMenu.transform.GetChild(0).GetChild(0);
-        UiButton(items.GetChild(0), "Buy", shop.BuyHp);
-        UiButton(items.GetChild(1), "Buy", shop.BuyAmmo);
-        UiButton(items.GetChild(2), "Buy", shop.BuyNades);
-        UiButton(hud.buyMenu.transform, "Close", shop.HideMenu);
+        hud.buyMenu = SingleplayerMaps.BuyMenu(canvas, shop);
+        B.UiButton(hud.buyMenu.transform, "Close", "Close", shop.HideMenu);
 
         GameObject guns = Box("GunShop", null, new Vector3(-27, 1, 12), new Vector3(2, 2, 2), "BuyGunObject");
         MultiplayerBuyGunMenu gunShop = guns.Add<MultiplayerBuyGunMenu>(m => m.m_buySound = B.Clip("buyGun"));
         guns.Add<GameObjectModeBasedEnabler>();
-        UiButton(hud.buyGunMenu.transform, "Close", gunShop.HideMenu);
+        hud.buyGunMenu = SingleplayerMaps.BuyGunMenu(canvas, 3, 300, 400, 600, 800, 1000);
+        B.UiButton(hud.buyGunMenu.transform, "Close", "Close", gunShop.HideMenu);
     }
 
     /// <summary>The vehicles' spawn points (the armored car needs rank 5) and a tank of the full game.</summary>
@@ -175,26 +166,18 @@ public static class MultiplayerMaps
         tank.Add<DemoRequirement>(d => d.Requirement = "Tanks are in the full game");
     }
 
-    static void UiButton(Transform parent, string name, System.Action action)
-    {
-        GameObject go = B.Ui(name, parent);
-        go.Add<Image>();
-        go.Add<Button>(b => b.onClick.AddListener(action));
-        B.Text(go.transform, "Label", name);
-    }
-
-    static void Protection(string name, Vector3 position, string team)
+    static void Protection(string name, Vector3 position)
     {
         GameObject shield = Box(name, null, position, new Vector3(1, 3, 6), "Shield");
         shield.Add<MeshRenderer>();
-        shield.Add<SpawnProtection>(p => { p.Team = team; p.HitClip = B.Clip("shieldHit"); });
+        shield.Add<SpawnProtection>(p => p.HitClip = B.Clip("shieldHit"));
     }
 
     /// <summary>The in-match canvas and the objects the room's scripts are wired to.</summary>
     class HudCanvas
     {
         public Text objectsRemaining, ammo, hp, waveCountdown, waveMessage, wave, aiRemaining, survivors, spectators, kills;
-        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup, nadePrice;
+        public GameObject buyMenu, buyGunMenu, weapons, rankUp, masterPopup;
         public ScrollRect chatScroll;
         public InputField chatInput;
     }
@@ -210,12 +193,10 @@ public static class MultiplayerMaps
         h.hp = B.Text(hud, "Hp");
         h.ammo = B.Text(hud, "Ammo");
         h.weapons = B.Ui("Weapons", hud);
-        h.weapons.Add<GridLayoutGroup>();
         ui.nadeCount = B.Text(hud, "Nades");
         ui.upgradePointsText = B.Text(hud, "UpgradePoints", "+$ 1000");
         ui.expForKillText = B.Text(hud, "ExpForKill", "", false);
         ui.deathUIText = B.Text(hud, "Death", "", false);
-        ui.leadingPlayerScore = B.Text(hud, "LeadingPlayerScore");
         h.rankUp = B.Text(hud, "RankUp", "Rank up!", false).gameObject;
         h.rankUp.Add<DisableAfterXSeconds>(d => d.lifeTime = 2);
         GameObject popup = B.Ui("Popup", hud);
@@ -266,11 +247,7 @@ public static class MultiplayerMaps
 
         GameObject settings = B.Ui("Settings", c, false);
         ui.Settings = settings;
-        ui.QualityLevel = B.Text(settings.transform, "Quality");
-        B.Ui("PrevQuality", settings.transform).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.PrevQual);
-        B.Ui("NextQuality", settings.transform).Add<Image>().gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.NextQual);
-        ui.Sensitivity = B.Slider(settings.transform, "Sensitivity", 0f, 20f, 2f);
-        ui.Sensitivity.gameObject.Add<SettingsModifier>(m => m.type = SettingsModifierType.SetSensitivity);
+        ui.Sensitivity = Lobby.QualityAndSensitivity(settings.transform, out ui.QualityLevel);
         B.Button(settings.transform, "Back", ButtonAction.IngameResume, "Back");
 
         GameObject win = B.Ui("WinScreen", c);
@@ -305,36 +282,7 @@ public static class MultiplayerMaps
         h.chatInput = B.Field(chat.transform, "Input");
         h.chatInput.gameObject.SetActive(false);
 
-        // The shop reads its prices at fixed children: Panel/Items/{Hp, Ammo}/Price.
-        h.buyMenu = B.Ui("BuyMenu", c, false);
-        Transform items = B.Ui("Items", B.Ui("Panel", h.buyMenu.transform).transform).transform;
-        foreach (string item in new[] { "Hp", "Ammo", "Nades" })
-        {
-            Transform row = B.Ui(item, items).transform;
-            B.Text(row, "Label", item == "Hp" ? "Full health" : item == "Ammo" ? "Full ammo" : "Grenades");
-            Text price = B.Text(row, "Price");
-            if (item == "Nades") h.nadePrice = price.gameObject;
-        }
-        h.buyGunMenu = B.Ui("BuyGunMenu", c, false);
-        int[] prices = { 0, 0, 0, 300, 400, 600, 800, 1000 };
-        for (int i = 3; i < Weapons.List.Length; i++)
-        {
-            int id = i;
-            GameObject slot = B.Ui(Weapons.List[i].name, h.buyGunMenu.transform);
-            slot.Add<Image>();
-            slot.Add<LevelRequirement>(l => l.Level = Weapons.List[id].level);
-            slot.Add<WeaponSlot>(w =>
-            {
-                w.WeaponId = id;
-                w.price = prices[id];
-                w.priceText = B.Text(slot.transform, "Price");
-                w.Ico = B.Image(slot.transform, "Icon");
-                w.Lock = B.Image(slot.transform, "Lock").gameObject;
-                w.selected = B.Sprite("slotSelected");
-                w.unselected = B.Sprite("slotUnselected");
-                w.locked = B.Sprite("slotLocked");
-            });
-        }
+        Shops(h, c);
 
         GameObject interact = B.Ui("Interact", c);
         interact.Add<IngameFeedback>(f =>
@@ -384,23 +332,6 @@ public static class MultiplayerMaps
         return root;
     }
 
-    /// <summary>The six body parts that randomTexture and ZombieRagdollTexturizer dress: head, body, hands, legs.</summary>
-    static SkinnedMeshRenderer[] BodyParts(GameObject root)
-    {
-        string[] names = { "Head", "Body", "Hand01", "Hand02", "Leg01", "Leg02" };
-        SkinnedMeshRenderer[] parts = new SkinnedMeshRenderer[names.Length];
-        for (int i = 0; i < names.Length; i++) parts[i] = B.Go(names[i] + "Mesh", root.transform).Add<SkinnedMeshRenderer>();
-        return parts;
-    }
-
-    static TextureGroup[] Looks()
-    {
-        TextureGroup[] looks = new TextureGroup[2];
-        for (int i = 0; i < looks.Length; i++)
-            looks[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
-        return looks;
-    }
-
     /// <summary>The room's enemies: a zombie that hunts the players and hits them, or a soldier who shoots them.</summary>
     static GameObject Bot(bool soldier)
     {
@@ -420,23 +351,12 @@ public static class MultiplayerMaps
             a.attackDamage = 10;
             a.ragdoll = Resources.Load<GameObject>("ZombieRagdoll");
         });
-        if (soldier)
-        {
-            GameObject gun = B.Go("Gun", root.transform);
-            gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
-            root.GetComponent<MultiplayerAi>().weapon = gun.Add<WeaponSync>(w =>
-            {
-                w.firePoint = B.Go("FirePoint", gun.transform).transform;
-                w.firePoint.localPosition = new Vector3(0, 0, 0.3f);
-                w.bullet = Weapons.Bullet("EnemyBullet", 10);
-                w.fireSound = B.Clip("enemyFire");
-            });
-        }
-        SkinnedMeshRenderer[] m = BodyParts(root);
+        if (soldier) root.GetComponent<MultiplayerAi>().weapon = Weapons.EnemyGun(root.transform);
+        SkinnedMeshRenderer[] m = SingleplayerMaps.BodyParts(root);
         root.Add<randomTexture>(t =>
         {
             t.headMesh = m[0]; t.bodyMesh = m[1]; t.hand01Mesh = m[2]; t.hand02Mesh = m[3]; t.leg01Mesh = m[4]; t.leg02Mesh = m[5];
-            t.possibleTextures = Looks();
+            t.possibleTextures = SingleplayerMaps.Looks();
         });
         return root;
     }
@@ -444,11 +364,11 @@ public static class MultiplayerMaps
     static GameObject Ragdoll()
     {
         GameObject root = B.Go("Ragdoll");
-        SkinnedMeshRenderer[] m = BodyParts(root);
+        SkinnedMeshRenderer[] m = SingleplayerMaps.BodyParts(root);
         root.Add<ZombieRagdollTexturizer>(t =>
         {
             t.headMesh = m[0]; t.bodyMesh = m[1]; t.hand01Mesh = m[2]; t.hand02Mesh = m[3]; t.leg01Mesh = m[4]; t.leg02Mesh = m[5];
-            t.possibleTextures = Looks();
+            t.possibleTextures = SingleplayerMaps.Looks();
         });
         root.Add<DestroyAfter>();
         return root;
@@ -520,8 +440,6 @@ public static class MultiplayerMaps
         rockets.localPosition = new Vector3(0, 0.2f, 3.5f);
         root.Add<HelicopterBehaviour>(h =>
         {
-            h.ShootingPoints = new[] { gun };
-            h.Projectile = Resources.Load<GameObject>("VehicleBullet");
             h.Weapons.Add(WeaponSet("Chain gun", new[] { gun }, "VehicleBullet", 0.2f, false));
             h.Weapons.Add(WeaponSet("Heli rockets", new[] { rockets }, "Rocket", 1f, true));
         });
@@ -544,16 +462,6 @@ public static class MultiplayerMaps
         go.Add<BoxCollider>(c => c.size = new Vector3(0.2f, 0.2f, 0.6f));
         go.Add<PhotonView>();
         go.Add<Projectile>(p => { p.explosion = Resources.Load<GameObject>("Explosion"); p.isRemote = false; p.ApplyProjectileForceOnStart = true; });
-        return go;
-    }
-
-    static GameObject Collectible()
-    {
-        GameObject go = B.Go("Collectible");
-        go.tag = "PickUpObject";
-        go.Add<BoxCollider>(c => c.size = new Vector3(0.5f, 0.5f, 0.5f));
-        go.Add<MeshRenderer>();
-        go.Add<AudioSource>(a => a.clip = B.Clip("pickup"));
         return go;
     }
 }

@@ -35,21 +35,19 @@ public static class SingleplayerMaps
         Camera roomCam = roomCamera.Add<Camera>(c => c.enabled = false);
         AudioListener roomAL = roomCamera.Add<AudioListener>(l => l.enabled = false);
 
-        GameObject canvas = B.Canvas("Canvas");
-        Transform c = canvas.transform;
+        Transform c = B.Canvas("Canvas").transform;
         // The pause menu comes before the game manager, so that the Tab press that opens it is not
         // also read by its own Update in that frame.
         GameObject pause = B.Ui("Pause", c);
         B.Text(pause.transform, "Title", "Paused");
         tabmenusp tab = pause.Add<tabmenusp>();
-        UiButton(pause.transform, "Continue", tab.Continue);
-        UiButton(pause.transform, "Disconnect", tab.DisConn);
+        B.UiButton(pause.transform, "Continue", "Continue", tab.Continue);
+        B.UiButton(pause.transform, "Disconnect", "Disconnect", tab.DisConn);
         GameObject settings = B.Ui("Settings", c, false);
         B.Text(settings.transform, "Title", "Settings");
 
         Transform hud = B.Ui("HUD", c).transform;
         GameObject grid = B.Ui("Weapons", hud);
-        grid.Add<GridLayoutGroup>();
         Text ammo = B.Text(hud, "Ammo");
         Text grenades = B.Text(hud, "Grenades");
         GameObject rankUp = B.Text(hud, "RankUp", "Rank up!", false).gameObject;
@@ -94,7 +92,6 @@ public static class SingleplayerMaps
         {
             m.firstMapName = "SpEmpire";
             m.nextMap = nextMap;
-            m.canvas = canvas;
             m.roomCam = roomCam;
             m.roomAL = roomAL;
             m.settingsMenu = settings;
@@ -148,14 +145,6 @@ public static class SingleplayerMaps
         return points;
     }
 
-    static void UiButton(Transform parent, string name, Action onClick)
-    {
-        GameObject go = B.Ui(name, parent);
-        go.Add<Image>();
-        go.Add<Button>(b => b.onClick.AddListener(onClick));
-        B.Text(go.transform, "Label", name);
-    }
-
     /// <summary>A ladder 8 high facing -Z: its body, and in front of it the trigger that latches the player.</summary>
     static void Ladder(Vector3 position)
     {
@@ -180,7 +169,8 @@ public static class SingleplayerMaps
         return go;
     }
 
-    static GameObject Collectible()
+    /// <summary>An object to find; its sound plays when it is picked up.</summary>
+    public static GameObject Collectible()
     {
         GameObject go = B.Go("Collectible");
         go.tag = "PickUpObject";
@@ -198,9 +188,6 @@ public static class SingleplayerMaps
         GameObject gunShop = Solid("GunShop", new Vector3(-12 * side, 1, 0), new Vector3(2, 2, 2));
         gunShop.tag = "BuyGunObject";
 
-        // RoomMultiplayerMenu.buyMenu: child 0/0 holds the rows, each row's child 1 its price.
-        GameObject buyMenu = B.Ui("BuyMenu", canvas, false);
-        Transform items = B.Ui("Items", B.Ui("Panel", buyMenu.transform).transform).transform;
         MultiplayerBuyAmmoAndHp shop = hpShop.Add<MultiplayerBuyAmmoAndHp>(s =>
         {
             s.m_costOfHp = 500;
@@ -208,46 +195,58 @@ public static class SingleplayerMaps
             s.m_costOfNades = 400;
             s.m_buySound = B.Clip("buy");
         });
-        Transform hp = B.Ui("Health", items).transform, ammo = B.Ui("Ammo", items).transform, nades = B.Ui("Grenades", items).transform;
-        UiButton(hp, "Buy", shop.BuyHp);
-        B.Text(hp, "Price");
-        UiButton(ammo, "Buy", shop.BuyAmmo);
-        B.Text(ammo, "Price");
-        UiButton(nades, "Buy", shop.BuyNades);
-        shop.nadePriceText = B.Text(nades, "Price").gameObject;
-
-        GameObject gunMenu = B.Ui("BuyGunMenu", canvas, false);
         gunShop.Add<MultiplayerBuyGunMenu>(s => s.m_buySound = B.Clip("buy"));
-        int[] prices = { 1000, 1500, 2000, 2500 };
-        for (int id = 4; id < 8; id++)
+        room.buyMenu = gm.buyMenu = BuyMenu(canvas, shop);
+        room.buyGunMenu = gm.buyGunMenu = BuyGunMenu(canvas, 4, 1000, 1500, 2000, 2500);
+        hpShop.Add<GameObjectModeBasedEnabler>();
+        gunShop.Add<GameObjectModeBasedEnabler>();
+    }
+
+    /// <summary>
+    /// The hp and ammo shop's menu (RoomMultiplayerMenu.buyMenu), laid out as the shop reads it: child
+    /// 0/0 holds the rows, each row's child 1 its price.
+    /// </summary>
+    public static GameObject BuyMenu(Transform canvas, MultiplayerBuyAmmoAndHp shop)
+    {
+        GameObject menu = B.Ui("BuyMenu", canvas, false);
+        Transform items = B.Ui("Items", B.Ui("Panel", menu.transform).transform).transform;
+        Func<string, string, Action, Text> row = (name, label, buy) =>
         {
-            string name = Weapons.List[id].name;
-            int level = Weapons.List[id].level, price = prices[id - 4];
-            GameObject slot = B.Ui(name, gunMenu.transform);
+            Transform r = B.Ui(name, items).transform;
+            B.Text(r, "Label", label);
+            Text price = B.Text(r, "Price");
+            B.UiButton(r, "Buy", "Buy", buy);
+            return price;
+        };
+        row("Health", "Full health", shop.BuyHp);
+        row("Ammo", "Full ammo", shop.BuyAmmo);
+        shop.nadePriceText = row("Grenades", "Grenades", shop.BuyNades).gameObject;
+        return menu;
+    }
+
+    /// <summary>The gun shop's menu: a slot for each weapon from the first one on, at its price, locked below its level.</summary>
+    public static GameObject BuyGunMenu(Transform canvas, int first, params int[] prices)
+    {
+        GameObject menu = B.Ui("BuyGunMenu", canvas, false);
+        for (int i = 0; i < prices.Length; i++)
+        {
+            int id = first + i, price = prices[i];
+            GameObject slot = B.Ui(Weapons.List[id].name, menu.transform);
             slot.Add<Image>();
-            slot.Add<LevelRequirement>(l => l.Level = level);
-            Text priceText = B.Text(slot.transform, "Price");
-            Image icon = B.Image(slot.transform, "Icon");
-            GameObject lockIcon = B.Image(slot.transform, "Lock").gameObject;
+            slot.Add<LevelRequirement>(l => l.Level = Weapons.List[id].level);
             slot.Add<WeaponSlot>(w =>
             {
                 w.WeaponId = id;
                 w.price = price;
-                w.priceText = priceText;
-                w.Ico = icon;
-                w.Lock = lockIcon;
-                w.selected = B.Sprite("selected");
-                w.unselected = B.Sprite("unselected");
-                w.locked = B.Sprite("locked");
+                w.priceText = B.Text(slot.transform, "Price");
+                w.Ico = B.Image(slot.transform, "Icon");
+                w.Lock = B.Image(slot.transform, "Lock").gameObject;
+                w.selected = B.Sprite("slotSelected");
+                w.unselected = B.Sprite("slotUnselected");
+                w.locked = B.Sprite("slotLocked");
             });
         }
-
-        room.buyMenu = buyMenu;
-        room.buyGunMenu = gunMenu;
-        gm.buyMenu = buyMenu;
-        gm.buyGunMenu = gunMenu;
-        hpShop.Add<GameObjectModeBasedEnabler>();
-        gunShop.Add<GameObjectModeBasedEnabler>();
+        return menu;
     }
 
     /// <summary>The end-of-game screen: win or lose, kills, best time, and where to go next.</summary>
@@ -265,13 +264,12 @@ public static class SingleplayerMaps
         gm.winScreen = screen;
         gm.unlockedMessage = B.Text(screen.transform, "Unlocked", "", false);
         gm.buttonContinue = B.Button(screen.transform, "Continue", ButtonAction.ContinueToNextMap, "Continue").gameObject;
-        UiButton(screen.transform, "Restart", gm.Restart);
-        gm.buttonRestart = screen.transform.Find("Restart").gameObject;
-        UiButton(screen.transform, "Exit", win.DisConn);
-        gm.buttonExit = screen.transform.Find("Exit").gameObject;
+        gm.buttonRestart = B.UiButton(screen.transform, "Restart", "Restart", gm.Restart).gameObject;
+        gm.buttonExit = B.UiButton(screen.transform, "Exit", "Exit", win.DisConn).gameObject;
     }
 
-    static Wave Wave(string msg, GameObject prefab, int count)
+    /// <summary>A wave of count enemies of the prefab, announced by the message.</summary>
+    public static Wave Wave(string msg, GameObject prefab, int count)
     {
         return new Wave(msg, new List<WaveAi> { new WaveAi(prefab, count) }, B.Clip("wave"), new List<Transform>());
     }
@@ -333,36 +331,41 @@ public static class SingleplayerMaps
         go.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 1.5f;
         go.GetComponent<UnityEngine.AI.NavMeshAgent>().angularSpeed = 360;
         go.GetComponent<UnityEngine.AI.NavMeshAgent>().stoppingDistance = soldier ? 10 : 1.5f;
-        if (soldier)
-        {
-            GameObject gun = B.Go("Gun", go.transform);
-            gun.transform.localPosition = new Vector3(0.25f, 1.4f, 0.5f);
-            Transform firePoint = B.Go("FirePoint", gun.transform).transform;
-            firePoint.localPosition = new Vector3(0, 0, 0.3f);
-            gun.Add<WeaponSync>(w => { w.firePoint = firePoint; w.bullet = Weapons.Bullet("EnemyBullet", 10); w.fireSound = B.Clip("enemyFire"); });
-        }
+        if (soldier) Weapons.EnemyGun(go.transform);
         return go;
     }
 
-    /// <summary>The six body parts and two looks that randomTexture picks from; a ragdoll wears the look its enemy had.</summary>
+    /// <summary>The body parts and looks that randomTexture picks from; a ragdoll wears the look its enemy had.</summary>
     static void Dress(GameObject go)
     {
-        Func<string, float, float, SkinnedMeshRenderer> part = (n, x, y) =>
-        {
-            GameObject p = B.Go(n, go.transform);
-            p.transform.localPosition = new Vector3(x, y, 0);
-            return p.Add<SkinnedMeshRenderer>();
-        };
+        SkinnedMeshRenderer[] m = BodyParts(go);
         randomTexture r = go.GetComponent<randomTexture>() ?? go.Add<randomTexture>(t => t.isRagdoll = true);
-        r.headMesh = part("HeadMesh", 0, 1.95f);
-        r.bodyMesh = part("BodyMesh", 0, 1.2f);
-        r.hand01Mesh = part("Hand01", -0.4f, 1.2f);
-        r.hand02Mesh = part("Hand02", 0.4f, 1.2f);
-        r.leg01Mesh = part("Leg01", -0.15f, 0.45f);
-        r.leg02Mesh = part("Leg02", 0.15f, 0.45f);
-        r.possibleTextures = new TextureGroup[2];
-        for (int i = 0; i < 2; i++)
-            r.possibleTextures[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
+        r.headMesh = m[0]; r.bodyMesh = m[1]; r.hand01Mesh = m[2]; r.hand02Mesh = m[3]; r.leg01Mesh = m[4]; r.leg02Mesh = m[5];
+        r.possibleTextures = Looks();
+    }
+
+    /// <summary>An enemy's six body parts, as randomTexture and ZombieRagdollTexturizer dress them: head, body, hands, legs.</summary>
+    public static SkinnedMeshRenderer[] BodyParts(GameObject go)
+    {
+        string[] names = { "HeadMesh", "BodyMesh", "Hand01", "Hand02", "Leg01", "Leg02" };
+        Vector3[] at = { new Vector3(0, 1.95f, 0), new Vector3(0, 1.2f, 0), new Vector3(-0.4f, 1.2f, 0), new Vector3(0.4f, 1.2f, 0), new Vector3(-0.15f, 0.45f, 0), new Vector3(0.15f, 0.45f, 0) };
+        SkinnedMeshRenderer[] parts = new SkinnedMeshRenderer[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            GameObject p = B.Go(names[i], go.transform);
+            p.transform.localPosition = at[i];
+            parts[i] = p.Add<SkinnedMeshRenderer>();
+        }
+        return parts;
+    }
+
+    /// <summary>The two looks an enemy is dressed in.</summary>
+    public static TextureGroup[] Looks()
+    {
+        TextureGroup[] looks = new TextureGroup[2];
+        for (int i = 0; i < looks.Length; i++)
+            looks[i] = new TextureGroup { head = B.Texture("head" + i), body = B.Texture("body" + i), hands = B.Texture("hands" + i), legs = B.Texture("legs" + i) };
+        return looks;
     }
 
     // ---- the player ---------------------------------------------------------------------------------

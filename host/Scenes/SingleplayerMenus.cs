@@ -1,5 +1,4 @@
 // The host's builder of the "Singleplayer menu" and "CampaignMenu" scenes.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -68,15 +67,14 @@ public static class SingleplayerMenus
         menu.matchTimeText = Stepper(values, "MatchTime", "Match time (minutes)", MatchTime, 2, ListHandler.MatchValue.MatchTime);
         menu.maxAiPerPlayerText = MaxAiStepper(values, MaxAi, 1);
 
-        UiButton(main, "ChooseMap", "Choose map", () => menu.SetScreen(1));
-        UiButton(main, "Campaign", "Campaign", () => ConnectMenu.instance.LoadScene("CampaignMenu"));
+        B.UiButton(main, "ChooseMap", "Choose map", () => menu.SetScreen(1));
+        B.UiButton(main, "Campaign", "Campaign", () => ConnectMenu.instance.LoadScene("CampaignMenu"));
 
         B.Text(maps, "Title", "Choose a map");
         Transform content = Scroll(maps);
-        MapSlot(content, "SpEmpire", "Empire", true);
-        MapSlot(content, "SpCity", "City", false);
+        MapSlots(content, false);
         B.Button(maps, "Play", ButtonAction.LoadMapSp, "Play");
-        UiButton(maps, "Back", "Back", () => menu.SetScreen(0));
+        B.UiButton(maps, "Back", "Back", () => menu.SetScreen(0));
     }
 
     /// <summary>
@@ -97,8 +95,8 @@ public static class SingleplayerMenus
         Node(map, "2", "3", Mission.PrincipleModNames.SpKill, Mission.EnemyTypes.Zombies, "SpCity", false, unlocked, locked, completed);
         Node(map, "3", "4", Mission.PrincipleModNames.SpTime, Mission.EnemyTypes.Humans, "SpEmpire", false, unlocked, locked, completed);
         Node(map, "4", "", Mission.PrincipleModNames.SpWave, Mission.EnemyTypes.ImZombie, "SpCity", false, unlocked, locked, completed);
-        UiButton(canvas.transform, "Reset", "Reset campaign", () => first.ResetAllMissions());
-        UiButton(canvas.transform, "Back", "Back", () => ConnectMenu.instance.LoadScene("Singleplayer menu"));
+        B.UiButton(canvas.transform, "Reset", "Reset campaign", () => first.ResetAllMissions());
+        B.UiButton(canvas.transform, "Back", "Back", () => ConnectMenu.instance.LoadScene("Singleplayer menu"));
 
         // Laid out as its Awake reads it in the singleplayer menu: the map slots are at
         // child 1 / 2 / 0 / 0 / 1.
@@ -117,8 +115,7 @@ public static class SingleplayerMenus
         Transform content = Scroll(maps);
         B.Text(content, "Title", "Maps");
         Transform slots = B.Ui("Slots", content).transform;
-        MapSlotSP(slots, "SpEmpire", "Empire", true);
-        MapSlotSP(slots, "SpCity", "City", false);
+        MapSlots(slots, true);
     }
 
     /// <summary>A mode or enemy button with its check mark and padlock.</summary>
@@ -141,8 +138,8 @@ public static class SingleplayerMenus
         B.Text(go.transform, "Label", label);
         Text text = B.Text(go.transform, "Value", numbers[start].ToString());
         ListHandler h = go.Add<ListHandler>(l => { l.text = text; l.numbers = numbers; l.startIndex = start; l.value = value; });
-        UiButton(go.transform, "Previous", "<", h.Previous);
-        UiButton(go.transform, "Next", ">", h.Next);
+        B.UiButton(go.transform, "Previous", "<", h.Previous);
+        B.UiButton(go.transform, "Next", ">", h.Next);
         return text.gameObject;
     }
 
@@ -152,8 +149,8 @@ public static class SingleplayerMenus
         B.Text(go.transform, "Label", "Max enemies");
         Text text = B.Text(go.transform, "Value", numbers[start].ToString());
         ListHandlerMaxAiSP h = go.Add<ListHandlerMaxAiSP>(l => { l.text = text; l.numbers = numbers; l.startIndex = start; });
-        UiButton(go.transform, "Previous", "<", h.Previous);
-        UiButton(go.transform, "Next", ">", h.Next);
+        B.UiButton(go.transform, "Previous", "<", h.Previous);
+        B.UiButton(go.transform, "Next", ">", h.Next);
         return text.gameObject;
     }
 
@@ -166,22 +163,19 @@ public static class SingleplayerMenus
         return content.transform;
     }
 
-    static void MapSlot(Transform parent, string scene, string label, bool selectedOnStart)
+    /// <summary>A slot for each map, the first selected on start: SingleplayerMapSlot in the menu, SingleplayerMapSlotSP in the campaign's settings.</summary>
+    static void MapSlots(Transform parent, bool campaign)
     {
-        GameObject go = B.Ui(scene, parent);
-        go.Add<Image>(i => i.sprite = B.Sprite(scene));
-        B.Text(go.transform, "Label", label);
-        GameObject lockIcon = B.Image(go.transform, "Lock", false).gameObject, tick = B.Image(go.transform, "Tick", false).gameObject;
-        go.Add<SingleplayerMapSlot>(s => { s.mapName = scene; s.setSelectedOnStart = selectedOnStart; s.lockIcon = lockIcon; s.tickIcon = tick; });
-    }
-
-    static void MapSlotSP(Transform parent, string scene, string label, bool selectedOnStart)
-    {
-        GameObject go = B.Ui(scene, parent);
-        go.Add<Image>(i => i.sprite = B.Sprite(scene));
-        B.Text(go.transform, "Label", label);
-        GameObject lockIcon = B.Image(go.transform, "Lock", false).gameObject, tick = B.Image(go.transform, "Tick", false).gameObject;
-        go.Add<SingleplayerMapSlotSP>(s => { s.mapName = scene; s.setSelectedOnStart = selectedOnStart; s.lockIcon = lockIcon; s.tickIcon = tick; });
+        foreach (var (scene, label) in new[] { ("SpEmpire", "Empire"), ("SpCity", "City") })
+        {
+            GameObject go = B.Ui(scene, parent);
+            go.Add<Image>(i => i.sprite = B.Sprite(scene));
+            B.Text(go.transform, "Label", label);
+            GameObject lockIcon = B.Image(go.transform, "Lock", false).gameObject, tick = B.Image(go.transform, "Tick", false).gameObject;
+            bool first = scene == "SpEmpire";
+            if (campaign) go.Add<SingleplayerMapSlotSP>(s => { s.mapName = scene; s.setSelectedOnStart = first; s.lockIcon = lockIcon; s.tickIcon = tick; });
+            else go.Add<SingleplayerMapSlot>(s => { s.mapName = scene; s.setSelectedOnStart = first; s.lockIcon = lockIcon; s.tickIcon = tick; });
+        }
     }
 
     static Mission Node(Transform parent, string id, string next, Mission.PrincipleModNames mode, Mission.EnemyTypes enemy, string scene, bool isDefault,
@@ -191,7 +185,6 @@ public static class SingleplayerMenus
         go.Add<Image>();
         Image icon = B.Image(go.transform, "Icon");
         B.Text(go.transform, "Label", "Mission " + id);
-        GameObject selected = B.Image(go.transform, "Selected", false).gameObject;
         GameObject rotate = B.Image(go.transform, "RotateCircle", false).gameObject;
         GameObject white = B.Image(go.transform, "WhiteCircle", false).gameObject;
         return go.Add<Mission>(m =>
@@ -204,21 +197,11 @@ public static class SingleplayerMenus
             m.isDefault = isDefault;
             m.m_state = isDefault ? Mission.State.Unlocked : Mission.State.Locked;
             m.m_icon = icon;
-            m.m_selectedIndicator = selected;
             m.rotateCircle = rotate;
             m.m_whiteCircle = white;
             m.m_unlockedIcon = unlocked;
             m.m_lockedIcon = locked;
             m.m_completedIcon = completed;
         });
-    }
-
-    /// <summary>A UI Button wired to what its click does.</summary>
-    static void UiButton(Transform parent, string name, string label, Action onClick)
-    {
-        GameObject go = B.Ui(name, parent);
-        go.Add<Image>();
-        go.Add<Button>(b => b.onClick.AddListener(onClick));
-        B.Text(go.transform, "Label", label);
     }
 }

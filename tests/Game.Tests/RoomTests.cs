@@ -7,12 +7,12 @@ using Xunit;
 
 public class RoomTests
 {
-    /// <summary>Plays as guest, connects to a region and creates a room of the mode with the lobby's Create button.</summary>
+    /// <summary>Goes to the lobby as a guest and creates a room of the mode with the lobby's Create button.</summary>
     internal static Session Room(string mode, Action<ConnectMenu> setup = null)
     {
-        Session s = new Session();
-        s.Run("click Canvas/Login/Guest", "click Canvas/UserInfo/EU", "wait 0.1", "click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/" + mode);
-        // What the lobby has no stepper for (the number of AI), or a kill limit below its steppers'.
+        Session s = LobbyTests.InMain();
+        s.Run("click Canvas/Lobby/Menu/Create", "click Canvas/Lobby/Create/Modes/" + mode);
+        // A value away from where the lobby's steppers start, or below what they offer.
         if (setup != null) setup(ConnectMenu.instance);
         s.Run("click Canvas/Lobby/Create/CreateRoom", "wait 1.1");
         Assert.Equal(MultiplayerMaps.Names[0], Engine.ActiveSceneName);
@@ -33,12 +33,18 @@ public class RoomTests
         RoomMultiplayerMenu.instance.photonView.RPC("PlayerKilled", PhotonTargets.All, victimTeam, PhotonNetwork.player);
     }
 
-    /// <summary>Turns to the first zombie and shoots until it is dead; false when there is none.</summary>
+    /// <summary>Turns to the enemy and shoots until it is dead.</summary>
+    static void ShootDead(Session s, GameObject enemy)
+    {
+        for (int i = 0; i < 20 && enemy; i++) s.Run("look " + Engine.PathOf(enemy), "key Mouse0", "wait 0.3");
+    }
+
+    /// <summary>Shoots the first zombie dead; false when there is none.</summary>
     static bool ShootAZombie(Session s)
     {
         GameObject zombie = GameObject.Find("MultiplayerZombie(Clone)");
         if (!zombie) return false;
-        for (int i = 0; i < 20 && zombie; i++) s.Run("look MultiplayerZombie(Clone)", "key Mouse0", "wait 0.3");
+        ShootDead(s, zombie);
         return true;
     }
 
@@ -332,7 +338,7 @@ public class RoomTests
             float before = Vector3.Distance(bot.transform.position, player);
             s.Run("wait 1");
             Assert.True(Vector3.Distance(bot.transform.position, player) < before - 2);
-            for (int i = 0; i < 20 && bot; i++) s.Run("look " + Engine.PathOf(bot), "key Mouse0", "wait 0.3");
+            ShootDead(s, bot);
             Assert.True(bot == null);
             Assert.Equal(1, PhotonNetwork.room.CustomProperties["Team1Score"]);
             Assert.Equal(1, PhotonNetwork.player.CustomProperties["Kills"]);
@@ -363,7 +369,7 @@ public class RoomTests
     [Fact]
     public void SurvivalCountsDownToAWaveOfZombiesThatHuntAndPayWhenKilled()
     {
-        using (Session s = Room("Survival", m => m.maxAi = 2))
+        using (Session s = Room("Survival"))
         {
             Authentication.instance.MyAccount.experience = 95;
             string screen = s.Screen;
@@ -398,7 +404,7 @@ public class RoomTests
     [Fact]
     public void SurvivalIsWonAfterTheLastWave()
     {
-        using (Session s = Room("Survival", m => m.maxAi = 2))
+        using (Session s = Room("Survival"))
         {
             s.Run("wait 11");
             for (int i = 0; i < 40 && !RoomMultiplayerMenu.instance.roundEnded; i++)
@@ -412,7 +418,7 @@ public class RoomTests
     [Fact]
     public void SurvivalIsLostWhenEveryPlayerIsDead()
     {
-        using (Session s = Room("Survival", m => m.maxAi = 2))
+        using (Session s = Room("Survival"))
         {
             s.Run("wait 28");
             Assert.InRange(RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>().currentHp, 1, 99);
@@ -436,8 +442,8 @@ public class RoomTests
             s.Run("look AmmoShop");
             Assert.Contains("Canvas/Interact/Text: Press E to buy HP and ammo", s.Screen);
             s.Run("key E");
-            Assert.Contains("Canvas/BuyMenu/Panel/Items/Hp/Price: $200", s.Screen);
-            s.Run("click Canvas/BuyMenu/Panel/Items/Hp/Buy");
+            Assert.Contains("Canvas/BuyMenu/Panel/Items/Health/Price: $200", s.Screen);
+            s.Run("click Canvas/BuyMenu/Panel/Items/Health/Buy");
             Assert.Equal(100, player.GetComponent<PlayerDamage>().currentHp);
             Assert.Contains("Canvas/Hud/UpgradePoints: +$ 800", s.Screen);
             Assert.False(Session.Find<Transform>("Canvas/BuyMenu").gameObject.activeSelf);
