@@ -3,10 +3,10 @@ using UnityEngine;
 
 namespace Photon
 {
-    /// <summary>A behaviour with a photonView: the PhotonView on its object or on the nearest parent that has one.</summary>
+    /// <summary>A behaviour with a photonView: PhotonView.Get(this), the PhotonView on its own object.</summary>
     public class MonoBehaviour : UnityEngine.MonoBehaviour
     {
-        public PhotonView photonView { get { return GetComponentInParent<PhotonView>(); } }
+        public PhotonView photonView { get { return PhotonView.Get(this); } }
     }
 
     /// <summary>
