@@ -311,7 +311,6 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields(original.GetType()))
                 if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(copy, f.GetValue(original));
             copy.name = original.name + "(Clone)";
-            copy.m_Destroyed = false; copy.m_DestroyQueued = false;
             return copy;
         }
 
@@ -385,7 +384,6 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
-            obj.m_DestroyQueued = true;
             s_DestroyQueue.Add(new PendingDestroy { obj = obj, at = t > 0 ? Time.s_Time + t : -1 });
         }
 
@@ -441,11 +439,11 @@ namespace UnityEngine
             if (c is IFixedTick) s_FixedTicking.Remove(c);
         }
 
-        static void RunDestroyQueue(bool timedOnly)
+        static void RunDestroyQueue()
         {
             foreach (PendingDestroy p in s_DestroyQueue.ToArray())
             {
-                if (p.at < 0 ? timedOnly : p.at > Time.s_Time) continue;
+                if (p.at > Time.s_Time) continue;
                 s_DestroyQueue.Remove(p);
                 if (!p.obj.m_Destroyed) DestroyNow(p.obj);
             }
@@ -624,12 +622,12 @@ namespace UnityEngine
         }
 
         // ---- Invoke ---------------------------------------------------------------------------
-        class PendingInvoke { public MonoBehaviour mb; public string name; public double at; public float repeat; }
+        class PendingInvoke { public MonoBehaviour mb; public string name; public double at; }
         static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time)
         {
-            s_Invokes.Add(new PendingInvoke { mb = mb, name = name, at = Time.s_Time + time, repeat = repeat });
+            s_Invokes.Add(new PendingInvoke { mb = mb, name = name, at = Time.s_Time + time });
         }
         internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == mb && (name == null || i.name == name)); }
         internal static bool IsInvoking(MonoBehaviour mb, string name) { return s_Invokes.Any(i => i.mb == mb && i.name == name); }
@@ -639,9 +637,8 @@ namespace UnityEngine
             foreach (PendingInvoke i in s_Invokes.ToArray())
             {
                 if (i.at > Time.s_Time) continue;
-                if (i.mb.m_Destroyed) { s_Invokes.Remove(i); continue; }
-                if (i.repeat > 0) i.at += i.repeat; else s_Invokes.Remove(i);
-                if (i.mb.m_GameObject.activeInHierarchy) CallMethod(i.mb, i.name, null, false);
+                s_Invokes.Remove(i);
+                if (!i.mb.m_Destroyed && i.mb.m_GameObject.activeInHierarchy) CallMethod(i.mb, i.name, null, false);
             }
         }
 
@@ -807,8 +804,7 @@ namespace UnityEngine
             InGui = true;
             try { CallAll("OnGUI"); } finally { InGui = false; }
             RunCoroutines(Phase.EndOfFrame);
-            RunDestroyQueue(false);
-            RunDestroyQueue(true);
+            RunDestroyQueue();
             if (s_PendingLoad != null)
             {
                 string name = s_PendingLoad; AsyncOperation op = s_PendingOp;

@@ -10,7 +10,6 @@ namespace UnityEngine
         static int s_NextId = 1;
         internal readonly int m_InstanceID = s_NextId++;
         internal bool m_Destroyed;
-        internal bool m_DestroyQueued;
         string m_Name = "";
 
         public string name
