@@ -518,7 +518,7 @@ namespace UnityEngine
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null || mb.m_Destroyed || !HasMethod(mb, name)) continue;
                     any = true;
-                    CallMethod(mb, name, value, hasArg && Methods(mb.GetType(), name).Any(m => m.GetParameters().Length == 1));
+                    CallMethod(mb, name, value, hasArg);
                 }
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
@@ -528,10 +528,7 @@ namespace UnityEngine
         public static void Broadcast(string name, params object[] args)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-            {
-                if (mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy || !HasMethod(mb, name)) continue;
-                CallMethod(mb, name, args.Length > 0 ? args[0] : null, args.Length > 0);
-            }
+                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) CallMethod(mb, name, args.Length > 0 ? args[0] : null, args.Length > 0);
         }
 
         // ---- coroutines -----------------------------------------------------------------------
@@ -737,8 +734,7 @@ namespace UnityEngine
             RunPendingStarts();
             if (s_LoadedOnce)
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                    if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy && HasMethod(mb, "OnLevelWasLoaded"))
-                        CallMethod(mb, "OnLevelWasLoaded", index, true);
+                    if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) CallMethod(mb, "OnLevelWasLoaded", index, true);
             s_LoadedOnce = true;
             if (op != null) op.m_Done = true;
         }
@@ -770,7 +766,7 @@ namespace UnityEngine
         static void CallAll(string name)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (mb.m_Started && mb.isActiveAndEnabled && HasMethod(mb, name)) CallMethod(mb, name, null, false);
+                if (mb.m_Started && mb.isActiveAndEnabled) CallMethod(mb, name, null, false);
         }
 
         static bool Live(Component c)
