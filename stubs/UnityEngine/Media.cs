@@ -210,7 +210,6 @@ namespace UnityEngine
 
         void IEngineTick.Tick(float dt)
         {
-            if (!enabled) return;
             foreach (AnimationState s in m_States)
             {
                 if (!s.enabled) continue;

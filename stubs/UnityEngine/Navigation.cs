@@ -135,7 +135,6 @@ namespace UnityEngine.AI
 
         void IEngineTick.Tick(float dt)
         {
-            if (!enabled) return;
             Transform t = transform;
             Vector3 from = t.position, pos = from;
             if (m_HasPath && !m_IsStopped)
