@@ -477,7 +477,8 @@ namespace UnityEngine
         }
 
         /// <summary>Pairs of a trigger and another collider that overlap, one side moving (a Rigidbody or a
-        /// CharacterController), in different root objects. A pair that ends, or whose collider is gone, exits.</summary>
+        /// CharacterController), in different root objects. A pair whose boxes part exits; one whose collider is
+        /// destroyed, disabled or deactivated just ends, as in the engine, with no OnTriggerExit.</summary>
         static void UpdateTriggers()
         {
             List<Collider> live = new List<Collider>();
@@ -506,7 +507,8 @@ namespace UnityEngine
                 }
             }
             List<Collider[]> exits = new List<Collider[]>(), enters = new List<Collider[]>();
-            foreach (KeyValuePair<long, Collider[]> p in s_TriggerPairs) if (!now.ContainsKey(p.Key)) exits.Add(p.Value);
+            foreach (KeyValuePair<long, Collider[]> p in s_TriggerPairs)
+                if (!now.ContainsKey(p.Key) && Live(p.Value[0]) && Live(p.Value[1])) exits.Add(p.Value);
             foreach (KeyValuePair<long, Collider[]> p in now) if (!s_TriggerPairs.ContainsKey(p.Key)) enters.Add(p.Value);
             s_TriggerPairs = now;
             foreach (Collider[] p in exits) { Send(p[0], "OnTriggerExit", p[1]); Send(p[1], "OnTriggerExit", p[0]); }
