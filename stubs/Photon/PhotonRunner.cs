@@ -13,14 +13,12 @@ internal sealed class PhotonRunner : UnityEngine.MonoBehaviour
     struct Pending { public int frame; public Action action; }
 
     static PhotonRunner s_Instance;
-    static bool s_Created;
     static readonly List<Pending> s_Queue = new List<Pending>();
 
     /// <summary>True once after the runner of an earlier engine run was destroyed (Engine.Configure).</summary>
     internal static bool EngineWasReset()
     {
-        if (!s_Created || s_Instance != null) return false;
-        s_Created = false;
+        if (ReferenceEquals(s_Instance, null) || s_Instance != null) return false;
         s_Instance = null;
         s_Queue.Clear();
         return true;
@@ -35,11 +33,10 @@ internal sealed class PhotonRunner : UnityEngine.MonoBehaviour
 
     static void Ensure()
     {
-        if (s_Created && s_Instance != null) return;
+        if (s_Instance != null) return;
         GameObject go = new GameObject("PhotonMono");
         UnityEngine.Object.DontDestroyOnLoad(go);
         s_Instance = go.AddComponent<PhotonRunner>();
-        s_Created = true;
     }
 
     void Update()
