@@ -198,14 +198,13 @@ public static class PhotonNetwork
             return null;
         }
         PhotonView[] prefabViews = prefab.GetComponentsInChildren<PhotonView>(true);
-        int[] ids = new int[prefabViews.Length];
         int[] oldIds = new int[prefabViews.Length], oldOwners = new int[prefabViews.Length];
         for (int i = 0; i < prefabViews.Length; i++)
         {
-            ids[i] = LocalPlayerId * ViewIdsPerPlayer + (++s_LastViewId);
             oldIds[i] = prefabViews[i].m_ViewID; oldOwners[i] = prefabViews[i].m_OwnerId;
             // The copy takes these with the prefab's fields, so its views know their ID and owner in Awake.
-            prefabViews[i].m_ViewID = ids[i]; prefabViews[i].m_OwnerId = LocalPlayerId;
+            prefabViews[i].m_ViewID = LocalPlayerId * ViewIdsPerPlayer + (++s_LastViewId);
+            prefabViews[i].m_OwnerId = LocalPlayerId;
         }
         GameObject go;
         try { go = UnityEngine.Object.Instantiate(prefab, position, rotation); }
@@ -213,12 +212,8 @@ public static class PhotonNetwork
         {
             for (int i = 0; i < prefabViews.Length; i++) { prefabViews[i].m_ViewID = oldIds[i]; prefabViews[i].m_OwnerId = oldOwners[i]; }
         }
-        PhotonView[] views = go.GetComponentsInChildren<PhotonView>(true);
-        for (int i = 0; i < views.Length && i < ids.Length; i++)
-        {
-            views[i].m_OwnerId = LocalPlayerId;
-            views[i].viewID = ids[i];
-        }
+        // A view whose object is inactive had no Awake yet: register every view of the copy under its ID.
+        foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true)) v.viewID = v.m_ViewID;
         return go;
     }
 
