@@ -95,19 +95,18 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-        static Quaternion AxisAngle(Vector3 axis, float degrees)
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
-            double h = degrees * Mathf.Deg2Rad * 0.5;
+            double h = angle * Mathf.Deg2Rad * 0.5;
             float s = (float)Math.Sin(h);
             axis = axis.normalized;
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
-        public static Quaternion AngleAxis(float angle, Vector3 axis) { return AxisAngle(axis, angle); }
 
         // Unity's order: z, then x, then y (in world terms y * x * z).
         public static Quaternion Euler(float x, float y, float z)
         {
-            return AxisAngle(Vector3.up, y) * AxisAngle(Vector3.right, x) * AxisAngle(Vector3.forward, z);
+            return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
         public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
@@ -151,7 +150,7 @@ namespace UnityEngine
             {
                 Vector3 axis = Vector3.Cross(Vector3.right, from);
                 if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, from);
-                return AxisAngle(axis, 180);
+                return AngleAxis(180, axis);
             }
             Vector3 c = Vector3.Cross(from, to);
             return Normalize(new Quaternion(c.x, c.y, c.z, 1 + d));
