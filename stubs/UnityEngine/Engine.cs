@@ -21,7 +21,6 @@ namespace UnityEngine
         public const float FrameTime = 0.02f;
         public static string PrefsFile { get; private set; }
         public static bool EchoLog;
-        public static readonly List<string> Log = new List<string>();
         public static readonly List<string> Errors = new List<string>();
 
         /// <summary>Starts a fresh engine: no objects, no scenes, time zero, the given prefs file and seed.</summary>
@@ -32,7 +31,7 @@ namespace UnityEngine
             s_PendingStart.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
             s_Scenes.Clear(); s_SceneOrder.Clear(); s_Resources.Clear(); s_ResourceCache.Clear();
             s_PendingLoad = null; s_PendingOp = null; s_LoadedOnce = false;
-            Log.Clear(); Errors.Clear(); GuiText.Clear(); s_Loading = 0;
+            Errors.Clear(); GuiText.Clear(); s_Loading = 0;
             ActiveSceneName = ""; ActiveSceneIndex = 0;
             Time.Reset();
             Input.Reset();
@@ -319,7 +318,6 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, src.m_Transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.m_Tag = src.m_Tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.m_Transform] = go.m_Transform;
             pairs.Add(new KeyValuePair<Component, Component>(src.m_Transform, go.m_Transform));
@@ -505,7 +503,6 @@ namespace UnityEngine
         {
             string text = e.GetType().Name + ": " + e.Message + " (in " + (context != null ? context.GetType().Name + "." : "") + where + ")\n" + e.StackTrace;
             Errors.Add(text);
-            Log.Add(text);
             Console.Error.WriteLine(text);
         }
 
@@ -626,8 +623,7 @@ namespace UnityEngine
         {
             s_Invokes.Add(new PendingInvoke { mb = mb, name = name, at = Time.s_Time + time });
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == mb && (name == null || i.name == name)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) { return s_Invokes.Any(i => i.mb == mb && i.name == name); }
+        internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == mb && i.name == name); }
 
         static void RunInvokes()
         {

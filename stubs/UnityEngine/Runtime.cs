@@ -31,7 +31,7 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta; } }
         public static float unscaledTime { get { return (float)s_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static float fixedDeltaTime { get { return 0.02f; } set { } }
+        public static float fixedDeltaTime { get { return 0.02f; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
     }
@@ -93,15 +93,13 @@ namespace UnityEngine
     public static class Application
     {
         internal static bool s_Quit;
-        public static readonly List<string> OpenedUrls = new List<string>();
 
         public static string absoluteURL { get { return ""; } }
-        public static bool isPlaying { get { return true; } }
         public static string loadedLevelName { get { return Engine.ActiveSceneName; } }
         public static ThreadPriority backgroundLoadingPriority { get; set; }
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
         public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneNameAt(index) ?? index.ToString()); }
-        public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
         public static void Quit() { s_Quit = true; }
         public static bool Quitting { get { return s_Quit; } }
     }
@@ -199,13 +197,10 @@ namespace UnityEngine
         public static void Log(object message) { Write(message); }
         public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write("Error: " + message); }
-        public static void LogException(Exception e) { Engine.ReportException(e, null, "LogException"); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         static void Write(object message)
         {
-            string s = message == null ? "Null" : message.ToString();
-            Engine.Log.Add(s);
-            if (Engine.EchoLog) Console.Error.WriteLine("[log] " + s);
+            if (Engine.EchoLog) Console.Error.WriteLine("[log] " + (message == null ? "Null" : message.ToString()));
         }
     }
 
@@ -229,7 +224,6 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() { return new Scene { m_Name = Engine.ActiveSceneName, m_Index = Engine.ActiveSceneIndex }; }
         public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName); }
-        public static void LoadScene(int index) { Application.LoadLevel(index); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.RequestLoad(sceneName); }
     }
 }
