@@ -11,9 +11,7 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         Vector3 m_Position;
-        bool m_Hit;
         public Vector3 position { get { return m_Position; } set { m_Position = value; } }
-        public bool hit { get { return m_Hit; } set { m_Hit = value; } }
     }
 
     public static class NavMesh
@@ -27,7 +25,6 @@ namespace UnityEngine.AI
             Vector3 p;
             if (!(maxDistance >= 0) || !Ground(sourcePosition + Vector3.up * maxDistance, 2 * maxDistance, out p)) return false;
             hit.position = p;
-            hit.hit = true;
             return true;
         }
 
@@ -69,10 +66,8 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         public float angularSpeed = 120f;
         public float stoppingDistance;
-        public bool updateRotation = true;
         [NonSerialized] Vector3 m_Destination;
         [NonSerialized] bool m_HasPath, m_IsStopped;
-        [NonSerialized] Vector3 m_Velocity;
 
         /// <summary>How high the agent steps up, and how far it may drop, to keep on the ground.</summary>
         const float StepHeight = 0.5f, MaxDrop = 50f;
@@ -82,18 +77,6 @@ namespace UnityEngine.AI
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public bool pathPending { get { return false; } }
         public bool hasPath { get { return m_HasPath; } }
-        public bool isStopped
-        {
-            get { return m_IsStopped; }
-            set { m_IsStopped = value; if (value) m_Velocity = Vector3.zero; }
-        }
-        public Vector3 velocity { get { return m_Velocity; } }
-
-        public Vector3 destination
-        {
-            get { return m_HasPath ? m_Destination : transform.position; }
-            set { SetDestination(value); }
-        }
 
         /// <summary>Sets the destination, put on the ground below the target when there is ground.</summary>
         public bool SetDestination(Vector3 target)
@@ -116,8 +99,8 @@ namespace UnityEngine.AI
         /// <summary>The path is one straight line, so its next corner is the destination.</summary>
         public Vector3 steeringTarget { get { return m_HasPath ? m_Destination : transform.position; } }
 
-        [Obsolete] public void Stop() { isStopped = true; }
-        [Obsolete] public void Resume() { isStopped = false; }
+        [Obsolete] public void Stop() { m_IsStopped = true; }
+        [Obsolete] public void Resume() { m_IsStopped = false; }
 
         public bool Warp(Vector3 newPosition)
         {
@@ -125,13 +108,12 @@ namespace UnityEngine.AI
             if (NavMesh.Ground(newPosition + Vector3.up * StepHeight, StepHeight + MaxDrop, out g)) newPosition = g;
             transform.position = newPosition;
             m_HasPath = false;
-            m_Velocity = Vector3.zero;
             return true;
         }
 
         static Vector3 Flat(Vector3 v) { v.y = 0; return v; }
 
-        internal override void OnEngineDisable() { m_HasPath = false; m_Velocity = Vector3.zero; }
+        internal override void OnEngineDisable() { m_HasPath = false; }
 
         void IEngineTick.Tick(float dt)
         {
@@ -145,7 +127,7 @@ namespace UnityEngine.AI
                 {
                     Vector3 dir = to / dist;
                     pos += dir * Math.Min(speed * dt, dist);
-                    if (updateRotation && angularSpeed > 0)
+                    if (angularSpeed > 0)
                         t.rotation = Quaternion.RotateTowards(t.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
                 }
                 if (Flat(m_Destination - pos).magnitude <= Arrived) m_HasPath = false;
@@ -153,7 +135,6 @@ namespace UnityEngine.AI
             Vector3 g;
             if (NavMesh.Ground(pos + Vector3.up * StepHeight, StepHeight + MaxDrop, out g)) pos.y = g.y;
             if (pos != from) t.position = pos;
-            m_Velocity = dt > 0 && !m_IsStopped ? (pos - from) / dt : Vector3.zero;
         }
     }
 }

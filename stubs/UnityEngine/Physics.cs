@@ -38,11 +38,6 @@ namespace UnityEngine
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
         public bool Intersects(Bounds bounds)
         {
             Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
@@ -78,8 +73,7 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        internal Vector3 m_Point, m_Normal;
-        public Vector3 point { get { return m_Point; } }
+        internal Vector3 m_Normal;
         public Vector3 normal { get { return m_Normal; } }
     }
 
@@ -88,21 +82,15 @@ namespace UnityEngine
     {
         readonly Collider m_Collider;
         readonly ContactPoint[] m_Contacts;
-        readonly Vector3 m_RelativeVelocity;
 
-        internal Collision(Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
+        internal Collision(Collider other, Vector3 normal)
         {
             m_Collider = other;
-            m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal } };
-            m_RelativeVelocity = relativeVelocity;
+            m_Contacts = new[] { new ContactPoint { m_Normal = normal } };
         }
 
-        public Collider collider { get { return m_Collider; } }
-        public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
-        public Transform transform { get { Rigidbody rb = rigidbody; return rb != null ? rb.transform : m_Collider.transform; } }
-        public GameObject gameObject { get { Rigidbody rb = rigidbody; return rb != null ? rb.gameObject : m_Collider.gameObject; } }
+        public GameObject gameObject { get { Rigidbody rb = m_Collider.attachedRigidbody; return rb != null ? rb.gameObject : m_Collider.gameObject; } }
         public ContactPoint[] contacts { get { return m_Contacts; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
     }
 
     // ---- colliders --------------------------------------------------------------------------------
@@ -148,27 +136,6 @@ namespace UnityEngine
         internal override void Shape(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (2 * radius); }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        /// <summary>The axis of the capsule's length: 0 X, 1 Y, 2 Z.</summary>
-        public int direction = 1;
-        internal override void Shape(out Vector3 c, out Vector3 s)
-        {
-            c = center;
-            s = Vector3.one * (2 * radius);
-            s[Mathf.Clamp(direction, 0, 2)] = Math.Max(height, 2 * radius);
-        }
-    }
-
-    /// <summary>A unit box scaled by the transform: the mesh itself is not read.</summary>
-    public class MeshCollider : Collider
-    {
-        internal override void Shape(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = Vector3.one; }
-    }
-
     public class CharacterController : Collider
     {
         public Vector3 center;
@@ -176,18 +143,15 @@ namespace UnityEngine
         public float height = 2f;
         public float stepOffset = 0.3f;
         [NonSerialized] CollisionFlags m_Flags;
-        [NonSerialized] Vector3 m_Velocity;
 
         internal override void Shape(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius); }
 
-        /// <summary>The last Move's displacement per second.</summary>
-        public Vector3 velocity { get { return m_Velocity; } }
 
         /// <summary>Moves by motion, sliding along and pushed out of the non-trigger colliders of other objects.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
             m_Flags = CollisionFlags.None;
-            if (m_Destroyed || !enabled || !m_GameObject.activeInHierarchy) { m_Velocity = Vector3.zero; return m_Flags; }
+            if (m_Destroyed || !enabled || !m_GameObject.activeInHierarchy) return m_Flags;
             Transform t = transform;
             Transform root = t.root;
             List<Physics.Contact> contacts = new List<Physics.Contact>();
@@ -195,8 +159,6 @@ namespace UnityEngine
             t.position += moved;
             foreach (Physics.Contact k in contacts)
                 m_Flags |= k.normal.y > 0.5f ? CollisionFlags.Below : k.normal.y < -0.5f ? CollisionFlags.Above : CollisionFlags.Sides;
-            float dt = Time.deltaTime;
-            m_Velocity = dt > 0 ? moved / dt : Vector3.zero;
             return m_Flags;
         }
     }
@@ -229,21 +191,15 @@ namespace UnityEngine
         public float mass = 1f;
         public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
         public RigidbodyConstraints constraints;
         public Vector3 centerOfMass;
         [NonSerialized] public Vector3 velocity;
-        /// <summary>Radians per second about each world axis.</summary>
-        [NonSerialized] public Vector3 angularVelocity;
         [NonSerialized] Vector3 m_Acceleration;
         [NonSerialized] bool m_Grounded;
-
-        const float AngularDrag = 0.05f;
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
             float m = Math.Max(mass, 1e-7f);
             switch (mode)
             {
@@ -288,10 +244,9 @@ namespace UnityEngine
 
         void IFixedTick.FixedTick(float dt)
         {
-            if (isKinematic) { m_Acceleration = Vector3.zero; return; }
             Vector3 v = velocity + m_Acceleration * dt;
             m_Acceleration = Vector3.zero;
-            if (useGravity) v += Physics.gravity * dt;
+            if (useGravity) v += Physics.Gravity * dt;
             if (drag > 0) v *= Math.Max(0f, 1f - drag * dt);
             List<Collider> own = new List<Collider>();
             List<WheelCollider> wheels = new List<WheelCollider>();
@@ -300,7 +255,6 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-            Turn(dt);
             Transform t = transform;
             if (own.Count == 0)
             {
@@ -312,27 +266,15 @@ namespace UnityEngine
             List<Physics.Contact> contacts = new List<Physics.Contact>();
             Vector3 moved = Physics.MoveBox(Physics.Union(own), v * dt, c => c.attachedRigidbody != this, 0f, contacts);
             t.position += moved;
-            Vector3 before = v;
             m_Grounded = false;
             foreach (Physics.Contact k in contacts)
             {
                 float into = Vector3.Dot(v, k.normal);
                 if (into < 0) v -= k.normal * into;
                 if (k.normal.y > 0.5f) m_Grounded = true;
-                Physics.Touch(this, Nearest(own, k.point), k.collider, k.point, k.normal, before);
+                Physics.Touch(this, Nearest(own, k.point), k.collider, k.normal);
             }
             velocity = v;
-        }
-
-        void Turn(float dt)
-        {
-            Vector3 w = angularVelocity * Math.Max(0f, 1f - AngularDrag * dt);
-            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
-            angularVelocity = w;
-            float rate = w.magnitude;
-            if (rate > 1e-6f) transform.rotation = Quaternion.AngleAxis(rate * dt * Mathf.Rad2Deg, w) * transform.rotation;
         }
 
         /// <summary>Wheels on the ground push along the body's forward axis, brake, and steer it about Y.</summary>
@@ -398,7 +340,7 @@ namespace UnityEngine
 
         /// <summary>Every collider made since the engine was configured, assets too; destroyed ones are pruned each step.</summary>
         internal static readonly List<Collider> s_Colliders = new List<Collider>();
-        static Vector3 s_Gravity = new Vector3(0, -9.81f, 0);
+        internal static readonly Vector3 Gravity = new Vector3(0, -9.81f, 0);
         static Dictionary<long, Collider[]> s_TriggerPairs = new Dictionary<long, Collider[]>();
         static HashSet<long> s_Touching = new HashSet<long>(), s_TouchingNow = new HashSet<long>();
         static readonly List<KeyValuePair<Collider, Collision>> s_PendingCollisions = new List<KeyValuePair<Collider, Collision>>();
@@ -409,12 +351,9 @@ namespace UnityEngine
             internal Vector3 point, normal;
         }
 
-        public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
-
         internal static void Reset()
         {
             s_Colliders.Clear();
-            s_Gravity = new Vector3(0, -9.81f, 0);
             s_TriggerPairs.Clear();
             s_Touching.Clear();
             s_TouchingNow.Clear();
@@ -458,16 +397,15 @@ namespace UnityEngine
         }
 
         /// <summary>A body touched another collider this step; a touch that is new sends OnCollisionEnter to both sides.</summary>
-        internal static void Touch(Rigidbody body, Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 velocity)
+        internal static void Touch(Rigidbody body, Collider self, Collider other, Vector3 normal)
         {
             Rigidbody otherBody = other.attachedRigidbody;
             long key = Key(body, otherBody != null ? (Object)otherBody : other);
             bool known = s_Touching.Contains(key) || s_TouchingNow.Contains(key);
             s_TouchingNow.Add(key);
             if (known) return;
-            Vector3 otherVelocity = otherBody != null ? otherBody.velocity : Vector3.zero;
-            s_PendingCollisions.Add(new KeyValuePair<Collider, Collision>(self, new Collision(other, point, normal, velocity - otherVelocity)));
-            s_PendingCollisions.Add(new KeyValuePair<Collider, Collision>(other, new Collision(self, point, -normal, otherVelocity - velocity)));
+            s_PendingCollisions.Add(new KeyValuePair<Collider, Collision>(self, new Collision(other, normal)));
+            s_PendingCollisions.Add(new KeyValuePair<Collider, Collision>(other, new Collision(self, -normal)));
         }
 
         static bool Overlaps(Bounds a, Bounds b)
@@ -698,30 +636,15 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity)
-        {
-            RaycastHit hit;
-            return Cast(origin, direction, maxDistance, Vector3.zero, out hit);
-        }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
         {
             return Cast(origin, direction, maxDistance, Vector3.zero, out hitInfo);
-        }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity)
-        {
-            RaycastHit hit;
-            return Cast(ray.origin, ray.direction, maxDistance, Vector3.zero, out hit);
         }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
         {
             return Cast(ray.origin, ray.direction, maxDistance, Vector3.zero, out hitInfo);
         }
 
-        public static bool Linecast(Vector3 start, Vector3 end)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit);
-        }
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
         {
             Vector3 d = end - start;
