@@ -10,15 +10,11 @@ namespace UnityEngine
     {
         public int fontSize;
         public TextAnchor alignment;
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; alignment = other.alignment; } }
     }
 
     public class GUISkin : Object
     {
         public GUIStyle box = new GUIStyle();
-        public GUIStyle label = new GUIStyle();
-        public GUIStyle button = new GUIStyle();
         public GUIStyle GetStyle(string styleName) { return new GUIStyle(); }
     }
 
@@ -34,11 +30,8 @@ namespace UnityEngine
         {
             if (!string.IsNullOrEmpty(text)) Engine.GuiText.Add(text);
         }
-        public static void Label(Rect position, string text) { Record(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Record(text); }
         public static void Box(Rect position, string text) { Record(text); }
-        public static void Box(Rect position, string text, GUIStyle style) { Record(text); }
-        public static bool Button(Rect position, string text) { Record(text); return false; }
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
     }
@@ -52,7 +45,6 @@ namespace UnityEngine
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static void Box(string text, params GUILayoutOption[] options) { GUI.Record(text); }
-        public static void Label(string text, params GUILayoutOption[] options) { GUI.Record(text); }
     }
 
     public static class Gizmos

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Texture : Object { }
     public class Texture2D : Texture { }
     public class Sprite : Object { }
-    public class Mesh : Object { }
 
     public class Material : Object
     {
@@ -28,16 +27,11 @@ namespace UnityEngine
         public Material material
         {
             get { if (!m_Instanced) { m_Material = Instantiate(m_Material); m_Instanced = true; } return m_Material; }
-            set { m_Material = value; m_Instanced = true; }
         }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class Light : Behaviour
-    {
-        public float range = 10f;
-        public Color color = Color.white;
-    }
+    public class Light : Behaviour { }
 
     public class Canvas : Behaviour
     {
@@ -54,7 +48,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float depth;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -97,7 +90,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop;
         public bool playOnAwake = true;
         [NonSerialized] float m_Left;
         [NonSerialized] bool m_Playing;
@@ -111,17 +103,13 @@ namespace UnityEngine
             m_Left = clip != null ? clip.length : 0f;
             if (clip != null) Played.Add(clip.name);
         }
-        public void PlayOneShot(AudioClip c) { if (c != null) Played.Add(c.name); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
         public void Stop() { m_Playing = false; }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
 
         internal override void OnEngineEnable() { if (playOnAwake && enabled && clip != null && !m_Playing) Play(); }
         internal override void OnEngineDisable() { m_Playing = false; }
         void IEngineTick.Tick(float dt)
         {
-            if (!m_Playing || loop) return;
+            if (!m_Playing) return;
             m_Left -= dt * Math.Abs(pitch);
             if (m_Left <= 0) m_Playing = false;
         }
@@ -140,13 +128,12 @@ namespace UnityEngine
     [Serializable]
     public class AnimationState : TrackedReference
     {
-        public AnimationClip m_Clip;
-        public string m_Name;
+        internal AnimationClip m_Clip;
+        internal string m_Name;
         public float speed = 1f;
         public float time;
         public WrapMode wrapMode;
         public bool enabled;
-        public float weight;
         public AnimationClip clip { get { return m_Clip; } }
         public string name { get { return m_Name; } }
         public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
@@ -155,9 +142,8 @@ namespace UnityEngine
     public class Animation : Behaviour, IEngineTick
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public List<AnimationState> m_States = new List<AnimationState>();
+        internal List<AnimationState> m_States = new List<AnimationState>();
         [NonSerialized] readonly List<string> m_Queued = new List<string>();
         /// <summary>Every clip this component was told to play, for the host and the tests.</summary>
         [NonSerialized] public readonly List<string> Played = new List<string>();
@@ -183,7 +169,6 @@ namespace UnityEngine
             foreach (AnimationState o in m_States) if (o != s) o.enabled = false;
             s.enabled = true;
             s.time = 0;
-            s.weight = 1;
             m_Queued.Clear();
             Played.Add(animation);
             return true;
@@ -200,12 +185,11 @@ namespace UnityEngine
         public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0; } m_Queued.Clear(); }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
         public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-        public void Rewind() { foreach (AnimationState s in m_States) s.time = 0; }
 
         internal override void OnEngineEnable()
         {
             if (clip != null && this[clip.name] == null) AddClip(clip, clip.name);
-            if (playAutomatically && enabled && clip != null && !isPlaying) Play(clip.name);
+            if (enabled && clip != null && !isPlaying) Play(clip.name);
         }
 
         void IEngineTick.Tick(float dt)

@@ -10,7 +10,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<Action> m_Calls = new List<Action>();
         public void AddListener(Action call) { m_Calls.Add(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke() { foreach (Action a in m_Calls.ToArray()) a(); }
     }
 
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<Action<T0>> m_Calls = new List<Action<T0>>();
         public void AddListener(Action<T0> call) { m_Calls.Add(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg) { foreach (Action<T0> a in m_Calls.ToArray()) a(arg); }
     }
 }
@@ -32,7 +30,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return s_Current ? s_Current : s_Current = Object.FindObjectOfType<EventSystem>(); }
-            set { s_Current = value; }
         }
     }
 
@@ -41,13 +38,11 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 }
@@ -59,14 +54,11 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
-        public TextAnchor alignment;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
@@ -96,7 +88,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         public float minValue;
         public float maxValue = 1f;
-        public bool wholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float value
@@ -105,7 +96,6 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
@@ -115,11 +105,9 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IEngineTick
     {
-        [Serializable] public class SubmitEvent : Events.UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         [NonSerialized] bool m_Focused;
         [NonSerialized] int m_FocusFrame;
-        public SubmitEvent onEndEdit = new SubmitEvent();
 
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public bool isFocused { get { return m_Focused; } }
@@ -131,9 +119,7 @@ namespace UnityEngine.UI
         /// <summary>Return in a field focused before this frame ends the edit: the field loses the focus.</summary>
         void IEngineTick.Tick(float dt)
         {
-            if (!m_Focused || m_FocusFrame == Time.frameCount || !Input.GetKeyDown(KeyCode.Return)) return;
-            m_Focused = false;
-            onEndEdit.Invoke(m_Text);
+            if (m_Focused && m_FocusFrame != Time.frameCount && Input.GetKeyDown(KeyCode.Return)) m_Focused = false;
         }
     }
 
@@ -142,13 +128,11 @@ namespace UnityEngine.UI
         public RectTransform content;
     }
 
-    public abstract class LayoutGroup : Behaviour
+    public class GridLayoutGroup : Behaviour
     {
         [SerializeField] RectOffset m_Padding = new RectOffset();
-        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
+        public RectOffset padding { get { return m_Padding; } }
     }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize = new Vector2(100, 100); }
-    public class VerticalLayoutGroup : LayoutGroup { }
 
     public static class LayoutRebuilder
     {

@@ -15,14 +15,13 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly string m_Text = "", m_Error;
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             try
             {
                 HttpResponseMessage r = s_Client.PostAsync(url, new FormUrlEncodedContent(form.m_Fields)).GetAwaiter().GetResult();
@@ -32,12 +31,9 @@ namespace UnityEngine
             catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
         }
 
-        public string url { get; private set; }
         public string text { get { return m_Text; } }
         public string error { get { return m_Error; } }
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
-        public void Dispose() { }
     }
 }
 
