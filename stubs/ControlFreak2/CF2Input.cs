@@ -20,7 +20,6 @@ namespace ControlFreak2
         }
 
         public static bool GetMouseButton(int mouseButton) { return Input.GetMouseButton(mouseButton); }
-        public static bool GetMouseButtonDown(int mouseButton) { return Input.GetMouseButtonDown(mouseButton); }
         public static float GetAxis(string axisName) { return Input.GetAxis(axisName); }
         public static float GetAxisRaw(string axisName) { return Input.GetAxisRaw(axisName); }
         public static Vector3 mousePosition { get { return Input.mousePosition; } }

@@ -16,15 +16,8 @@ public class PunRPC : Attribute
 public struct PhotonMessageInfo
 {
     public readonly PhotonPlayer sender;
-    public readonly double timestamp;
-    public readonly PhotonView photonView;
 
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
-    {
-        sender = player;
-        this.timestamp = timestamp;
-        photonView = view;
-    }
+    public PhotonMessageInfo(PhotonPlayer player) { sender = player; }
 }
 
 /// <summary>
@@ -56,5 +49,4 @@ public class PhotonStream
         return m_Data.Count > 0 ? m_Data.Dequeue() : null;
     }
 
-    public object[] ToArray() { return m_Data.ToArray(); }
 }

@@ -18,8 +18,7 @@ public static class PhotonNetwork
     static Room s_Room;          // the process's room, from CreateRoom until it is left
     static bool s_Joined;        // the local player has joined s_Room (its callbacks ran)
     static bool s_Leaving;       // LeaveRoom was called; the room goes on the next frame
-    static PhotonPlayer s_Player = new PhotonPlayer(1, true);
-    static bool s_MessageQueueRunning = true;
+    static PhotonPlayer s_Player = new PhotonPlayer(LocalPlayerId);
     static int s_LastViewId;
     static readonly PhotonPlayer[] s_NoPlayers = new PhotonPlayer[0];
     internal static readonly Dictionary<int, PhotonView> s_Views = new Dictionary<int, PhotonView>();
@@ -36,8 +35,7 @@ public static class PhotonNetwork
         s_Room = null;
         s_Joined = false;
         s_Leaving = false;
-        s_Player = new PhotonPlayer(LocalPlayerId, true);
-        s_MessageQueueRunning = true;
+        s_Player = new PhotonPlayer(LocalPlayerId);
         s_LastViewId = 0;
         s_Views.Clear();
     }
@@ -79,11 +77,7 @@ public static class PhotonNetwork
     }
 
     /// <summary>Settable; nothing arrives from other clients here, so it holds nothing back.</summary>
-    public static bool isMessageQueueRunning
-    {
-        get { CheckSession(); return s_MessageQueueRunning; }
-        set { CheckSession(); s_MessageQueueRunning = value; }
-    }
+    public static bool isMessageQueueRunning { get; set; } = true;
 
     /// <summary>The round trip to the server in milliseconds: the cloud is this process, so none.</summary>
     public static int GetPing() { return 0; }

@@ -27,15 +27,6 @@ public class PhotonView : Photon.MonoBehaviour
         }
     }
 
-    /// <summary>The owning player; for a scene view, the master client.</summary>
-    public PhotonPlayer owner
-    {
-        get
-        {
-            if (m_OwnerId == PhotonNetwork.LocalPlayerId) return PhotonNetwork.player;
-            return m_OwnerId == 0 && PhotonNetwork.isMasterClient ? PhotonNetwork.player : null;
-        }
-    }
 
     public bool isMine
     {
@@ -82,7 +73,7 @@ public class PhotonView : Photon.MonoBehaviour
     {
         if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
         if (parameters == null) parameters = new object[] { null };
-        PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+        PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player);
         bool found = false;
         foreach (UnityEngine.MonoBehaviour mb in gameObject.GetComponents<UnityEngine.MonoBehaviour>())
         {

@@ -10,18 +10,12 @@ namespace Photon
     }
 
     /// <summary>
-    /// A behaviour with the client's callbacks as virtual methods. They arrive by name, as for any behaviour;
-    /// OnMasterClientSwitched never comes here, as the local player stays its room's master client.
+    /// A behaviour with the client's callbacks as virtual methods; the game overrides only OnMasterClientSwitched.
+    /// Callbacks arrive by name, as for any behaviour; this one never comes, as the local player stays its
+    /// room's master client.
     /// </summary>
     public class PunBehaviour : MonoBehaviour
     {
-        public virtual void OnConnectedToPhoton() { }
-        public virtual void OnJoinedLobby() { }
-        public virtual void OnCreatedRoom() { }
-        public virtual void OnJoinedRoom() { }
-        public virtual void OnLeftRoom() { }
-        public virtual void OnDisconnectedFromPhoton() { }
-        public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
         public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
     }
 }

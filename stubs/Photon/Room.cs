@@ -7,8 +7,6 @@ public class RoomInfo
     internal readonly string m_Name;
     internal readonly Hashtable m_Properties = new Hashtable();
     internal byte m_MaxPlayers;
-    internal bool m_Open = true, m_Visible = true;
-    internal string[] m_PropertiesForLobby = new string[0];
 
     internal RoomInfo(string name) { m_Name = name; }
 
@@ -28,10 +26,7 @@ public class Room : RoomInfo
     {
         if (options == null) return;
         m_MaxPlayers = options.maxPlayers;
-        m_Open = options.isOpen;
-        m_Visible = options.isVisible;
         m_Properties.Merge(options.customRoomProperties);
-        if (options.customRoomPropertiesForLobby != null) m_PropertiesForLobby = (string[])options.customRoomPropertiesForLobby.Clone();
     }
 
     /// <summary>Merges the given keys into the room's properties (a null value removes its key). With
