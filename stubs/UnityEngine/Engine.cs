@@ -775,6 +775,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(FrameTime);
             Input.BeginFrame();
+            RunPendingStarts();
             Time.s_FixedAccum += Time.deltaTime;
             while (Time.s_FixedAccum >= Time.fixedDeltaTime - 1e-6f)
             {
