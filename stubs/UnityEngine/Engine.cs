@@ -93,17 +93,11 @@ namespace UnityEngine
         /// <summary>Finds a scene object by its path of names from the root, inactive ones too.</summary>
         public static GameObject FindPath(string path)
         {
-            string[] parts = path.Trim('/').Split('/');
+            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
             foreach (GameObject root in Roots())
             {
                 if (root.name != parts[0]) continue;
-                Transform t = root.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    Transform next = null;
-                    foreach (Transform c in t.m_Children) if (!c.m_Destroyed && c.name == parts[i]) { next = c; break; }
-                    t = next;
-                }
+                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
                 if (t != null) return t.gameObject;
             }
             return null;
