@@ -170,28 +170,34 @@ namespace UnityEngine
                     if (!c.m_Destroyed && t.m_GameObject.activeInHierarchy) Wake(c);
         }
 
-        static void Deactivate(IEnumerable<GameObject> wereActive)
+        /// <summary>The objects of t's tree that are active themselves, taken before a change deactivates them.</summary>
+        static List<GameObject> ActiveTree(Transform t) { return t.Walk(false).Select(x => x.m_GameObject).ToList(); }
+
+        static void Deactivate(List<GameObject> wereActive)
         {
             foreach (GameObject g in wereActive)
                 foreach (Component c in g.m_Components.ToArray())
                 {
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null) { c.OnEngineDisable(); continue; }
-                    if (mb.m_EnableCalled)
-                    {
-                        mb.m_EnableCalled = false;
-                        CallMethod(mb, "OnDisable", null, false);
-                    }
+                    Disable(mb);
                     mb.StopAllCoroutines();
                 }
+        }
+
+        /// <summary>OnDisable, once for each OnEnable.</summary>
+        static void Disable(MonoBehaviour mb)
+        {
+            if (!mb.m_EnableCalled) return;
+            mb.m_EnableCalled = false;
+            CallMethod(mb, "OnDisable", null, false);
         }
 
         internal static void SetActive(GameObject go, bool value)
         {
             if (go.m_ActiveSelf == value) return;
             if (go.m_IsAsset || Quiet || go.m_Destroyed) { go.m_ActiveSelf = value; return; }
-            List<GameObject> wereActive = go.activeInHierarchy
-                ? go.transform.Walk(false).Select(t => t.m_GameObject).ToList() : null;
+            List<GameObject> wereActive = go.activeInHierarchy ? ActiveTree(go.transform) : null;
             go.m_ActiveSelf = value;
             if (value && go.activeInHierarchy) Activate(go);
             else if (!value && wereActive != null) Deactivate(wereActive);
@@ -203,11 +209,7 @@ namespace UnityEngine
             if (go.m_IsAsset || Quiet) return;
             bool now = go.activeInHierarchy;
             if (now && !wasActive) Activate(go);
-            else if (!now && wasActive)
-            {
-                List<GameObject> list = t.Walk(false).Select(x => x.m_GameObject).ToList();
-                Deactivate(list);
-            }
+            else if (!now && wasActive) Deactivate(ActiveTree(t));
         }
 
         internal static void EnabledChanged(Behaviour b)
@@ -216,7 +218,7 @@ namespace UnityEngine
             MonoBehaviour mb = b as MonoBehaviour;
             if (mb == null) { if (b.m_Enabled) b.OnEngineEnable(); else b.OnEngineDisable(); return; }
             if (b.m_Enabled) Wake(mb);
-            else if (mb.m_EnableCalled) { mb.m_EnableCalled = false; CallMethod(mb, "OnDisable", null, false); }
+            else Disable(mb);
         }
 
         // ---- serialized fields ----------------------------------------------------------------
@@ -386,7 +388,7 @@ namespace UnityEngine
             if (go != null)
             {
                 List<GameObject> all = go.transform.Walk(true).Select(t => t.m_GameObject).ToList();
-                if (!go.m_IsAsset && go.activeInHierarchy) Deactivate(go.transform.Walk(false).Select(t => t.m_GameObject).ToList());
+                if (!go.m_IsAsset && go.activeInHierarchy) Deactivate(ActiveTree(go.transform));
                 foreach (GameObject g in all)
                     foreach (Component c in g.m_Components.ToArray())
                     {
@@ -410,7 +412,7 @@ namespace UnityEngine
                 MonoBehaviour mb = comp as MonoBehaviour;
                 if (mb != null)
                 {
-                    if (mb.m_EnableCalled) { mb.m_EnableCalled = false; CallMethod(mb, "OnDisable", null, false); }
+                    Disable(mb);
                     if (mb.m_Awoken) CallMethod(mb, "OnDestroy", null, false);
                     mb.StopAllCoroutines();
                 }
