@@ -414,7 +414,6 @@ namespace UnityEngine
                 {
                     Disable(mb);
                     if (mb.m_Awoken) CallMethod(mb, "OnDestroy", null, false);
-                    mb.StopAllCoroutines();
                 }
                 else comp.OnEngineDisable();
                 comp.m_Destroyed = true;
