@@ -107,7 +107,7 @@ public static class PhotonNetwork
         return s_Connected && s_Room != null ? new RoomInfo[] { s_Room } : new RoomInfo[0];
     }
 
-    public static int countOfRooms { get { CheckSession(); return s_Connected && s_Room != null ? 1 : 0; } }
+    public static int countOfRooms { get { return GetRoomList().Length; } }
 
     /// <summary>
     /// Makes the room with its options and custom properties; on the next frame the local player is in it
