@@ -18,8 +18,7 @@ public static class PhotonNetwork
     static Room s_Room;          // the process's room, from CreateRoom until it is left
     static bool s_Joined;        // the local player has joined s_Room (its callbacks ran)
     static bool s_Leaving;       // LeaveRoom was called; the room goes on the next frame
-    static PhotonPlayer s_Player = new PhotonPlayer(1, true);
-    static bool s_MessageQueueRunning = true;
+    static PhotonPlayer s_Player = new PhotonPlayer(LocalPlayerId);
     static int s_LastViewId;
     static readonly PhotonPlayer[] s_NoPlayers = new PhotonPlayer[0];
     internal static readonly Dictionary<int, PhotonView> s_Views = new Dictionary<int, PhotonView>();
@@ -36,8 +35,7 @@ public static class PhotonNetwork
         s_Room = null;
         s_Joined = false;
         s_Leaving = false;
-        s_Player = new PhotonPlayer(LocalPlayerId, true);
-        s_MessageQueueRunning = true;
+        s_Player = new PhotonPlayer(LocalPlayerId);
         s_LastViewId = 0;
         s_Views.Clear();
     }
@@ -79,11 +77,7 @@ public static class PhotonNetwork
     }
 
     /// <summary>Settable; nothing arrives from other clients here, so it holds nothing back.</summary>
-    public static bool isMessageQueueRunning
-    {
-        get { CheckSession(); return s_MessageQueueRunning; }
-        set { CheckSession(); s_MessageQueueRunning = value; }
-    }
+    public static bool isMessageQueueRunning { get; set; } = true;
 
     /// <summary>The round trip to the server in milliseconds: the cloud is this process, so none.</summary>
     public static int GetPing() { return 0; }
@@ -113,7 +107,7 @@ public static class PhotonNetwork
         return s_Connected && s_Room != null ? new RoomInfo[] { s_Room } : new RoomInfo[0];
     }
 
-    public static int countOfRooms { get { CheckSession(); return s_Connected && s_Room != null ? 1 : 0; } }
+    public static int countOfRooms { get { return GetRoomList().Length; } }
 
     /// <summary>
     /// Makes the room with its options and custom properties; on the next frame the local player is in it
@@ -198,14 +192,13 @@ public static class PhotonNetwork
             return null;
         }
         PhotonView[] prefabViews = prefab.GetComponentsInChildren<PhotonView>(true);
-        int[] ids = new int[prefabViews.Length];
         int[] oldIds = new int[prefabViews.Length], oldOwners = new int[prefabViews.Length];
         for (int i = 0; i < prefabViews.Length; i++)
         {
-            ids[i] = LocalPlayerId * ViewIdsPerPlayer + (++s_LastViewId);
             oldIds[i] = prefabViews[i].m_ViewID; oldOwners[i] = prefabViews[i].m_OwnerId;
             // The copy takes these with the prefab's fields, so its views know their ID and owner in Awake.
-            prefabViews[i].m_ViewID = ids[i]; prefabViews[i].m_OwnerId = LocalPlayerId;
+            prefabViews[i].m_ViewID = LocalPlayerId * ViewIdsPerPlayer + (++s_LastViewId);
+            prefabViews[i].m_OwnerId = LocalPlayerId;
         }
         GameObject go;
         try { go = UnityEngine.Object.Instantiate(prefab, position, rotation); }
@@ -213,12 +206,8 @@ public static class PhotonNetwork
         {
             for (int i = 0; i < prefabViews.Length; i++) { prefabViews[i].m_ViewID = oldIds[i]; prefabViews[i].m_OwnerId = oldOwners[i]; }
         }
-        PhotonView[] views = go.GetComponentsInChildren<PhotonView>(true);
-        for (int i = 0; i < views.Length && i < ids.Length; i++)
-        {
-            views[i].m_OwnerId = LocalPlayerId;
-            views[i].viewID = ids[i];
-        }
+        // A view whose object is inactive had no Awake yet: register every view of the copy under its ID.
+        foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true)) v.viewID = v.m_ViewID;
         return go;
     }
 

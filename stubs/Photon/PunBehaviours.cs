@@ -3,25 +3,19 @@ using UnityEngine;
 
 namespace Photon
 {
-    /// <summary>A behaviour with a photonView: the PhotonView on its object or on the nearest parent that has one.</summary>
+    /// <summary>A behaviour with a photonView: PhotonView.Get(this), the PhotonView on its own object.</summary>
     public class MonoBehaviour : UnityEngine.MonoBehaviour
     {
-        public PhotonView photonView { get { return GetComponentInParent<PhotonView>(); } }
+        public PhotonView photonView { get { return PhotonView.Get(this); } }
     }
 
     /// <summary>
-    /// A behaviour with the client's callbacks as virtual methods. They arrive by name, as for any behaviour;
-    /// OnMasterClientSwitched never comes here, as the local player stays its room's master client.
+    /// A behaviour with the client's callbacks as virtual methods; the game overrides only OnMasterClientSwitched.
+    /// Callbacks arrive by name, as for any behaviour; this one never comes, as the local player stays its
+    /// room's master client.
     /// </summary>
     public class PunBehaviour : MonoBehaviour
     {
-        public virtual void OnConnectedToPhoton() { }
-        public virtual void OnJoinedLobby() { }
-        public virtual void OnCreatedRoom() { }
-        public virtual void OnJoinedRoom() { }
-        public virtual void OnLeftRoom() { }
-        public virtual void OnDisconnectedFromPhoton() { }
-        public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
         public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         public const float FrameTime = 0.02f;
         public static string PrefsFile { get; private set; }
         public static bool EchoLog;
-        public static readonly List<string> Log = new List<string>();
         public static readonly List<string> Errors = new List<string>();
 
         /// <summary>Starts a fresh engine: no objects, no scenes, time zero, the given prefs file and seed.</summary>
@@ -32,7 +31,7 @@ namespace UnityEngine
             s_PendingStart.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
             s_Scenes.Clear(); s_SceneOrder.Clear(); s_Resources.Clear(); s_ResourceCache.Clear();
             s_PendingLoad = null; s_PendingOp = null; s_LoadedOnce = false;
-            Log.Clear(); Errors.Clear(); GuiText.Clear(); s_Loading = 0;
+            Errors.Clear(); GuiText.Clear(); s_Loading = 0;
             ActiveSceneName = ""; ActiveSceneIndex = 0;
             Time.Reset();
             Input.Reset();
@@ -94,17 +93,11 @@ namespace UnityEngine
         /// <summary>Finds a scene object by its path of names from the root, inactive ones too.</summary>
         public static GameObject FindPath(string path)
         {
-            string[] parts = path.Trim('/').Split('/');
+            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
             foreach (GameObject root in Roots())
             {
                 if (root.name != parts[0]) continue;
-                Transform t = root.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    Transform next = null;
-                    foreach (Transform c in t.m_Children) if (!c.m_Destroyed && c.name == parts[i]) { next = c; break; }
-                    t = next;
-                }
+                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
                 if (t != null) return t.gameObject;
             }
             return null;
@@ -177,28 +170,34 @@ namespace UnityEngine
                     if (!c.m_Destroyed && t.m_GameObject.activeInHierarchy) Wake(c);
         }
 
-        static void Deactivate(IEnumerable<GameObject> wereActive)
+        /// <summary>The objects of t's tree that are active themselves, taken before a change deactivates them.</summary>
+        static List<GameObject> ActiveTree(Transform t) { return t.Walk(false).Select(x => x.m_GameObject).ToList(); }
+
+        static void Deactivate(List<GameObject> wereActive)
         {
             foreach (GameObject g in wereActive)
                 foreach (Component c in g.m_Components.ToArray())
                 {
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null) { c.OnEngineDisable(); continue; }
-                    if (mb.m_EnableCalled)
-                    {
-                        mb.m_EnableCalled = false;
-                        CallMethod(mb, "OnDisable", null, false);
-                    }
+                    Disable(mb);
                     mb.StopAllCoroutines();
                 }
+        }
+
+        /// <summary>OnDisable, once for each OnEnable.</summary>
+        static void Disable(MonoBehaviour mb)
+        {
+            if (!mb.m_EnableCalled) return;
+            mb.m_EnableCalled = false;
+            CallMethod(mb, "OnDisable", null, false);
         }
 
         internal static void SetActive(GameObject go, bool value)
         {
             if (go.m_ActiveSelf == value) return;
             if (go.m_IsAsset || Quiet || go.m_Destroyed) { go.m_ActiveSelf = value; return; }
-            List<GameObject> wereActive = go.activeInHierarchy
-                ? go.transform.Walk(false).Select(t => t.m_GameObject).ToList() : null;
+            List<GameObject> wereActive = go.activeInHierarchy ? ActiveTree(go.transform) : null;
             go.m_ActiveSelf = value;
             if (value && go.activeInHierarchy) Activate(go);
             else if (!value && wereActive != null) Deactivate(wereActive);
@@ -210,11 +209,7 @@ namespace UnityEngine
             if (go.m_IsAsset || Quiet) return;
             bool now = go.activeInHierarchy;
             if (now && !wasActive) Activate(go);
-            else if (!now && wasActive)
-            {
-                List<GameObject> list = t.Walk(false).Select(x => x.m_GameObject).ToList();
-                Deactivate(list);
-            }
+            else if (!now && wasActive) Deactivate(ActiveTree(t));
         }
 
         internal static void EnabledChanged(Behaviour b)
@@ -223,7 +218,7 @@ namespace UnityEngine
             MonoBehaviour mb = b as MonoBehaviour;
             if (mb == null) { if (b.m_Enabled) b.OnEngineEnable(); else b.OnEngineDisable(); return; }
             if (b.m_Enabled) Wake(mb);
-            else if (mb.m_EnableCalled) { mb.m_EnableCalled = false; CallMethod(mb, "OnDisable", null, false); }
+            else Disable(mb);
         }
 
         // ---- serialized fields ----------------------------------------------------------------
@@ -311,7 +306,6 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields(original.GetType()))
                 if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(copy, f.GetValue(original));
             copy.name = original.name + "(Clone)";
-            copy.m_Destroyed = false; copy.m_DestroyQueued = false;
             return copy;
         }
 
@@ -320,7 +314,6 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, src.m_Transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.m_Tag = src.m_Tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.m_Transform] = go.m_Transform;
             pairs.Add(new KeyValuePair<Component, Component>(src.m_Transform, go.m_Transform));
@@ -385,7 +378,6 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
-            obj.m_DestroyQueued = true;
             s_DestroyQueue.Add(new PendingDestroy { obj = obj, at = t > 0 ? Time.s_Time + t : -1 });
         }
 
@@ -396,7 +388,7 @@ namespace UnityEngine
             if (go != null)
             {
                 List<GameObject> all = go.transform.Walk(true).Select(t => t.m_GameObject).ToList();
-                if (!go.m_IsAsset && go.activeInHierarchy) Deactivate(go.transform.Walk(false).Select(t => t.m_GameObject).ToList());
+                if (!go.m_IsAsset && go.activeInHierarchy) Deactivate(ActiveTree(go.transform));
                 foreach (GameObject g in all)
                     foreach (Component c in g.m_Components.ToArray())
                     {
@@ -420,9 +412,8 @@ namespace UnityEngine
                 MonoBehaviour mb = comp as MonoBehaviour;
                 if (mb != null)
                 {
-                    if (mb.m_EnableCalled) { mb.m_EnableCalled = false; CallMethod(mb, "OnDisable", null, false); }
+                    Disable(mb);
                     if (mb.m_Awoken) CallMethod(mb, "OnDestroy", null, false);
-                    mb.StopAllCoroutines();
                 }
                 else comp.OnEngineDisable();
                 comp.m_Destroyed = true;
@@ -441,11 +432,11 @@ namespace UnityEngine
             if (c is IFixedTick) s_FixedTicking.Remove(c);
         }
 
-        static void RunDestroyQueue(bool timedOnly)
+        static void RunDestroyQueue()
         {
             foreach (PendingDestroy p in s_DestroyQueue.ToArray())
             {
-                if (p.at < 0 ? timedOnly : p.at > Time.s_Time) continue;
+                if (p.at > Time.s_Time) continue;
                 s_DestroyQueue.Remove(p);
                 if (!p.obj.m_Destroyed) DestroyNow(p.obj);
             }
@@ -507,7 +498,6 @@ namespace UnityEngine
         {
             string text = e.GetType().Name + ": " + e.Message + " (in " + (context != null ? context.GetType().Name + "." : "") + where + ")\n" + e.StackTrace;
             Errors.Add(text);
-            Log.Add(text);
             Console.Error.WriteLine(text);
         }
 
@@ -520,7 +510,7 @@ namespace UnityEngine
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null || mb.m_Destroyed || !HasMethod(mb, name)) continue;
                     any = true;
-                    CallMethod(mb, name, value, hasArg && Methods(mb.GetType(), name).Any(m => m.GetParameters().Length == 1));
+                    CallMethod(mb, name, value, hasArg);
                 }
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
@@ -530,10 +520,7 @@ namespace UnityEngine
         public static void Broadcast(string name, params object[] args)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-            {
-                if (mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy || !HasMethod(mb, name)) continue;
-                CallMethod(mb, name, args.Length > 0 ? args[0] : null, args.Length > 0);
-            }
+                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) CallMethod(mb, name, args.Length > 0 ? args[0] : null, args.Length > 0);
         }
 
         // ---- coroutines -----------------------------------------------------------------------
@@ -624,24 +611,22 @@ namespace UnityEngine
         }
 
         // ---- Invoke ---------------------------------------------------------------------------
-        class PendingInvoke { public MonoBehaviour mb; public string name; public double at; public float repeat; }
+        class PendingInvoke { public MonoBehaviour mb; public string name; public double at; }
         static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time)
         {
-            s_Invokes.Add(new PendingInvoke { mb = mb, name = name, at = Time.s_Time + time, repeat = repeat });
+            s_Invokes.Add(new PendingInvoke { mb = mb, name = name, at = Time.s_Time + time });
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == mb && (name == null || i.name == name)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) { return s_Invokes.Any(i => i.mb == mb && i.name == name); }
+        internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == mb && i.name == name); }
 
         static void RunInvokes()
         {
             foreach (PendingInvoke i in s_Invokes.ToArray())
             {
                 if (i.at > Time.s_Time) continue;
-                if (i.mb.m_Destroyed) { s_Invokes.Remove(i); continue; }
-                if (i.repeat > 0) i.at += i.repeat; else s_Invokes.Remove(i);
-                if (i.mb.m_GameObject.activeInHierarchy) CallMethod(i.mb, i.name, null, false);
+                s_Invokes.Remove(i);
+                if (!i.mb.m_Destroyed && i.mb.m_GameObject.activeInHierarchy) CallMethod(i.mb, i.name, null, false);
             }
         }
 
@@ -740,8 +725,7 @@ namespace UnityEngine
             RunPendingStarts();
             if (s_LoadedOnce)
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                    if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy && HasMethod(mb, "OnLevelWasLoaded"))
-                        CallMethod(mb, "OnLevelWasLoaded", index, true);
+                    if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) CallMethod(mb, "OnLevelWasLoaded", index, true);
             s_LoadedOnce = true;
             if (op != null) op.m_Done = true;
         }
@@ -773,7 +757,7 @@ namespace UnityEngine
         static void CallAll(string name)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (mb.m_Started && mb.isActiveAndEnabled && HasMethod(mb, name)) CallMethod(mb, name, null, false);
+                if (mb.m_Started && mb.isActiveAndEnabled) CallMethod(mb, name, null, false);
         }
 
         static bool Live(Component c)
@@ -786,6 +770,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(FrameTime);
             Input.BeginFrame();
+            RunPendingStarts();
             Time.s_FixedAccum += Time.deltaTime;
             while (Time.s_FixedAccum >= Time.fixedDeltaTime - 1e-6f)
             {
@@ -807,8 +792,7 @@ namespace UnityEngine
             InGui = true;
             try { CallAll("OnGUI"); } finally { InGui = false; }
             RunCoroutines(Phase.EndOfFrame);
-            RunDestroyQueue(false);
-            RunDestroyQueue(true);
+            RunDestroyQueue();
             if (s_PendingLoad != null)
             {
                 string name = s_PendingLoad; AsyncOperation op = s_PendingOp;
