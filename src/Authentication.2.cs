@@ -177,9 +177,9 @@ public class Authentication : MonoBehaviour
                         {
                             instance.MyAccount._gamesWon = int.Parse(split[8]);
                         }
-                        if (int.Parse(split[10]) >= PlayerPrefs.GetInt("ZombieKills"))
+                        if (int.Parse(split[9]) >= PlayerPrefs.GetInt("ZombieKills"))
                         {
-                            instance.MyAccount.zombieKills = int.Parse(split[10]);
+                            instance.MyAccount.zombieKills = int.Parse(split[9]);
                         }
 
                         //Update server info after parsing
@@ -331,9 +331,9 @@ public class Authentication : MonoBehaviour
                     {
                         instance.MyAccount._gamesWon = int.Parse(split[8]);
                     }
-                    if (int.Parse(split[10]) >= PlayerPrefs.GetInt("ZombieKills"))
+                    if (int.Parse(split[9]) >= PlayerPrefs.GetInt("ZombieKills"))
                     {
-                        instance.MyAccount.zombieKills = int.Parse(split[10]);
+                        instance.MyAccount.zombieKills = int.Parse(split[9]);
                     }
 
                     instance.MyAccount._gamesLost = instance.MyAccount._gamesPlayed - instance.MyAccount._gamesWon;

@@ -35,13 +35,13 @@ public sealed class AccountSite : IDisposable
     }
 
     /// <summary>An account made as the game makes one, with its stats pushed.</summary>
-    public void Account(string name, string password, int level = 1, int kills = 0, int played = 0, int won = 0)
+    public void Account(string name, string password, int level = 1, int kills = 0, int played = 0, int won = 0, int zombieKills = 0)
     {
         string hash = Encryption.Encrypt(password);
         Post("register.php", "username", name, "password", hash);
         string token = Post("login.php", "username", name, "password", hash).Split(';')[1];
         Post("push.php", "token", token, "level", level.ToString(), "exp", "0", "kills", kills.ToString(), "deaths", "0",
-            "gamesPlayed", played.ToString(), "gamesWon", won.ToString(), "gamesLost", "0", "zombieKills", "0");
+            "gamesPlayed", played.ToString(), "gamesWon", won.ToString(), "gamesLost", "0", "zombieKills", zombieKills.ToString());
     }
 
     /// <summary>The service's login answer for the account: success;token;name;level;exp;kills;deaths;played;won;...</summary>
@@ -207,13 +207,16 @@ public class AccountTests
         using (AccountSite site = new AccountSite())
         using (Session s = Device(() => { PlayerPrefs.SetString("username", "ann@example.com"); PlayerPrefs.SetString("password", "pw"); }))
         {
-            site.Account("ann@example.com", "pw", played: 5, won: 1);
+            site.Account("ann@example.com", "pw", played: 5, won: 1, zombieKills: 3);
             site.Account("bob@example.com", "pw2");
             LogIn(s, "bob@example.com", "pw2");
             s.Run("wait 1");
             Assert.Equal("bob@example.com", Authentication.instance.MyAccount.username);
-            // The push carries the games lost worked out from ann's played and won games.
-            Assert.Equal("4", site.Board("Kills").Single(r => r.StartsWith("ann@")).Split(';')[6]);
+            // The push carries the games lost worked out from ann's played and won games, and keeps
+            // her zombie kills.
+            string[] ann = site.Board("Kills").Single(r => r.StartsWith("ann@")).Split(';');
+            Assert.Equal("4", ann[6]);
+            Assert.Equal("3", ann[7]);
         }
     }
 
