@@ -640,7 +640,6 @@ namespace UnityEngine
         static bool s_LoadedOnce;
         public static string ActiveSceneName { get; private set; }
         public static int ActiveSceneIndex { get; private set; }
-        public static IEnumerable<string> SceneNames { get { return s_SceneOrder; } }
 
         /// <summary>Registers a scene: build creates its objects and sets their fields, as the scene file would.</summary>
         public static void RegisterScene(string name, Action build)
@@ -734,7 +733,6 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
         /// <summary>The GUI text drawn in the last frame's OnGUI calls.</summary>
         public static readonly List<string> GuiText = new List<string>();
-        internal static bool InGui;
 
         static void RunPendingStarts()
         {
@@ -789,8 +787,9 @@ namespace UnityEngine
             RunCoroutines(Phase.Update);
             CallAll("LateUpdate");
             GuiText.Clear();
-            InGui = true;
-            try { CallAll("OnGUI"); } finally { InGui = false; }
+            // Each OnGUI call starts from the default GUI colour, as in the engine.
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (mb.m_Started && mb.isActiveAndEnabled) { GUI.color = Color.white; CallMethod(mb, "OnGUI", null, false); }
             RunCoroutines(Phase.EndOfFrame);
             RunDestroyQueue();
             if (s_PendingLoad != null)

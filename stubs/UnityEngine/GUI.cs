@@ -28,7 +28,8 @@ namespace UnityEngine
 
         internal static void Record(string text)
         {
-            if (!string.IsNullOrEmpty(text)) Engine.GuiText.Add(text);
+            // Text drawn in a fully faded colour does not show.
+            if (!string.IsNullOrEmpty(text) && color.a >= 0.01f) Engine.GuiText.Add(text);
         }
         public static void Label(Rect position, string text, GUIStyle style) { Record(text); }
         public static void Box(Rect position, string text) { Record(text); }
