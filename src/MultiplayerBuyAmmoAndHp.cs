@@ -122,9 +122,7 @@ public class MultiplayerBuyAmmoAndHp : MonoBehaviour
         {
             SinglePlayerDamage singlePlayerDamage = FindObjectOfType<SinglePlayerDamage>();
 
-            // The check reads IngameInterface points but the charge below comes from
-            // SinglePlayerGameManager.
-            if (IngameInterface.instance.upgradePoints - m_costOfHp < -0.1f)
+            if (SinglePlayerGameManager.Instance.upgradePoints - m_costOfHp < -0.1f)
             {
                 Feedback.ShowPopup("You need $" + m_costOfHp + " to buy full hp.", 3);
                 HideMenu();

@@ -150,6 +150,12 @@ public class MatchEndTests
             s.Run("key Mouse0", "wait 0.3");
             Assert.Contains("You need $300 to buy full ammo.", s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy", "show"));
             Assert.Contains("Canvas/HUD/Money: $ 300", s.Screen);
+
+            Player.GetComponent<SinglePlayerDamage>().DoDamage(40);
+            screen = s.Run("wait 1", "key E", "click Canvas/BuyMenu/Panel/Items/Health/Buy", "show");
+            Assert.Contains("You need $500 to buy full hp.", screen);
+            Assert.Contains("Canvas/HUD/HP: :60", screen);
+            Assert.Contains("Canvas/HUD/Money: $ 300", screen);
         }
     }
 
