@@ -2,7 +2,8 @@
 // finding. The "NavMesh" is the tops of the scene's static non-trigger colliders (not those of
 // Rigidbodies, CharacterControllers or agents), found by a downward ray. A NavMeshAgent walks in a
 // straight line at its speed toward its destination, through whatever stands in between, kept on
-// the ground below it, and stops within its stopping distance.
+// the ground below it. Within its stopping distance, or when stopped, it brakes and comes to rest a
+// little further on, as the engine's agent does.
 using System;
 using System.Collections.Generic;
 
@@ -68,11 +69,15 @@ namespace UnityEngine.AI
         public float stoppingDistance;
         [NonSerialized] Vector3 m_Destination;
         [NonSerialized] bool m_HasPath, m_IsStopped;
+        /// <summary>The speed the agent moves at now; it falls at Braking once the agent stops.</summary>
+        [NonSerialized] float m_Velocity;
 
         /// <summary>How high the agent steps up, and how far it may drop, to keep on the ground.</summary>
         const float StepHeight = 0.5f, MaxDrop = 50f;
         /// <summary>Closer than this to its destination the agent has arrived and its path ends.</summary>
         const float Arrived = 0.01f;
+        /// <summary>How fast a stopping agent slows down, in m/s², the engine's default acceleration.</summary>
+        const float Braking = 8f;
 
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public bool pathPending { get { return false; } }
@@ -108,25 +113,29 @@ namespace UnityEngine.AI
             if (NavMesh.Ground(newPosition + Vector3.up * StepHeight, StepHeight + MaxDrop, out g)) newPosition = g;
             transform.position = newPosition;
             m_HasPath = false;
+            m_Velocity = 0;
             return true;
         }
 
         static Vector3 Flat(Vector3 v) { v.y = 0; return v; }
 
-        internal override void OnEngineDisable() { m_HasPath = false; }
+        internal override void OnEngineDisable() { m_HasPath = false; m_Velocity = 0; }
 
         void IEngineTick.Tick(float dt)
         {
             Transform t = transform;
             Vector3 from = t.position, pos = from;
-            if (m_HasPath && !m_IsStopped)
+            if (!m_HasPath) m_Velocity = 0;
+            else
             {
                 Vector3 to = Flat(m_Destination - pos);
                 float dist = to.magnitude;
-                if (dist > stoppingDistance && dist > Arrived)
+                if (!m_IsStopped && dist > stoppingDistance) m_Velocity = speed;
+                else m_Velocity = Math.Max(0, m_Velocity - Braking * dt);
+                if (m_Velocity > 0 && dist > Arrived)
                 {
                     Vector3 dir = to / dist;
-                    pos += dir * Math.Min(speed * dt, dist);
+                    pos += dir * Math.Min(m_Velocity * dt, dist);
                     if (angularSpeed > 0)
                         t.rotation = Quaternion.RotateTowards(t.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
                 }

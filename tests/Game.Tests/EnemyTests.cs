@@ -216,6 +216,22 @@ public class EnemyTests
     }
 
     [Fact]
+    public void InWavesTheEnemiesThatReachAStillPlayerHurtHimUntilHeDies()
+    {
+        using (Session s = PlayerTests.StartMap("SpWave", "Zombies", 5))
+        {
+            s.Run("wait 3");
+            // Straight along an axis, each comes to rest within reach.
+            Place(0, new Vector3(0, 0, 30));
+            Place(1, new Vector3(0, 0, -30));
+            s.Run("wait 8");
+            Assert.Contains("Canvas/HUD/HP: :70", s.Screen);
+            s.Run("wait 10");
+            Assert.Contains("Canvas/WinScreen/Lost: You lost!", s.Screen);
+        }
+    }
+
+    [Fact]
     public void AsTheZombieHpComesBackWithoutAHitAndThereAreNoShops()
     {
         using (Session s = PlayerTests.StartMap("SpKill a number of zombies", "ImZombie"))
