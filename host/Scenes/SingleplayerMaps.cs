@@ -29,6 +29,8 @@ public static class SingleplayerMaps
         Solid("WallWest", new Vector3(-40, 2, 0), new Vector3(1, 4, 80));
         Ladder(new Vector3(8 * side, 0, 14));
         WeaponItem("Shotgun").transform.position = new Vector3(-6 * side, 0.1f, 2);
+        // The first map also holds a gun the player starts with, so that its ammo can be picked up.
+        if (side < 0) WeaponItem("AK47").transform.position = new Vector3(0, 0.1f, -6);
 
         GameObject roomCamera = B.Go("RoomCamera");
         roomCamera.transform.position = new Vector3(0, 20, -30);

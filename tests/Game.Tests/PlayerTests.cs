@@ -282,14 +282,28 @@ public class PlayerTests
             Assert.Contains("Canvas/HUD/Ammo: 8 | 24", s.Screen);
             Assert.NotNull(Engine.FindPath("Pistol"));
             Assert.False(Weapons.allWeapons[0].gameObject.activeSelf);
+        }
+    }
 
-            WeaponScript ak = Weapons.allWeapons[3];
-            ak.machineGun.clips = 30;
-            GameObject ammo = Object.Instantiate(Player.GetComponent<WeaponPickUp>().weapons.Find(w => w.name == "AK47"));
-            ammo.name = "AK47";
-            ammo.transform.position = Player.transform.position + new Vector3(3, 0.1f, 0);
-            s.Run("hold D 0.6", "wait 0.1");
-            Assert.Equal(60, ak.machineGun.clips);
+    [Fact]
+    public void WalkingOntoAHeldGunsItemPicksItsAmmoUnlessTheReserveIsFull()
+    {
+        using (Session s = StartMap())
+        {
+            s.Run("key Alpha2", "wait 0.6");
+            Vector3 item = Engine.FindPath("AK47").transform.position;
+            Player.transform.position = new Vector3(item.x, 0.06f, item.z + 2.5f);
+            s.Run("hold S 0.4");
+            Assert.NotNull(Player.GetComponent<WeaponPickUp>().WeaponToPick);
+            s.Run("hold W 0.6");
+            Assert.NotNull(Engine.FindPath("AK47"));
+            Assert.Contains("Canvas/HUD/Ammo: 30 | 90", s.Screen);
+
+            s.Run("hold Mouse0 4", "wait 3");
+            Assert.Contains("Canvas/HUD/Ammo: 30 | 60", s.Screen);
+            string screen = s.Run("hold S 0.6", "wait 0.1", "show");
+            Assert.Contains("Picked ammo for | AK47", screen);
+            Assert.Contains("Canvas/HUD/Ammo: 30 | 90", screen);
             Assert.Null(Engine.FindPath("AK47"));
         }
     }
