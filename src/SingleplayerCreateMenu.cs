@@ -189,10 +189,11 @@ public class SingleplayerCreateMenu : Singleton<SingleplayerCreateMenu> {
                     singlePlayerEnemys[1].button.GetComponent<MenuButton>().SetSelectedOnStart = false;
                     break;
 
-                // ImZombie has no button at these indices, so both are deselected.
+                // ImZombie's button is at index 2, as in SingleplayerCreateMenuSP.
                 case "ImZombie":
                     singlePlayerEnemys[0].button.GetComponent<MenuButton>().SetSelectedOnStart = false;
                     singlePlayerEnemys[1].button.GetComponent<MenuButton>().SetSelectedOnStart = false;
+                    singlePlayerEnemys[2].button.GetComponent<MenuButton>().SetSelectedOnStart = true;
                     break;
             }
 

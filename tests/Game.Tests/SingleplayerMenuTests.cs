@@ -48,7 +48,7 @@ public class SingleplayerMenuTests
                 Assert.Equal("Zombies", PlayerPrefs.GetString("LastSpEnemy"));
             }
 
-            PlayerPrefs.SetString("UnlockedEnemys", "Zombies;Humans;");
+            PlayerPrefs.SetString("UnlockedEnemys", "Zombies;Humans;ImZombie;");
             using (Session next = s.Restart())
             {
                 OpenMenu(next);
@@ -60,8 +60,24 @@ public class SingleplayerMenuTests
                 Assert.True(Session.Active(Menu + "Enemies/Soldiers/Check"));
                 Assert.False(Session.Active(Menu + "Enemies/Zombies/Check") || Session.Active(Menu + "Enemies/Soldiers/Padlock"));
                 Assert.Equal("SpFind Object;", PlayerPrefs.GetString("HumansUnlockedGameModes"));
+
+                next.Run("click " + Menu + "Enemies/ImZombie", "wait 0.1");
+                Assert.Equal("ImZombie", PlayerPrefs.GetString("LastSpEnemy"));
+                AssertImZombieTicked();
+                using (Session third = next.Restart())
+                {
+                    OpenMenu(third);
+                    AssertImZombieTicked();
+                }
             }
         }
+    }
+
+    static void AssertImZombieTicked()
+    {
+        Assert.Equal("ImZombie", ConnectMenu.instance.enemyType);
+        Assert.True(Session.Active(Menu + "Enemies/ImZombie/Check"));
+        Assert.False(Session.Active(Menu + "Enemies/Zombies/Check") || Session.Active(Menu + "Enemies/Soldiers/Check"));
     }
 
     [Fact]
