@@ -218,9 +218,9 @@ public class RoomTests
     [Fact]
     public void FindObjectCountsThePickupsAndTheLastOneWins()
     {
-        using (Session s = Room("FindObject", m => m.objectsToSpawn = 2))
+        using (Session s = Room("FindObject"))
         {
-            Assert.Contains("Canvas/Hud/ObjectsRemaining: Objects remaining: 2", s.Screen);
+            Assert.Contains("Canvas/Hud/ObjectsRemaining: Objects remaining: 5", s.Screen);
             foreach (GameObject o in RoomMultiplayerMenu.instance.activeCollectibleObjects.ToArray())
             {
                 RoomMultiplayerMenu.instance.Player.transform.position = o.transform.position + new Vector3(0, -0.5f, -3);
@@ -228,7 +228,7 @@ public class RoomTests
                 Assert.Contains("Canvas/Interact/Text: Press E to pickup", s.Screen);
                 s.Run("key E");
             }
-            Assert.Contains("Feedback/Popup/Text: You pickedup collectible object 2/2", s.Screen);
+            Assert.Contains("Feedback/Popup/Text: You pickedup collectible object 5/5", s.Screen);
             Assert.Contains("Canvas/Hud/ObjectsRemaining: Objects remaining: 0", s.Screen);
             Assert.Contains("Canvas/WinScreen/WinText: " + PhotonNetwork.player.NickName + " found all the objects!", s.Screen);
             Assert.True(Session.Find<Transform>("Canvas/WinScreen/WinMatch").gameObject.activeSelf);
