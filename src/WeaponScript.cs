@@ -215,8 +215,7 @@ public class WeaponScript : MonoBehaviour
     {
         nextFire = Time.time + fireRate;
         fire = true;
-        // Bullets leave the muzzle toward what the camera looks at.
-        Quaternion aim = Quaternion.LookRotation(ViewHit(1000f, out RaycastHit hit) ? hit.point - muzzle.position : View().forward);
+        Quaternion aim = ViewAim();
         if (GunType == gunType.SHOTGUN)
         {
             ShotGun.bulletsLeft--;
@@ -238,6 +237,14 @@ public class WeaponScript : MonoBehaviour
     {
         Camera view = GetComponentInParent<Camera>();
         return view ? view.transform : muzzle;
+    }
+
+    /// <summary>
+    /// From the muzzle toward what the camera looks at: bullets and grenades leave along it.
+    /// </summary>
+    Quaternion ViewAim()
+    {
+        return Quaternion.LookRotation(ViewHit(1000f, out RaycastHit hit) ? hit.point - muzzle.position : View().forward);
     }
 
     bool ViewHit(float distance, out RaycastHit hit)
@@ -373,8 +380,9 @@ public class WeaponScript : MonoBehaviour
         PlayFire();
         grenadeLauncher.ammoCount--;
         firedNadeOnce = true;
-        GameObject nade = Instantiate(bullet, muzzle.position, muzzle.rotation);
-        nade.GetComponent<Rigidbody>().velocity = muzzle.forward * throwSpeed;
+        Quaternion aim = ViewAim();
+        GameObject nade = Instantiate(bullet, muzzle.position, aim);
+        nade.GetComponent<Rigidbody>().velocity = aim * Vector3.forward * throwSpeed;
         nade.GetComponent<Projectile>().isRemote = false;
     }
 

@@ -2,8 +2,8 @@
 // axis-aligned box: its center placed by the transform, its size scaled by the transform's scale,
 // the rotation ignored. Raycast, Linecast, OverlapSphere and CapsuleCast test those boxes, triggers
 // too; a ray that starts inside a box passes out of it. A Rigidbody integrates gravity, drag and
-// velocity each fixed step and stops against the boxes of other objects, with no bounce, friction
-// or spin from contacts; a new contact sends OnCollisionEnter. CharacterController.Move slides a box
+// velocity each fixed step and stops against the boxes of other objects, with friction but no
+// bounce or spin from contacts; a new contact sends OnCollisionEnter. CharacterController.Move slides a box
 // along the others and steps up onto low ones. WheelColliders push and turn their Rigidbody like a
 // toy car. Trigger overlaps send OnTriggerEnter and OnTriggerExit after each fixed step.
 using System;
@@ -196,6 +196,7 @@ namespace UnityEngine
         [NonSerialized] public Vector3 velocity;
         [NonSerialized] Vector3 m_Acceleration;
         [NonSerialized] bool m_Grounded;
+        const float Friction = 0.6f;
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
@@ -270,7 +271,15 @@ namespace UnityEngine
             foreach (Physics.Contact k in contacts)
             {
                 float into = Vector3.Dot(v, k.normal);
-                if (into < 0) v -= k.normal * into;
+                if (into < 0)
+                {
+                    v -= k.normal * into;
+                    // Friction, as the engine's default material's: the sliding speed loses up to
+                    // Friction times the speed the contact stopped. Wheels roll instead.
+                    Vector3 slide = v - k.normal * Vector3.Dot(v, k.normal);
+                    float sliding = slide.magnitude;
+                    if (wheels.Count == 0 && sliding > 0) v -= slide * Math.Min(1f, Friction * -into / sliding);
+                }
                 if (k.normal.y > 0.5f) m_Grounded = true;
                 Physics.Touch(this, Nearest(own, k.point), k.collider, k.normal);
             }

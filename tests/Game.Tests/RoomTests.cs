@@ -282,6 +282,22 @@ public class RoomTests
     }
 
     [Fact]
+    public void AThrownGrenadeExplodesWhereThePlayerLooks()
+    {
+        using (Session s = Room("DM"))
+        {
+            // A post a few metres away, to the side of the way the spawn faces.
+            Transform player = RoomMultiplayerMenu.instance.Player.transform;
+            GameObject post = new GameObject("Post");
+            post.transform.position = player.position + player.right * 4 + player.forward * 3 + Vector3.up;
+            post.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+            s.Run("look Post", "key G", "wait 2.5");
+            Vector3 blast = Engine.FindPath("Explosion(Clone)").transform.position;
+            Assert.InRange(Vector3.Distance(new Vector3(blast.x, 0, blast.z), new Vector3(post.transform.position.x, 0, post.transform.position.z)), 0.4f, 1.5f);
+        }
+    }
+
+    [Fact]
     public void KillingAnEnemyPlayerRaisesTheKillsAndTheTeamScore()
     {
         using (Session s = Room("TDM"))
