@@ -178,12 +178,13 @@ public class Commands
         return k;
     }
 
-    static void Key(string name, float seconds)
+    /// <summary>Presses the key, or several together written as W+D, for the seconds (one frame at 0).</summary>
+    static void Key(string names, float seconds)
     {
-        KeyCode k = KeyOf(name);
-        Input.SetKey(k, true);
+        KeyCode[] keys = names.Split('+').Select(KeyOf).ToArray();
+        foreach (KeyCode k in keys) Input.SetKey(k, true);
         if (seconds > 0) Engine.Run(seconds); else Engine.Step();
-        Input.SetKey(k, false);
+        foreach (KeyCode k in keys) Input.SetKey(k, false);
         Engine.Step();
     }
 

@@ -115,11 +115,15 @@ public class VehicleTests
             Vector3 stopped = car.transform.position;
             s.Run("hold S 1");
             Assert.True(car.transform.position.z < stopped.z - 2);
-            Input.SetKey(KeyCode.W, true);
-            s.Run("hold D 1");
-            Input.SetKey(KeyCode.W, false);
-            Assert.InRange(car.transform.eulerAngles.y, 5f, 170f);
+            s.Run("wait 0.1");
+            // Cross(before, after).y is above 0 for a turn to the right.
+            Vector3 heading = car.transform.forward;
+            s.Run("hold W+D 1");
+            Assert.InRange(Vector3.Cross(heading, car.transform.forward).y, 0.1f, 1f);
             Assert.True(car.transform.position.x > stopped.x);
+            heading = car.transform.forward;
+            s.Run("hold W+A 1");
+            Assert.InRange(Vector3.Cross(heading, car.transform.forward).y, -1f, -0.1f);
         }
     }
 
