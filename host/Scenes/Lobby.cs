@@ -5,6 +5,9 @@ using UnityEngine.UI;
 
 public static class Lobby
 {
+    /// <summary>The numbers of objects to find that the create screen offers.</summary>
+    public static readonly int[] ObjectCounts = { 5, 10, 15, 20 };
+
     /// <summary>
     /// Builds the lobby on the canvas. LOGIN's is hidden until a screen is set with the login panel
     /// gone, and leaves out what needs a region (and its own settings panel stands for the lobby's).
@@ -128,7 +131,7 @@ public static class Lobby
         lobby.DmKilNumber = Kills(screen, "DmKilNumber", 10, 20, 30, 50);
         lobby.BotKillNumber = Kills(screen, "BotKillNumber", 50, 100, 150);
         Transform find = Option(screen, "ObjectFind", "Objects to find", false);
-        ListHandlerMaxObject o = find.gameObject.Add<ListHandlerMaxObject>(h => { h.text = find.Find("Value").GetComponent<Text>(); h.numbers = new[] { 5, 10, 15, 20 }; });
+        ListHandlerMaxObject o = find.gameObject.Add<ListHandlerMaxObject>(h => { h.text = find.Find("Value").GetComponent<Text>(); h.numbers = ObjectCounts; });
         Steps(find, o.Previous, o.Next);
         lobby.ObjectFind = find.gameObject;
 

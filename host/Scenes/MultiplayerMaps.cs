@@ -56,9 +56,9 @@ public static class MultiplayerMaps
         foreach (Transform t in team1) t.rotation = Quaternion.Euler(0, 90, 0);
         foreach (Transform t in team2) t.rotation = Quaternion.Euler(0, -90, 0);
         List<Transform> wavePoints = new List<Transform> { Point("Wave1", spawns, new Vector3(-20, 0, 40)), Point("Wave2", spawns, new Vector3(20, 0, 40)), Point("Wave3", spawns, new Vector3(0, 0, 50)) };
-        // A point for each of the most objects that the lobby offers (20), in two rows.
+        // A point for each of the most objects that the lobby offers, in rows of ten.
         List<Transform> collectPoints = new List<Transform>();
-        for (int i = 0; i < 20; i++) collectPoints.Add(Point("Object" + (i + 1), spawns, new Vector3(-18 + 4 * (i % 10), 0.5f, 20 + 10 * (i / 10))));
+        for (int i = 0; i < Lobby.ObjectCounts[Lobby.ObjectCounts.Length - 1]; i++) collectPoints.Add(Point("Object" + (i + 1), spawns, new Vector3(-18 + 4 * (i % 10), 0.5f, 20 + 10 * (i / 10))));
         Protection("ShieldTeam1", new Vector3(-24, 1, 0));
         Protection("ShieldTeam2", new Vector3(24, 1, 0));
 

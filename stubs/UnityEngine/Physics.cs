@@ -274,11 +274,10 @@ namespace UnityEngine
                 if (into < 0)
                 {
                     v -= k.normal * into;
-                    // Friction, as the engine's default material's: the sliding speed loses up to
-                    // Friction times the speed the contact stopped. Wheels roll instead.
-                    Vector3 slide = v - k.normal * Vector3.Dot(v, k.normal);
-                    float sliding = slide.magnitude;
-                    if (wheels.Count == 0 && sliding > 0) v -= slide * Math.Min(1f, Friction * -into / sliding);
+                    // Friction, as the engine's default material's: what is left of v slides along
+                    // the contact and loses up to Friction times the speed it stopped. Wheels roll instead.
+                    float sliding = v.magnitude;
+                    if (wheels.Count == 0 && sliding > 0) v *= 1f - Math.Min(1f, Friction * -into / sliding);
                 }
                 if (k.normal.y > 0.5f) m_Grounded = true;
                 Physics.Touch(this, Nearest(own, k.point), k.collider, k.normal);
