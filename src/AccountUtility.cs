@@ -23,7 +23,7 @@ public static class AccountUtility
             else
             {
                 //No username, use random guest name
-                newAccount.username = Authentication.instance.possibleGuestNames[UnityEngine.Random.Range(0, Authentication.instance.possibleGuestNames.Count - 1)];
+                newAccount.username = Authentication.instance.possibleGuestNames[UnityEngine.Random.Range(0, Authentication.instance.possibleGuestNames.Count)];
             }
         }
         //Check if current guest is logged out
@@ -40,7 +40,7 @@ public static class AccountUtility
         else
         {
             //No username, use random guest name
-            newAccount.username = Authentication.instance.possibleGuestNames[UnityEngine.Random.Range(0, Authentication.instance.possibleGuestNames.Count - 1)];
+            newAccount.username = Authentication.instance.possibleGuestNames[UnityEngine.Random.Range(0, Authentication.instance.possibleGuestNames.Count)];
         }
         PlayerPrefs.SetInt("SWAT_LastTime", 1);
 
@@ -186,7 +186,7 @@ public static class AccountUtility
             account.level = int.Parse(data_split[3]);
         }
 
-        if (int.Parse(data_split[4]) >= PlayerPrefs.GetInt("Experience"))
+        if (int.Parse(data_split[4]) >= PlayerPrefs.GetFloat("Experience"))
         {
             account.experience = int.Parse(data_split[4]);
         }
@@ -231,9 +231,9 @@ public static class AccountUtility
             account.spLose = int.Parse(data_split[12]);
         }
 
-        if (int.Parse(data_split[12]) >= PlayerPrefs.GetInt("GamesPlayedsP"))
+        if (int.Parse(data_split[13]) >= PlayerPrefs.GetInt("GamesPlayedsP"))
         {
-            account.gamesPlayedsP = int.Parse(data_split[12]);
+            account.gamesPlayedsP = int.Parse(data_split[13]);
         }
     }
 

@@ -10,8 +10,8 @@ public class Authentication : MonoBehaviour
     public List<string> possibleGuestNames;
     public static Authentication instance;
     public Account MyAccount;
-    public string NameServer = "http://auth.solvilia.com/mentol/";
-    public string DatabaseServer = "http://www.ralvevik.com/database/blockycombatswat/";
+    public string NameServer = "https://auth.solvilia.com/mentol/";
+    public string DatabaseServer = "https://www.ralvevik.com/database/blockycombatswat/";
 
     private void Awake()
     {
@@ -145,7 +145,7 @@ public class Authentication : MonoBehaviour
 
                     WWWForm loginForm = new WWWForm();
                     loginForm.AddField("username", PlayerPrefs.GetString("username"));
-                    loginForm.AddField("password", Encryption.Encrypt(PlayerPrefs.GetString("password")));
+                    loginForm.AddField("password", PlayerPrefs.GetString("password"));
 
                     WWW wwwLogin = new WWW(NameServer + "login.php", loginForm);
                     yield return wwwLogin;
@@ -157,7 +157,7 @@ public class Authentication : MonoBehaviour
                         {
                             instance.MyAccount.level = int.Parse(split[3]);
                         }
-                        if (int.Parse(split[4]) > PlayerPrefs.GetInt("Experience"))
+                        if (int.Parse(split[4]) > PlayerPrefs.GetFloat("Experience"))
                         {
                             instance.MyAccount.experience = int.Parse(split[4]);
                         }
@@ -181,6 +181,8 @@ public class Authentication : MonoBehaviour
                         {
                             instance.MyAccount.zombieKills = int.Parse(split[9]);
                         }
+
+                        instance.MyAccount._gamesLost = instance.MyAccount._gamesPlayed - instance.MyAccount._gamesWon;
 
                         //Update server info after parsing
 
@@ -299,7 +301,7 @@ public class Authentication : MonoBehaviour
             {
                 WWWForm loginForm = new WWWForm();
                 loginForm.AddField("username", PlayerPrefs.GetString("username"));
-                loginForm.AddField("password", Encryption.Encrypt(PlayerPrefs.GetString("password")));
+                loginForm.AddField("password", PlayerPrefs.GetString("password"));
 
                 WWW wwwLogin = new WWW(NameServer + "login.php", loginForm);
                 yield return wwwLogin;
@@ -311,7 +313,7 @@ public class Authentication : MonoBehaviour
                     {
                         instance.MyAccount.level = int.Parse(split[3]);
                     }
-                    if (int.Parse(split[4]) > PlayerPrefs.GetInt("Experience"))
+                    if (int.Parse(split[4]) > PlayerPrefs.GetFloat("Experience"))
                     {
                         instance.MyAccount.experience = int.Parse(split[4]);
                     }
@@ -392,7 +394,7 @@ public class Authentication : MonoBehaviour
             }
             PlayerPrefs.SetInt("GuestLastTime", 0);
             PlayerPrefs.SetString("username", MyAccount.username);
-            PlayerPrefs.SetString("password", password);
+            PlayerPrefs.SetString("password", Encryption.Encrypt(password));
 
             yield return new WaitForSeconds(0.2f);
 
@@ -410,6 +412,11 @@ public class Authentication : MonoBehaviour
                 LobbyInterface.instance.Players.transform.GetChild(1).gameObject.SetActive(false);
                 GetLeaderboard("Played");
             }
+        }
+        else
+        {
+            LoginInterface.instance.Feedback.color = Color.red;
+            LoginInterface.instance.Feedback.text = result;
         }
     }
 

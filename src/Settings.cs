@@ -20,6 +20,7 @@ public class Settings : MonoBehaviour
 	private void Awake()
 	{
 		instance = this;
+		style = (KeyboardStyle)PlayerPrefs.GetInt("KeyboardStyle", (int)style);
 	}
 
 	private void Start()
@@ -78,7 +79,7 @@ public class Settings : MonoBehaviour
 					IngameInterface.instance.Sensitivity.value = Sensitivity;
 				}
 			}
-			if (PlayerPrefs.GetInt("quality") != 0)
+			if (PlayerPrefs.HasKey("quality"))
 			{
 				QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("quality"));
 				ApplyFeedback();

@@ -38,9 +38,7 @@ public class Stats : MonoBehaviour
         // Only the part before '@' is shown; a name with no '@' is shown whole.
         LobbyInterface.instance.PlayerNameField.text = Authentication.instance.MyAccount.username.Split('@')[0];
         LobbyInterface.instance.ExperienceBar.maxValue = GameResources.instance.baseExp * Authentication.instance.MyAccount.level;
-        // The bar value adds baseExp to experience; with baseExp 100, level 3 and experience 50 it
-        // reads 150 of 300.
-        LobbyInterface.instance.ExperienceBar.value = Authentication.instance.MyAccount.experience + GameResources.instance.baseExp;
+        LobbyInterface.instance.ExperienceBar.value = Authentication.instance.MyAccount.experience;
         LobbyInterface.instance.Level.text = Authentication.instance.MyAccount.level.ToString();
 
         LobbyInterface.instance.Rank.text = "Rank: #" + Authentication.instance.MyAccount.PositionInRanking;
@@ -65,7 +63,7 @@ public class Stats : MonoBehaviour
         playersPlaying.text = "<color=yellow>" + PhotonNetwork.countOfPlayers + "</color> Online Players";
 
         LobbyInterface.instance.ExperienceBar.maxValue = GameResources.instance.baseExp * Authentication.instance.MyAccount.level;
-        LobbyInterface.instance.ExperienceBar.value = Authentication.instance.MyAccount.experience + GameResources.instance.baseExp;
+        LobbyInterface.instance.ExperienceBar.value = Authentication.instance.MyAccount.experience;
         LobbyInterface.instance.Level.text = Authentication.instance.MyAccount.level.ToString();
 
         LobbyInterface.instance.Rank.text = "Rank: #" + Authentication.instance.MyAccount.PositionInRanking;

@@ -154,8 +154,8 @@ namespace AccountServer
             return "Registered Successfully";
         }
 
-        // success;token;username;level;exp;kills;deaths;gamesPlayed;gamesWon;zombieKills;spbotKills;spWin;spLose
-        // as AccountUtility.ParseAccountData reads it; the last three are not kept here and are always 0.
+        // success;token;username;level;exp;kills;deaths;gamesPlayed;gamesWon;zombieKills;spbotKills;spWin;spLose;gamesPlayedsP
+        // as AccountUtility.ParseAccountData reads it; the last four are not kept here and are always 0.
         string Login(string username, string password)
         {
             Account account = FindByName(username);
@@ -164,7 +164,7 @@ namespace AccountServer
 
             return string.Join(";", "success", account.Token, account.Username,
                 account.Level, account.Exp, account.Kills, account.Deaths,
-                account.GamesPlayed, account.GamesWon, account.ZombieKills, 0, 0, 0);
+                account.GamesPlayed, account.GamesWon, account.ZombieKills, 0, 0, 0, 0);
         }
 
         string Push(NameValueCollection form)

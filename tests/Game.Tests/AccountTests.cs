@@ -126,7 +126,7 @@ public class AccountTests
         using (Session s = Device(() =>
         {
             PlayerPrefs.SetString("username", "old@example.com");
-            PlayerPrefs.SetString("password", "old");
+            PlayerPrefs.SetString("password", Encryption.Encrypt("old"));
             PlayerPrefs.SetInt("Kills", 4);
         }))
         {
@@ -181,6 +181,8 @@ public class AccountTests
             Assert.Contains("Canvas/Lobby/Account/Level: 3", screen);
             Assert.Contains("Canvas/Lobby/Players/Ranking/Row(Clone): 1. ann - Level 3 - Kills 12 - Played 4", screen);
             Assert.DoesNotContain("Canvas/Lobby/Players/Guest", screen);
+            // The device keeps the password's hash, which the service takes, and never the password.
+            Assert.Equal(Encryption.Encrypt("pw"), PlayerPrefs.GetString("password"));
         }
     }
 
@@ -205,7 +207,7 @@ public class AccountTests
     public void LogInToAnotherAccountFirstPushesThePreviousOnesProgress()
     {
         using (AccountSite site = new AccountSite())
-        using (Session s = Device(() => { PlayerPrefs.SetString("username", "ann@example.com"); PlayerPrefs.SetString("password", "pw"); }))
+        using (Session s = Device(() => { PlayerPrefs.SetString("username", "ann@example.com"); PlayerPrefs.SetString("password", Encryption.Encrypt("pw")); }))
         {
             site.Account("ann@example.com", "pw", played: 5, won: 1, zombieKills: 3);
             site.Account("bob@example.com", "pw2");
