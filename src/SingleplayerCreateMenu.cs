@@ -116,6 +116,8 @@ public class SingleplayerCreateMenu : Singleton<SingleplayerCreateMenu> {
                 PlayerPrefs.SetString("UnlockedEnemys", defaultUnlockedEnemy);
 
                 unlockedEnemys.Add("Zombies");
+            } else {
+                unlockedEnemys.AddRange(PlayerPrefs.GetString("UnlockedEnemys").Split(";".ToCharArray()));
             }
 
         } else {

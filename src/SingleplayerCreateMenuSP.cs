@@ -99,8 +99,8 @@ public class SingleplayerCreateMenuSP : MonoBehaviour
 			}
 		}
 
-		// First run for this enemy type: save the default mode and fill the list by hand, since
-		// the saved string is not read back here.
+		// First run for this enemy type: save the default mode and fill the mode list by hand,
+		// since the saved mode string is not read back here; a saved enemy list still is.
 		if (!PlayerPrefs.HasKey(ConnectMenu.instance.enemyType+"UnlockedGameModes"))
         {
 			PlayerPrefs.SetString(ConnectMenu.instance.enemyType+"UnlockedGameModes", defaultUnlockedMode);
@@ -109,6 +109,8 @@ public class SingleplayerCreateMenuSP : MonoBehaviour
 			if (!PlayerPrefs.HasKey ("UnlockedEnemys")) {
 				PlayerPrefs.SetString ("UnlockedEnemys", defaultUnlockedEnemy);
 				unlockedEnemys.Add ("Zombies");
+			} else {
+				unlockedEnemys.AddRange (PlayerPrefs.GetString ("UnlockedEnemys").Split(";".ToCharArray()));
 			}
 
         }

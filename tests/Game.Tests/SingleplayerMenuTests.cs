@@ -214,6 +214,29 @@ public class SingleplayerMenuTests
     }
 
     [Fact]
+    public void AfterAMissionAgainstSoldiersTheMenuShowsZombiesUnlocked()
+    {
+        try
+        {
+            using (Session s = new Session())
+            {
+                PlayerPrefs.SetInt("Mission3State", 0);
+                OpenMenu(s);
+                s.Run("click Canvas/Screens/Main/Campaign", "wait 0.5", "click Canvas/Map/Mission3", "wait 0.5");
+                PlayerTests.Player.GetComponent<SinglePlayerDamage>().DoDamage(200);
+                s.Run("wait 4.2", "click Canvas/WinScreen/Exit", "wait 1.2");
+                Assert.Equal("Singleplayer menu", Engine.ActiveSceneName);
+                Assert.True(Session.Active(Menu + "Enemies/Zombies/Check"));
+                Assert.False(Session.Active(Menu + "Enemies/Zombies/Padlock"));
+            }
+        }
+        finally
+        {
+            MissionHandler.m_curMissionID = MissionHandler.m_nextMissionID = null;
+        }
+    }
+
+    [Fact]
     public void ResetRestoresTheDefaultStates()
     {
         using (Session s = new Session())
