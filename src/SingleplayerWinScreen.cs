@@ -14,8 +14,11 @@ public class SingleplayerWinScreen : Singleton<SingleplayerWinScreen>
     public GameObject submitScoreLoginObj;
     public GameObject submittedPopup;
 
+    bool started;
+
     /// <summary>
-    /// Starts hidden; OnEnable later records the result.
+    /// Starts hidden; OnEnable later records the result, but not the OnEnable of the scene's load,
+    /// which comes before this hides it.
     /// </summary>
     private void Start()
     {
@@ -24,20 +27,22 @@ public class SingleplayerWinScreen : Singleton<SingleplayerWinScreen>
             gameObject.SetActive(false);
 
         }
+        started = true;
     }
 
     void OnEnable()
     {
-        SubmitScore();
+        if (started)
+            SubmitScore();
     }
 
     /// <summary>
-    /// Zombie kills are the spawned count minus those still alive. Every call adds a game played,
-    /// so showing the screen twice counts twice.
+    /// The round's zombie kills, the spawned count minus those still alive, are added to the
+    /// account's. Every call adds a game played, so showing the screen twice counts twice.
     /// </summary>
     public void SubmitScore()
     {
-        Authentication.instance.MyAccount.zombieKills = AiSpawner.Instance.aiSpawned - AiSpawner.Instance.aiAlive.Count;
+        Authentication.instance.MyAccount.zombieKills += AiSpawner.Instance.aiSpawned - AiSpawner.Instance.aiAlive.Count;
         // A missing game manager counts as a win.
         if (SinglePlayerGameManager.Instance && !SinglePlayerGameManager.Instance.wonGame)
         {
