@@ -44,6 +44,11 @@ public class SinglePlayerDamage : MonoBehaviour {
 
     public void DoDamage(int dmg) {
 
+        // Dead already: the object goes at the end of the frame, so a later hit in this frame
+        // must not die again.
+        if (hp <= 0)
+            return;
+
         if (hp > 0) {
             // Stops any running shake so a new hit restarts it rather than overlapping.
             StopAllCoroutines();
@@ -135,7 +140,9 @@ public class SinglePlayerDamage : MonoBehaviour {
         // A 26x26 hit marker centred on screen, hence the 13-pixel offsets.
         GUI.DrawTexture(new Rect(Screen.width / 2 - 13, Screen.height / 2 - 13, 26, 26), hitMarkTexture, ScaleMode.StretchToFill);
 
-        if (AmmoDisplay.instance.mode == AmmoDisplayMode.Normal) {
+        // On foot only the player's own instance, beside AmmoDisplay, writes the shared hp text, not
+        // a vehicle's.
+        if (AmmoDisplay.instance.mode == AmmoDisplayMode.Normal && GetComponent<AmmoDisplay>()) {
             hpText.text = ":" + hp;
         } else if (!SinglePlayerGameManager.Instance.gameOver && AmmoDisplay.instance.mode == AmmoDisplayMode.Vehicle) {
             // In a vehicle the shown hp is the vehicle's own SinglePlayerDamage, not the player's.
