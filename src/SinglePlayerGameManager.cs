@@ -398,16 +398,16 @@ public class SinglePlayerGameManager : MonoBehaviour
             tabmenusp.Instance.gameObject.SetActive(false);
 
             // Elapsed time is now minus refTime, both in seconds since DateTime.MinValue, rounded
-            // to whole seconds. A lower value is better, so the stored best is replaced only when
-            // the new time is smaller. "SpTime" has no case and keeps time at 0.
+            // to whole seconds. A lower value is better, so the stored best is replaced only by a
+            // win in a smaller time. "SpTime" has no case and keeps time at 0.
             var time = 0;
             switch (ConnectMenu.instance.gameMode)
             {
                 case "SpFind Object":
                     if (PlayerPrefs.HasKey("SpFind Object best time"))
                     {
-                        // This runs on a loss too, so a losing run can still set a new best time.
-                        if (PlayerPrefs.GetInt("SpFind Object best time") >
+                        // A loss only shows the stored best time; it sets none.
+                        if (Won && PlayerPrefs.GetInt("SpFind Object best time") >
                             Mathf.CeilToInt((float) (int) (System.DateTime.Now.Subtract(System.DateTime.MinValue)
                                 .TotalSeconds - AiSpawner.Instance.refTime)))
                         {
@@ -424,7 +424,7 @@ public class SinglePlayerGameManager : MonoBehaviour
                             time = PlayerPrefs.GetInt("SpFind Object best time");
                         }
                     }
-                    else
+                    else if (Won)
                     {
                         time = Mathf.CeilToInt(
                             (float) (int) (System.DateTime.Now.Subtract(System.DateTime.MinValue).TotalSeconds -
@@ -439,7 +439,7 @@ public class SinglePlayerGameManager : MonoBehaviour
                 case "SpKill a number of zombies":
                     if (PlayerPrefs.HasKey("SpKill a number of zombies best time"))
                     {
-                        if (PlayerPrefs.GetInt("SpKill a number of zombies best time") >
+                        if (Won && PlayerPrefs.GetInt("SpKill a number of zombies best time") >
                             Mathf.CeilToInt((float) (int) (System.DateTime.Now.Subtract(System.DateTime.MinValue)
                                 .TotalSeconds - AiSpawner.Instance.refTime)))
                         {
@@ -456,7 +456,7 @@ public class SinglePlayerGameManager : MonoBehaviour
                             time = PlayerPrefs.GetInt("SpKill a number of zombies best time");
                         }
                     }
-                    else
+                    else if (Won)
                     {
                         time = Mathf.CeilToInt(
                             (float) (int) (System.DateTime.Now.Subtract(System.DateTime.MinValue).TotalSeconds -
@@ -471,7 +471,7 @@ public class SinglePlayerGameManager : MonoBehaviour
                 case "SpWave":
                     if (PlayerPrefs.HasKey("SpWave best time"))
                     {
-                        if (PlayerPrefs.GetInt("SpWave best time") >
+                        if (Won && PlayerPrefs.GetInt("SpWave best time") >
                             Mathf.CeilToInt((float) (int) (System.DateTime.Now.Subtract(System.DateTime.MinValue)
                                 .TotalSeconds - AiSpawner.Instance.refTime)))
                         {
@@ -488,7 +488,7 @@ public class SinglePlayerGameManager : MonoBehaviour
                             time = PlayerPrefs.GetInt("SpWave best time");
                         }
                     }
-                    else
+                    else if (Won)
                     {
                         time = Mathf.CeilToInt(
                             (float) (int) (System.DateTime.Now.Subtract(System.DateTime.MinValue).TotalSeconds -
@@ -502,8 +502,8 @@ public class SinglePlayerGameManager : MonoBehaviour
                     break;
             }
 
-            // A time of 0 hides the best time line; this happens for "SpTime" and for a run that
-            // ends within the first second.
+            // A time of 0 hides the best time line; this happens for "SpTime", for a loss before
+            // any best time and for a run that ends within the first second.
             if (time == 0)
             {
                 SingleplayerWinScreen.Instance.bestTimeText.SetActive(false);

@@ -98,16 +98,25 @@ public class MatchEndTests
             Player.GetComponent<SinglePlayerDamage>().DoDamage(200);
             s.Run("wait 4.2", "click Canvas/WinScreen/Restart", "wait 0.3");
             Assert.Equal(2, Spawner.currentWave);
+            // The first round's two kills stay on the account after the second round's none.
+            Assert.Equal(2, Authentication.instance.MyAccount.zombieKills);
         }
     }
 
     [Fact]
-    public void ExitGoesToTheSingleplayerMenu()
+    public void ALossIsCountedOnceAndExitGoesToTheSingleplayerMenu()
     {
         using (Session s = PlayerTests.StartMap("SpKill a number of zombies"))
         {
+            // Two pellets in one frame: one death.
             Player.GetComponent<SinglePlayerDamage>().DoDamage(200);
-            s.Run("wait 4.2", "click Canvas/WinScreen/Exit", "wait 1.2");
+            Player.GetComponent<SinglePlayerDamage>().DoDamage(200);
+            s.Run("wait 4.2");
+            Assert.Single(Engine.Roots(), go => go.name == "PlayerRagdoll(Clone)");
+            Account a = Authentication.instance.MyAccount;
+            Assert.Equal(new[] { 1, 1, 0 }, new[] { a.gamesPlayed, a.deaths, a.gamesWon });
+            Assert.False(PlayerPrefs.HasKey("SpKill a number of zombies best time"));
+            s.Run("click Canvas/WinScreen/Exit", "wait 1.2");
             Assert.Equal("Singleplayer menu", Engine.ActiveSceneName);
         }
     }
