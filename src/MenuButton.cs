@@ -524,7 +524,7 @@ public class MenuButton : MonoBehaviour, IPointerClickHandler
                     // Divides by 60 to turn seconds into minutes; integer division drops the
                     // remainder, so 150 seconds gives 2.
                     ConnectMenu.instance.MatchTime = Save.Instance.matchTimeInSeconds / 60;
-                    Singleton<AiSpawner>.Instance.matchTimeInSeconds = Save.Instance.matchTimeInSeconds / 60;
+                    Singleton<AiSpawner>.Instance.matchTimeInSeconds = Save.Instance.matchTimeInSeconds;
                     ConnectMenu.instance.maxAi = Save.Instance.maxAi;
                     ConnectMenu.instance.objectsToFind = Save.Instance.numberOfCollectibleObjectsToSpawn;
 
