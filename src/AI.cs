@@ -65,6 +65,7 @@ public class AI : MonoBehaviour
     public AttackClip[] attackClips;
 
     WalkClip walkClip;
+    AttackClip attackClip;
 
     float defaultSpeed;
 
@@ -444,7 +445,7 @@ public class AI : MonoBehaviour
 
     IEnumerator ToggleAttack()
     {
-        yield return new WaitForSeconds(GetClip("Attack").animationClip.length + 0.1f);
+        yield return new WaitForSeconds(attackClip.animationClip.length + 0.1f);
 
         isAttacking = false;
 
@@ -473,10 +474,10 @@ public class AI : MonoBehaviour
         if(id == "Attack")
         {
             // Reading secondsToDoAttack here ties the wind-up delay used by DoAttack and Escape to
-            // an attack clip's setting.
-            AttackClip clip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
-            secondsToDoAttack = clip.secondsToDoAttack;
-            return attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
+            // the attack clip picked, which is kept for ToggleAttack.
+            attackClip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
+            secondsToDoAttack = attackClip.secondsToDoAttack;
+            return attackClip;
         }
         if(id == "Walk")
         {
@@ -505,10 +506,11 @@ public class AI : MonoBehaviour
 
     private void CrossFade(string clipName)
     {
-        animation[GetClip(clipName).animationClip.name].wrapMode = GetClip(clipName).wrapMode;
-        animation[GetClip(clipName).animationClip.name].speed = GetClip(clipName).speed;
+        Clip clip = GetClip(clipName);
+        animation[clip.animationClip.name].wrapMode = clip.wrapMode;
+        animation[clip.animationClip.name].speed = clip.speed;
 
-        animation.CrossFade(GetClip(clipName).animationClip.name);
+        animation.CrossFade(clip.animationClip.name);
     }
 
 

@@ -65,6 +65,43 @@ public class EnemyTests
     }
 
     [Fact]
+    public void AnEnemyWithSeveralAttacksTimesEachByTheOneItPlays()
+    {
+        using (Session s = PlayerTests.StartMap("SpKill a number of zombies", "Zombies", 1))
+        {
+            ConnectMenu.instance.zombiesToKill = 5;
+            s.Run("wait 1.5");
+            AI zombie = Place(0, new Vector3(0, 0, 6));
+            Animation anim = zombie.GetComponent<Animation>();
+            AttackClip bite = new AttackClip { name = "Attack", animationClip = B.Anim("Bite", 2f, WrapMode.Once), wrapMode = WrapMode.Once, speed = 2, secondsToDoAttack = 1.2f };
+            anim.AddClip(bite.animationClip, "Bite");
+            zombie.attackClips = new[] { zombie.attackClips[0], bite };
+            SinglePlayerDamage player = Player.GetComponent<SinglePlayerDamage>();
+            AttackClip playing = null;
+            float start = 0, hit = 0;
+            int played = anim.Played.Count, hp = player.hp, attacks = 0;
+            for (int frame = 0; frame < 600 && attacks < 4; frame++, played = anim.Played.Count, hp = player.hp)
+            {
+                s.Run("wait 0.02");
+                if (player.hp < hp) hit = Time.time;
+                AttackClip next = zombie.attackClips.FirstOrDefault(c => anim.Played.Skip(played).Contains(c.animationClip.name));
+                if (next == null) continue;
+                // Its speed is set on the clip that plays; the hit lands after that clip's wind-up,
+                // and the next attack waits for its length and 0.1 s.
+                Assert.Equal(next.speed, anim[next.animationClip.name].speed);
+                if (attacks++ > 0)
+                {
+                    Assert.InRange(hit - start - playing.secondsToDoAttack, 0f, 0.05f);
+                    Assert.InRange(Time.time - start - playing.animationClip.length - 0.1f, 0f, 0.07f);
+                }
+                playing = next;
+                start = Time.time;
+            }
+            Assert.Equal(4, attacks);
+        }
+    }
+
+    [Fact]
     public void ShootingEnemiesPaysWithHeadshotsAndKillStreaks()
     {
         using (Session s = PlayerTests.StartMap("SpKill a number of zombies", "Zombies", 2))
