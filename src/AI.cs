@@ -89,9 +89,9 @@ public class AI : MonoBehaviour
 		animation = GetComponentInChildren<Animation>();
 
         // Random.Range with int arguments excludes the upper bound, so the pick ranges over
-        // indices 0 to Length - 2; an array with one entry still yields index 0.
-        aggroSound = aggroSounds[UnityEngine.Random.Range(0, aggroSounds.Length - 1)];
-        attackSound = attackSounds[UnityEngine.Random.Range(0, attackSounds.Length - 1)];
+        // indices 0 to Length - 1.
+        aggroSound = aggroSounds[UnityEngine.Random.Range(0, aggroSounds.Length)];
+        attackSound = attackSounds[UnityEngine.Random.Range(0, attackSounds.Length)];
 
         // Saved so the stopping distance can be restored whenever attack starts.
         orignStopDist = navMeshAgent.stoppingDistance;
@@ -458,12 +458,13 @@ public class AI : MonoBehaviour
         UnityEngine.AI.NavMeshHit hit;
 
         // A point at exactly range distance in a random 3D direction, snapped to the NavMesh
-        // within 1 unit; if no mesh is that close, hit.position is left at its default.
+        // within 1 unit; if no mesh is that close, the result is the center, so a new point is
+        // picked on the next update.
         Vector3 randomPoint = center + UnityEngine.Random.onUnitSphere.normalized * range;
-        UnityEngine.AI.NavMesh.SamplePosition(randomPoint, out hit, 1.0f, UnityEngine.AI.NavMesh.AllAreas);
-
-
-        result = hit.position;
+        if (UnityEngine.AI.NavMesh.SamplePosition(randomPoint, out hit, 1.0f, UnityEngine.AI.NavMesh.AllAreas))
+            result = hit.position;
+        else
+            result = center;
 
     }
 
@@ -485,7 +486,7 @@ public class AI : MonoBehaviour
             // it, so CrossFade("Walk") must run before defaultSpeed is used as a speed.
             if(walkClip == null)
             {
-                walkClip = walkClips[UnityEngine.Random.Range(0, walkClips.Length - 1)];
+                walkClip = walkClips[UnityEngine.Random.Range(0, walkClips.Length)];
                 defaultSpeed = walkClip.walkSpeed;
             }
             return walkClip;
