@@ -94,7 +94,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 	{
 		r.constraints = RigidbodyConstraints.None;
 		GetComponent<Rigidbody>().centerOfMass = CenterOfMass;
-		if (GetComponent<Rigidbody>().velocity.magnitude > mMaxSpeed)
+		if (RestrictSpeed && GetComponent<Rigidbody>().velocity.magnitude > mMaxSpeed)
 		{
 			GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity.normalized * mMaxSpeed;
 		}
@@ -251,6 +251,14 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 			VehicleDetector.instance.controller.gameObject.transform.position = base.transform.position + Vector3.up * 2f - base.transform.right * 5f;
 			VehicleDetector.instance.transform.rotation = VehicleDetector.instance.controller.transform.rotation;
 			IsBeingDriven = false;
+			for (int i = 0; i < Wheels.Count; i++)
+			{
+				if (Wheels[i].HasTraction)
+				{
+					Wheels[i].collider.motorTorque = 0f;
+					Wheels[i].collider.brakeTorque = mBrakeForce;
+				}
+			}
 			VehicleDetector.instance.transform.GetComponentInParent<PlayerNetworkController>().photonView.RPC("TeleportPosition", PhotonTargets.OthersBuffered, base.transform.position + Vector3.up * 2f - base.transform.right * 5f);
 			GameResources.instance.CursorLocked = true;
 			PlayerInside = null;

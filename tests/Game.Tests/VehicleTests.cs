@@ -124,6 +124,10 @@ public class VehicleTests
             heading = car.transform.forward;
             s.Run("hold W+A 1");
             Assert.InRange(Vector3.Cross(heading, car.transform.forward).y, -1f, -0.1f);
+            // Leaving with the throttle held leaves the car braked.
+            s.Run("hold W+E 0.5", "wait 0.5");
+            Assert.False(drive.IsBeingDriven);
+            Assert.Equal(0, body.velocity.magnitude);
         }
     }
 
