@@ -204,7 +204,8 @@ public class VehicleDetector : MonoBehaviour
                             }
                         }
                     }
-                    else
+                    // Any other object closes the prompt, but not the shop's or pickup's shown above.
+                    else if (!hit.transform.CompareTag("BuyHealthAndAmmoObject") && !hit.transform.CompareTag("BuyGunObject") && !hit.transform.CompareTag("PickUpObject"))
                     {
                         IngameFeedback.instance.CloseFeedback();
                     }

@@ -457,7 +457,10 @@ public class RoomTests
             player.transform.position = new Vector3(-27, 0, -8);
             s.Run("look AmmoShop");
             Assert.Contains("Canvas/Interact/Text: Press E to buy HP and ammo", s.Screen);
-            s.Run("key E");
+            // Looking away, the prompt stays for its second, as a vehicle's does.
+            s.Run("look Tank", "wait 0.1");
+            Assert.Contains("Canvas/Interact/Text: Press E to buy HP and ammo", s.Screen);
+            s.Run("look AmmoShop", "key E");
             Assert.Contains("Canvas/BuyMenu/Panel/Items/Health/Price: $200", s.Screen);
             s.Run("click Canvas/BuyMenu/Panel/Items/Health/Buy");
             Assert.Equal(100, player.GetComponent<PlayerDamage>().currentHp);
