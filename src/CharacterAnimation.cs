@@ -301,8 +301,9 @@ public class CharacterAnimation : MonoBehaviour
 				}
 			}
 		}
-		catch
+		catch (Exception e)
 		{
+			Debug.LogError(e);
 		}
 	}
 
@@ -364,9 +365,9 @@ public class CharacterAnimation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each clip is configured only if assigned. Every configured clip plays once and stops, idle
-	/// and locomotion clips included; they keep going only because LateUpdate cross-fades them
-	/// again each frame. jumpPose and gunIdle are left out.
+	/// Each clip is configured only if assigned. Reload, fire, knife and grenade clips play once and
+	/// stop; idle and locomotion clips loop while LateUpdate keeps cross-fading them. jumpPose and
+	/// gunIdle are left out.
 	/// </summary>
 	private void configureAnimations()
 	{
@@ -379,26 +380,26 @@ public class CharacterAnimation : MonoBehaviour
 		if (Animations.throwNade)
 			m_Animation[Animations.throwNade.name].wrapMode = WrapMode.Once;
 		if (Animations.stayIdle)
-			m_Animation[Animations.stayIdle.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.stayIdle.name].wrapMode = WrapMode.Loop;
 		if (Animations.crouchIdle)
-			m_Animation[Animations.crouchIdle.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.crouchIdle.name].wrapMode = WrapMode.Loop;
 		if (Animations.walkFront)
-			m_Animation[Animations.walkFront.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.walkFront.name].wrapMode = WrapMode.Loop;
 		if (Animations.walkBack)
-			m_Animation[Animations.walkBack.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.walkBack.name].wrapMode = WrapMode.Loop;
 		if (Animations.walkLeft)
-			m_Animation[Animations.walkLeft.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.walkLeft.name].wrapMode = WrapMode.Loop;
 		if (Animations.walkRight)
-			m_Animation[Animations.walkRight.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.walkRight.name].wrapMode = WrapMode.Loop;
 		if (Animations.runFront)
-			m_Animation[Animations.runFront.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.runFront.name].wrapMode = WrapMode.Loop;
 		if (Animations.crouchFront)
-			m_Animation[Animations.crouchFront.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.crouchFront.name].wrapMode = WrapMode.Loop;
 		if (Animations.crouchLeft)
-			m_Animation[Animations.crouchLeft.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.crouchLeft.name].wrapMode = WrapMode.Loop;
 		if (Animations.crouchRight)
-			m_Animation[Animations.crouchRight.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.crouchRight.name].wrapMode = WrapMode.Loop;
 		if (Animations.crouchBack)
-			m_Animation[Animations.crouchBack.name].wrapMode = WrapMode.Once;
+			m_Animation[Animations.crouchBack.name].wrapMode = WrapMode.Loop;
 	}
 }
