@@ -65,6 +65,7 @@ public class AI : MonoBehaviour
     public AttackClip[] attackClips;
 
     WalkClip walkClip;
+    AttackClip attackClip;
 
     float defaultSpeed;
 
@@ -88,9 +89,9 @@ public class AI : MonoBehaviour
 		animation = GetComponentInChildren<Animation>();
 
         // Random.Range with int arguments excludes the upper bound, so the pick ranges over
-        // indices 0 to Length - 2; an array with one entry still yields index 0.
-        aggroSound = aggroSounds[UnityEngine.Random.Range(0, aggroSounds.Length - 1)];
-        attackSound = attackSounds[UnityEngine.Random.Range(0, attackSounds.Length - 1)];
+        // indices 0 to Length - 1.
+        aggroSound = aggroSounds[UnityEngine.Random.Range(0, aggroSounds.Length)];
+        attackSound = attackSounds[UnityEngine.Random.Range(0, attackSounds.Length)];
 
         // Saved so the stopping distance can be restored whenever attack starts.
         orignStopDist = navMeshAgent.stoppingDistance;
@@ -444,7 +445,7 @@ public class AI : MonoBehaviour
 
     IEnumerator ToggleAttack()
     {
-        yield return new WaitForSeconds(GetClip("Attack").animationClip.length + 0.1f);
+        yield return new WaitForSeconds(attackClip.animationClip.length + 0.1f);
 
         isAttacking = false;
 
@@ -457,12 +458,13 @@ public class AI : MonoBehaviour
         UnityEngine.AI.NavMeshHit hit;
 
         // A point at exactly range distance in a random 3D direction, snapped to the NavMesh
-        // within 1 unit; if no mesh is that close, hit.position is left at its default.
+        // within 1 unit; if no mesh is that close, the result is the center, so a new point is
+        // picked on the next update.
         Vector3 randomPoint = center + UnityEngine.Random.onUnitSphere.normalized * range;
-        UnityEngine.AI.NavMesh.SamplePosition(randomPoint, out hit, 1.0f, UnityEngine.AI.NavMesh.AllAreas);
-
-
-        result = hit.position;
+        if (UnityEngine.AI.NavMesh.SamplePosition(randomPoint, out hit, 1.0f, UnityEngine.AI.NavMesh.AllAreas))
+            result = hit.position;
+        else
+            result = center;
 
     }
 
@@ -473,10 +475,10 @@ public class AI : MonoBehaviour
         if(id == "Attack")
         {
             // Reading secondsToDoAttack here ties the wind-up delay used by DoAttack and Escape to
-            // an attack clip's setting.
-            AttackClip clip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
-            secondsToDoAttack = clip.secondsToDoAttack;
-            return attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
+            // the attack clip picked, which is kept for ToggleAttack.
+            attackClip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
+            secondsToDoAttack = attackClip.secondsToDoAttack;
+            return attackClip;
         }
         if(id == "Walk")
         {
@@ -484,7 +486,7 @@ public class AI : MonoBehaviour
             // it, so CrossFade("Walk") must run before defaultSpeed is used as a speed.
             if(walkClip == null)
             {
-                walkClip = walkClips[UnityEngine.Random.Range(0, walkClips.Length - 1)];
+                walkClip = walkClips[UnityEngine.Random.Range(0, walkClips.Length)];
                 defaultSpeed = walkClip.walkSpeed;
             }
             return walkClip;
@@ -505,10 +507,11 @@ public class AI : MonoBehaviour
 
     private void CrossFade(string clipName)
     {
-        animation[GetClip(clipName).animationClip.name].wrapMode = GetClip(clipName).wrapMode;
-        animation[GetClip(clipName).animationClip.name].speed = GetClip(clipName).speed;
+        Clip clip = GetClip(clipName);
+        animation[clip.animationClip.name].wrapMode = clip.wrapMode;
+        animation[clip.animationClip.name].speed = clip.speed;
 
-        animation.CrossFade(GetClip(clipName).animationClip.name);
+        animation.CrossFade(clip.animationClip.name);
     }
 
 
