@@ -295,7 +295,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 
 		//Save setting in room info
 		RoomOptions roomOptions = new RoomOptions()
-		{ maxPlayers = (byte)maxPlayersOptions[maxPlayers], isOpen = true, isVisible = false, customRoomProperties = CP, customRoomPropertiesForLobby = TI}; 
+		{ maxPlayers = (byte)maxPlayersOptions[maxPlayers], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = TI}; 
 		
 		// Survival swaps the loadout for weapons 0, 1 and 2, plus the player's fourth weapon if
 		// they had at least four. The full loadout is kept in oldLoadout and restored when a menu
@@ -436,7 +436,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 	void OnLeftRoom()
 	{
 		Debug.Log("Left room");
-		maxPlayers = maxPlayersOptions.IndexOf(maxPlayers);
+		maxPlayers = maxPlayersOptions.IndexOf(maxPlayersOptions[maxPlayers]);
 	}
 
 	/// <summary>

@@ -100,11 +100,11 @@ public static class PhotonNetwork
     /// <summary>The room the local player is in; null before OnJoinedRoom and once LeaveRoom is done.</summary>
     public static Room room { get { CheckSession(); return s_Joined ? s_Room : null; } }
 
-    /// <summary>The rooms of this process: the one room while it exists, visible or not.</summary>
+    /// <summary>The rooms of this process that the lobby lists: the one room while it exists, if visible.</summary>
     public static RoomInfo[] GetRoomList()
     {
         CheckSession();
-        return s_Connected && s_Room != null ? new RoomInfo[] { s_Room } : new RoomInfo[0];
+        return s_Connected && s_Room != null && s_Room.m_Visible ? new RoomInfo[] { s_Room } : new RoomInfo[0];
     }
 
     public static int countOfRooms { get { return GetRoomList().Length; } }

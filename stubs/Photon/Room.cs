@@ -22,9 +22,12 @@ public class RoomInfo
 /// <summary>The room the local player is in.</summary>
 public class Room : RoomInfo
 {
+    internal readonly bool m_Visible = true;
+
     internal Room(string name, RoomOptions options) : base(name)
     {
         if (options == null) return;
+        m_Visible = options.isVisible;
         m_MaxPlayers = options.maxPlayers;
         m_Properties.Merge(options.customRoomProperties);
     }
