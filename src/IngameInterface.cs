@@ -541,9 +541,6 @@ public class IngameInterface : MonoBehaviour
                         // Only this mode adds to the account's win count here.
                         Authentication.instance.MyAccount.gameWin++;
                     }
-                    // Overwrites the won/lost text just set above, so the leading player's name is
-                    // what stays on screen.
-                    WinText.text = RoomMultiplayerMenu.instance.leadingPlayer + " won!";
 
                 }
                 break;

@@ -219,9 +219,11 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
     [PunRPC]
     void WaveStarted(int i)
     {
-        if (zombieWaves.Count > currentWave - 1)
+        // The master drops finished waves, so its current wave is at index 0.
+        int w = PhotonNetwork.isMasterClient ? 0 : currentWave - 1;
+        if (zombieWaves.Count > w)
         {
-            GetComponent<AudioSource>().clip = zombieWaves[currentWave - 1].sound;
+            GetComponent<AudioSource>().clip = zombieWaves[w].sound;
             GetComponent<AudioSource>().Play();
         }
     }
@@ -270,7 +272,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
             StartCoroutine(AiSpawner.WaitForSecondsRealtime(2, HideWavePopupMessage));
 
 
-            if (PhotonNetwork.isMasterClient)
+            if (PhotonNetwork.isMasterClient && !firedOnce)
                 gameObject.GetPhotonView().RPC("WaveStarted", PhotonTargets.AllBufferedViaServer, currentWave);
 
 

@@ -379,6 +379,9 @@ public class RoomTests
             s.Run("key Escape", "click Canvas/Menu/Disconnect", "wait 0.1");
             Assert.Equal("Main", Engine.ActiveSceneName);
             Assert.Null(PhotonNetwork.room);
+            // The next room keeps the lobby's player count.
+            ConnectMenu.instance.CreateRoom();
+            Assert.Equal(8, PhotonNetwork.GetRoomList()[0].maxPlayers);
         }
     }
 
@@ -428,6 +431,8 @@ public class RoomTests
             Assert.Contains("Canvas/WinScreen/WinText: Your Team Won!", s.Screen);
             Assert.True(Session.Find<Transform>("Canvas/WinScreen/WinMatch").gameObject.activeSelf);
             Assert.Equal(5, PhotonNetwork.player.CustomProperties["Kills"]);
+            // Each wave's music starts once.
+            Assert.Equal(new[] { "wave", "wave" }, MultiplayerWaveManager.instance.GetComponent<AudioSource>().Played);
         }
     }
 
@@ -442,6 +447,7 @@ public class RoomTests
             Assert.True(RoomMultiplayerMenu.instance.roundEnded);
             Assert.True(Session.Find<Transform>("Canvas/WinScreen/LoseMatch").gameObject.activeSelf);
             Assert.Contains("Canvas/Hud/Death: You died", s.Screen);
+            Assert.Contains("Canvas/WinScreen/WinText: Your Team Lost", s.Screen);
             Assert.Empty(WaveHumanSpectatorManager.instance.players);
         }
     }
