@@ -217,6 +217,7 @@ public class GameResources : MonoBehaviour
         {
             if (RoomMultiplayerMenu.instance.gameMode == "GunGame")
             {
+                killingSpreeMultiplier = 1;
                 RoomMultiplayerMenu.instance.rankUpText.SetActive(true);
                 Audio.instance.PlaySound(levelUpClip, 1f, transform.position);
             }

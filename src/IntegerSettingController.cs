@@ -29,8 +29,8 @@ public class IntegerSettingController : MonoBehaviour
         { 
             if (ConnectMenu.instance.gameMode == "Survival" || ConnectMenu.instance.gameMode == "YouVsBots")
             {
-                // The index cap of 3 applies to Survival and YouVsBots.
-                if (ConnectMenu.instance.maxPlayers + 1 <= 3)
+                // The index cap of 2 applies to Survival and YouVsBots, as Update keeps it.
+                if (ConnectMenu.instance.maxPlayers + 1 <= 2)
                 {
                     ConnectMenu.instance.maxPlayers += 1;
                 }

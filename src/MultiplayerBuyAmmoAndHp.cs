@@ -232,9 +232,7 @@ public class MultiplayerBuyAmmoAndHp : MonoBehaviour
         {
             WeaponManager wm = AmmoDisplay.instance.weaponManager;
 
-            // Uses <= 0, so offline the player needs strictly more points than the cost: 50 points
-            // for a cost of 50 is refused.
-            if (SinglePlayerGameManager.Instance.upgradePoints - m_costOfAmmo <= 0)
+            if (SinglePlayerGameManager.Instance.upgradePoints - m_costOfAmmo < -0.1f)
             {
                 Feedback.ShowPopup("You need $" + m_costOfAmmo + " to buy full ammo.", 3);
                 HideMenu();
@@ -334,9 +332,8 @@ public class MultiplayerBuyAmmoAndHp : MonoBehaviour
                 wm.allWeapons[1].firedNadeOnce = true;
                 IngameInterface.instance.upgradePoints -= m_costOfNades;
             }
-            // Runs on every outcome, including refusals, so the display shows maxNades even when
-            // nothing was bought.
-            IngameInterface.instance.nadeCount.text = maxNades.ToString();
+            // Runs on every outcome, including refusals, so the display shows the grenades held.
+            IngameInterface.instance.nadeCount.text = wm.allWeapons[1].grenadeLauncher.ammoCount.ToString();
         }
         else
         {
@@ -361,7 +358,7 @@ public class MultiplayerBuyAmmoAndHp : MonoBehaviour
                 wm.allWeapons[1].firedNadeOnce = true;
                 SinglePlayerGameManager.Instance.upgradePoints -= m_costOfNades;
             }
-            IngameInterface.instance.nadeCount.text = maxNades.ToString();
+            IngameInterface.instance.nadeCount.text = wm.allWeapons[1].grenadeLauncher.ammoCount.ToString();
         }
     }
 }

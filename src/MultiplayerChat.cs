@@ -87,7 +87,7 @@ public class MultiplayerChat : Photon.MonoBehaviour
 
 		//MAXIMUM LINES: ChatPanel height / chat message height
 		//destroy the older messages if the text line exceeds the amount of rows allowed in the chat box
-        if (chatScrollRect.content.childCount == Mathf.FloorToInt(chatScrollRect.content.rect.height / chatMessagePrefab.GetComponent<RectTransform>().rect.height) + 1) 
+        if (chatScrollRect.content.childCount >= Mathf.FloorToInt(chatScrollRect.content.rect.height / chatMessagePrefab.GetComponent<RectTransform>().rect.height) + 1) 
         {
             // Rows allowed = content height / prefab height, for example 300 / 30 = 10. Adding an
             // 11th row removes the oldest. Destroy takes effect at frame end, so at most one row

@@ -256,6 +256,7 @@ public class WeaponSlot : MonoBehaviour, IPointerClickHandler
                                 // The preset is edited only in the Main scene; elsewhere the live
                                 // weapon set is rebuilt instead.
                                 PlayerPrefs.SetString("weaponPreset", PlayerPrefs.GetString("weaponPreset").Replace("[WEP" + WeaponId + "]", string.Empty));
+                                PlayerPrefs.SetInt("loadoutslot_" + WeaponId, -1);
                             }
                             if (Application.loadedLevelName != "Main")
                             {

@@ -146,16 +146,16 @@ public class MatchEndTests
             Assert.Contains("Canvas/HUD/Money: $ 1300", screen);
             Assert.Contains("You already have 6 nades!", s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Grenades/Buy", "show"));
 
-            SinglePlayerGameManager.Instance.upgradePoints = 300;
+            SinglePlayerGameManager.Instance.upgradePoints = 299;
             s.Run("key Mouse0", "wait 0.3");
             Assert.Contains("You need $300 to buy full ammo.", s.Run("key E", "click Canvas/BuyMenu/Panel/Items/Ammo/Buy", "show"));
-            Assert.Contains("Canvas/HUD/Money: $ 300", s.Screen);
+            Assert.Contains("Canvas/HUD/Money: $ 299", s.Screen);
 
             Player.GetComponent<SinglePlayerDamage>().DoDamage(40);
             screen = s.Run("wait 1", "key E", "click Canvas/BuyMenu/Panel/Items/Health/Buy", "show");
             Assert.Contains("You need $500 to buy full hp.", screen);
             Assert.Contains("Canvas/HUD/HP: :60", screen);
-            Assert.Contains("Canvas/HUD/Money: $ 300", screen);
+            Assert.Contains("Canvas/HUD/Money: $ 299", screen);
         }
     }
 
