@@ -78,7 +78,7 @@ public class Bullet : MonoBehaviour {
 
       if (hit.transform.CompareTag ("Shield")) {
         for (int i = 0; i < impactObjects.Count; i++) {
-          if (hit.transform.tag == "Metal") {
+          if (impactObjects[i].name == "Metal") {
             Instantiate (impactObjects[i], hit.point, rot);
           }
         }
@@ -125,8 +125,8 @@ public class Bullet : MonoBehaviour {
             ai.state = AiStates.Attack;
           }
           if (hit.transform.gameObject.name == "Head") {
-            // Bots already at negative health take no further hits.
-            if (ai.health >= 0) {
+            // Bots already at zero or negative health take no further hits.
+            if (ai.health > 0) {
               // The kill is predicted locally from the current health, and rewards are granted at
               // once. AllBuffered keeps the RPC for players who join later.
               if (ai.health - aiHeadshotDamage <= 0) {
@@ -162,7 +162,7 @@ public class Bullet : MonoBehaviour {
               }
             }
           } else {
-            if (ai.health >= 0) {
+            if (ai.health > 0) {
               if (ai.health - aiDamage <= 0) {
                 hit.transform.gameObject.transform.root.gameObject.GetPhotonView ().RPC ("ApplyDamage", PhotonTargets.AllBuffered, aiDamage, PhotonNetwork.player);
                 IngameInterface.instance.upgradePoints += ai.killMoneyReward;
@@ -193,30 +193,35 @@ public class Bullet : MonoBehaviour {
         } else if (hit.transform.root.GetComponent<AI> ()) {
           var ai = hit.transform.root.GetComponent<AI> ();
           if (hit.transform.gameObject.name == "Head") {
-            if (ai.health - aiHeadshotDamage <= 0) {
-              ai.ApplyDamage (aiHeadshotDamage);
-              SinglePlayerGameManager.Instance.headshot = true;
-              SinglePlayerGameManager.Instance.upgradePoints += ai.HeadshotReward;
-              // A killed bot leaves the spawner's alive list so it is not counted again.
-              AiSpawner.Instance.aiAlive.Remove (hit.transform.root.gameObject);
+            // A bot killed earlier in this frame, still in the scene, takes no further hits.
+            if (ai.health > 0) {
+              if (ai.health - aiHeadshotDamage <= 0) {
+                ai.ApplyDamage (aiHeadshotDamage);
+                SinglePlayerGameManager.Instance.headshot = true;
+                SinglePlayerGameManager.Instance.upgradePoints += ai.HeadshotReward;
+                // A killed bot leaves the spawner's alive list so it is not counted again.
+                AiSpawner.Instance.aiAlive.Remove (hit.transform.root.gameObject);
 
-              AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
-            } else {
-              ai.ApplyDamage (aiHeadshotDamage);
-              ai.React ();
-              SinglePlayerGameManager.Instance._upgradePoints += aiHeadshotDamage;
+                AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
+              } else {
+                ai.ApplyDamage (aiHeadshotDamage);
+                ai.React ();
+                SinglePlayerGameManager.Instance._upgradePoints += aiHeadshotDamage;
+              }
             }
             if (AmmoDisplay.instance != null)
               AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
           } else {
-            if (ai.health - aiDamage <= 0) {
-              ai.ApplyDamage (aiDamage);
-              SinglePlayerGameManager.Instance.upgradePoints += ai.KillReward;
-              AiSpawner.Instance.aiAlive.Remove (hit.transform.root.gameObject);
-            } else {
-              ai.ApplyDamage (aiDamage);
-              ai.React ();
-              SinglePlayerGameManager.Instance._upgradePoints += aiDamage;
+            if (ai.health > 0) {
+              if (ai.health - aiDamage <= 0) {
+                ai.ApplyDamage (aiDamage);
+                SinglePlayerGameManager.Instance.upgradePoints += ai.KillReward;
+                AiSpawner.Instance.aiAlive.Remove (hit.transform.root.gameObject);
+              } else {
+                ai.ApplyDamage (aiDamage);
+                ai.React ();
+                SinglePlayerGameManager.Instance._upgradePoints += aiDamage;
+              }
             }
             AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
           }

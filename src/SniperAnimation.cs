@@ -34,15 +34,16 @@ public class SniperAnimation : MonoBehaviour {
     {
 
         // Every clip name must exist on the Animation, or the indexer returns null and this
-        // throws. All clips loop, so Fire and take in/out rewind to restart.
+        // throws. Only Idle loops; the others play once, so each queued reload stage starts when
+        // the one before it ends, and Fire and take in/out rewind to restart.
         GetComponent<Animation>().Play(Idle);
         GetComponent<Animation>()[Idle].wrapMode 		= WrapMode.Loop;
-        GetComponent<Animation>()[ReloadBegin].wrapMode = WrapMode.Loop;
-        GetComponent<Animation>()[ReloadMiddle].wrapMode= WrapMode.Loop;
-        GetComponent<Animation>()[ReloadEnd].wrapMode 	= WrapMode.Loop;
-        GetComponent<Animation>()[Shoot].wrapMode		= WrapMode.Loop;
-        GetComponent<Animation>()[TakeIn].wrapMode 		= WrapMode.Loop;
-        GetComponent<Animation>()[TakeOut].wrapMode		= WrapMode.Loop;
+        GetComponent<Animation>()[ReloadBegin].wrapMode = WrapMode.Once;
+        GetComponent<Animation>()[ReloadMiddle].wrapMode= WrapMode.Once;
+        GetComponent<Animation>()[ReloadEnd].wrapMode 	= WrapMode.Once;
+        GetComponent<Animation>()[Shoot].wrapMode		= WrapMode.Once;
+        GetComponent<Animation>()[TakeIn].wrapMode 		= WrapMode.Once;
+        GetComponent<Animation>()[TakeOut].wrapMode		= WrapMode.Once;
 
     }
 
@@ -70,23 +71,22 @@ public class SniperAnimation : MonoBehaviour {
     public void Reloading(float reloadTime)
     {
         // Example: begin 1 s, middle 0.5 s, end 1 s, repeat 4 gives a total of 4 s. With
-        // reloadTime 2 the ratio is 2, so begin and end play at speed 1 and the middle at about
-        // 1.43. The queue then runs about 3.4 s.
+        // reloadTime 2 the ratio is 2, so every stage plays at speed 2 and the queue runs 2 s.
         float totalTime = GetComponent<Animation>()[ReloadBegin].clip.length + GetComponent<Animation>()[ReloadMiddle].clip.length * ReloadMiddleRepeat + GetComponent<Animation>()[ReloadEnd].clip.length;
 
         AnimationState FullReloadBegin = GetComponent<Animation>().CrossFadeQueued(ReloadBegin);
-        FullReloadBegin.speed = (totalTime / reloadTime) / 2f;
+        FullReloadBegin.speed = totalTime / reloadTime;
 
         // The counter is compared as a float, so a fractional repeat rounds up: 2.5 gives 3
         // middles.
         for (int i = 0; i < ReloadMiddleRepeat; i++)
         {
             AnimationState FullReloadMiddle = GetComponent<Animation>().CrossFadeQueued(ReloadMiddle);
-            FullReloadMiddle.speed = (totalTime / reloadTime) / 1.4f;
+            FullReloadMiddle.speed = totalTime / reloadTime;
         }
 
         AnimationState FullReloadEnd = GetComponent<Animation>().CrossFadeQueued(ReloadEnd);
-        FullReloadEnd.speed = (totalTime / reloadTime) / 2f;
+        FullReloadEnd.speed = totalTime / reloadTime;
     }
 
     public void takeIn()

@@ -46,9 +46,11 @@ public class WeaponAnimation : MonoBehaviour {
     void Awake() 
     {
         m_Animation = GetComponent<Animation>();
-        // Loop is the component-wide wrap mode. Fire and take in/out rewind so each call starts
-        // from the beginning.
+        // Loop is the component-wide wrap mode, for Idle and Run. Reload, Fire and take in/out
+        // play once, and rewind so each call starts from the beginning.
         m_Animation.wrapMode = WrapMode.Loop;
+        foreach (string clip in new[] { Reload, Shoot, TakeIn, TakeOut })
+            if (m_Animation[clip]) m_Animation[clip].wrapMode = WrapMode.Once;
     }
 
     void Start()

@@ -43,12 +43,15 @@ public class WeaponManager : MonoBehaviour
         // treats as knife and grenade, are kept. A room without a "GameMode" property throws here.
         if (PhotonNetwork.room != null && PhotonNetwork.room.CustomProperties["GameMode"].ToString() != "Survival")
         {
-            // Slot 3 is removed before slot 2 so that removing it does not shift slot 2. The empty
-            // catch covers a list with fewer entries.
+            // Slots 3 and up are removed before slot 2 so that removing them does not shift slot 2.
+            // The empty catch covers a list with fewer entries.
             try
             {
-                DestroyImmediate(instance.allWeapons[3].gameObject);
-                allWeapons.RemoveAt(3);
+                while (allWeapons.Count > 3)
+                {
+                    DestroyImmediate(instance.allWeapons[3].gameObject);
+                    allWeapons.RemoveAt(3);
+                }
             }
             catch { }
 
@@ -65,22 +68,23 @@ public class WeaponManager : MonoBehaviour
             allWeapons.Add(weaponP.GetComponent<WeaponScript>());
 
             weaponP.GetComponent<WeaponScript>().reset = true;
-            // Four loadout entries means a fourth weapon, which goes to slot 3 and is the one
-            // first held. Otherwise play starts on slot 2.
-            if (ConnectMenu.instance.Loadout.Count == 4)
+            // Each further loadout entry goes to the next slot from 3. Four loadout entries means
+            // a fourth weapon, which goes to slot 3 and is the one first held. Otherwise play
+            // starts on slot 2.
+            for (int slot = 3; slot < ConnectMenu.instance.Loadout.Count; slot++)
             {
-                GameObject weapon = Instantiate(ConnectMenu.instance.Loadout[3].Prefab,
-                transform.position + ConnectMenu.instance.Loadout[3].OffsetFromCamera, Quaternion.identity);
+                GameObject weapon = Instantiate(ConnectMenu.instance.Loadout[slot].Prefab,
+                transform.position + ConnectMenu.instance.Loadout[slot].OffsetFromCamera, Quaternion.identity);
                 weapon.transform.SetParent(this.transform);
                 // These two weapons need a fixed local pose under the camera rather than their
                 // prefab offset.
-                if (ConnectMenu.instance.Loadout[3].Name == "ACR")
+                if (ConnectMenu.instance.Loadout[slot].Name == "ACR")
                 {
                     weapon.transform.localPosition = new Vector3(0.185813f, -0.3198575f, 0.4686956f);
                     weapon.transform.localRotation = Quaternion.identity;
                     weapon.transform.localScale = new Vector3(0.9244428f, 0.9244426f, 0.9244428f);
                 }
-                else if (ConnectMenu.instance.Loadout[3].Name == "MPA1")
+                else if (ConnectMenu.instance.Loadout[slot].Name == "MPA1")
                 {
                     weapon.transform.localPosition = new Vector3(0.1858127f, -0.3198575f, 0.430793f);
                     weapon.transform.localRotation = Quaternion.identity;
@@ -115,6 +119,8 @@ public class WeaponManager : MonoBehaviour
                     }
                 }
             }
+            // The new weapons join availableWeapons, as in Awake, so they follow the auto fire toggle.
+            availableWeapons = gameObject.GetComponentsInChildren<WeaponScript>(true);
             AmmoDisplay.instance.SetGuns();
         }
         else
@@ -169,6 +175,11 @@ public class WeaponManager : MonoBehaviour
             AmmoDisplay.instance.SetGuns();
             TakeFirstWeapon(allWeapons[3].gameObject);
             allWeapons[1].grenadeLauncher.ammoCount = numNades;
+        }
+        // The rebuilt weapons take the current auto fire setting, as in Awake.
+        foreach (WeaponScript weapon in availableWeapons)
+        {
+            weapon.autoFire = this.autoFire;
         }
     }
 
@@ -322,7 +333,7 @@ public class WeaponManager : MonoBehaviour
         {
             // Forward wraps from the last slot to slot 2; backward wraps from slot 2 to the last
             // slot. Slots 0 and 1 are never reached by scrolling.
-            if (CF2Input.GetAxis("Mouse ScrollWheel") > 0f || CF2Input.GetKey(KeyCode.M)) // forward
+            if (canSwitch && (CF2Input.GetAxis("Mouse ScrollWheel") > 0f || CF2Input.GetKey(KeyCode.M))) // forward
             {
                 int i = index + 1;
                 if (allWeapons.Count - 1 >= i && allWeapons[i] != null)
@@ -336,7 +347,7 @@ public class WeaponManager : MonoBehaviour
                     index = 2;
                 }
             }
-            if (CF2Input.GetAxis("Mouse ScrollWheel") < 0f || CF2Input.GetKey(KeyCode.N)) // backwards
+            if (canSwitch && (CF2Input.GetAxis("Mouse ScrollWheel") < 0f || CF2Input.GetKey(KeyCode.N))) // backwards
             {
                 int i = index - 1;
                 if (2 <= i && allWeapons[i] != null)
@@ -493,9 +504,8 @@ public class WeaponManager : MonoBehaviour
             if (autoFire)
             {
                 GUI.color = Color.yellow;
-                // This is the shared skin style, so these settings stay on every later Label that
-                // uses it.
-                GUIStyle Text = GUI.skin.GetStyle("Label");
+                // A copy of the shared skin style, so these settings stay off every later Label.
+                GUIStyle Text = new GUIStyle(GUI.skin.GetStyle("Label"));
                 Text.fontSize = 30;
                 Text.alignment = TextAnchor.UpperCenter;
                 GUI.Label(new Rect(Screen.width / 2 - 150, Screen.height / 3 - 25, 300, 50), "Auto fire on", Text);
@@ -503,7 +513,7 @@ public class WeaponManager : MonoBehaviour
             else
             {
                 GUI.color = Color.yellow;
-                GUIStyle Text = GUI.skin.GetStyle("Label");
+                GUIStyle Text = new GUIStyle(GUI.skin.GetStyle("Label"));
                 Text.fontSize = 30;
                 Text.alignment = TextAnchor.UpperCenter;
                 GUI.Label(new Rect(Screen.width / 2 - 150, Screen.height / 3 - 25, 300, 50), "Auto fire off", Text);

@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         public int fontSize;
         public TextAnchor alignment;
+        public GUIStyle() { }
+        public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; alignment = other.alignment; } }
     }
 
     public class GUISkin : Object

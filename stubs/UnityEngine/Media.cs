@@ -204,7 +204,8 @@ namespace UnityEngine
                 {
                     s.enabled = false;
                     s.time = 0;
-                    if (m_Queued.Count > 0) { string next = m_Queued[0]; m_Queued.RemoveAt(0); Play(next); return; }
+                    // The next queued clip starts; the ones queued after it stay queued.
+                    if (m_Queued.Count > 0) { string next = m_Queued[0]; m_Queued.RemoveAt(0); string[] rest = m_Queued.ToArray(); Play(next); m_Queued.AddRange(rest); return; }
                 }
             }
         }

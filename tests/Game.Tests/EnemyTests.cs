@@ -88,6 +88,20 @@ public class EnemyTests
     }
 
     [Fact]
+    public void AShotgunShellAtAHeadPaysTheKillOnce()
+    {
+        using (Session s = PlayerTests.StartMap("SpKill a number of zombies", "Zombies", 1))
+        {
+            s.Run("wait 3");
+            WeaponManager.instance.allWeapons.Add(Engine.FindPath("SpPlayer(Clone)/MainCamera/WeaponHolder/WeaponManager/Shotgun").GetComponent<WeaponScript>());
+            Place(0, new Vector3(0, 0, 2.5f));
+            s.Run("key Alpha3", "wait 0.6", "look Enemy/Head", "key Mouse0", "wait 0.1");
+            Assert.Null(Engine.FindPath("Enemy"));
+            Assert.Contains("Canvas/HUD/Money: $ 2630", s.Screen);
+        }
+    }
+
+    [Fact]
     public void SoldiersFireBurstsAndReload()
     {
         using (Session s = PlayerTests.StartMap("SpKill a number of zombies", "Humans", 1))

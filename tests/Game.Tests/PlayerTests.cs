@@ -119,6 +119,7 @@ public class PlayerTests
             Assert.Equal(12f * 20, target.damage);
             s.Run("wait 2");
             Assert.Contains("Canvas/HUD/Ammo: 12 | 24", s.Screen);
+            Assert.False(pistol.GetComponent<Animation>().isPlaying);
 
             s.Run("key Mouse0");
             Assert.Contains("Canvas/HUD/Ammo: 11 | 24", s.Screen);
@@ -181,6 +182,11 @@ public class PlayerTests
             Assert.Equal("Pistol", Weapons.SelectedWeapon.weaponName);
             Assert.True(Weapons.SelectedWeapon.gameObject.activeSelf);
             Assert.True(Marked(0));
+            // Held for several frames, M switches once.
+            s.Run("hold M 0.2", "wait 0.6");
+            Assert.Equal(3, Weapons.index);
+            Assert.True(Weapons.SelectedWeapon.gameObject.activeSelf);
+            Assert.False(Weapons.allWeapons[2].gameObject.activeSelf);
         }
     }
 
@@ -241,6 +247,12 @@ public class PlayerTests
             Assert.False(sniper.transform.Find("Model").gameObject.activeSelf);
             s.Run("key Mouse1");
             Assert.True(sniper.transform.Find("Model").gameObject.activeSelf);
+
+            // The reload's stages follow one another and end with the reload time.
+            Animation anim = sniper.GetComponent<Animation>();
+            s.Run("key Mouse0", "wait 0.4", "key R", "wait 3.2");
+            Assert.Equal(new[] { "Reload_1_3", "Reload_2_3", "Reload_2_3", "Reload_2_3", "Reload_2_3", "Reload_3_3" }, anim.Played.Skip(anim.Played.LastIndexOf("Fire") + 1));
+            Assert.False(anim.isPlaying);
         }
     }
 

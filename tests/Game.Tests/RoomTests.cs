@@ -372,6 +372,40 @@ public class RoomTests
     }
 
     [Fact]
+    public void AShotgunShellAtABotsHeadKillsItOnce()
+    {
+        using (Session s = Room("YouVsBots", m => { m.maxAi = 1; m.Loadout.Add(GameResources.instance.GameWeapons[4]); }))
+        {
+            s.Run("wait 0.5", "key Alpha3", "wait 0.6");
+            Assert.Equal("Shotgun", WeaponManager.instance.SelectedWeapon.weaponName);
+            GameObject bot = RoomMultiplayerMenu.instance.bots[0];
+            Transform player = RoomMultiplayerMenu.instance.Player.transform;
+            bot.GetComponent<UnityEngine.AI.NavMeshAgent>().Warp(player.position + player.forward * 2.5f);
+            // So near, every pellet meets the head; the first takes the bot's 100 to exactly 0.
+            s.Run("look " + Engine.PathOf(bot) + "/Head", "key Mouse0", "wait 0.1");
+            Assert.True(bot == null);
+            Assert.Equal(1, PhotonNetwork.player.CustomProperties["Kills"]);
+            Assert.Equal(1, PhotonNetwork.room.CustomProperties["Team1Score"]);
+        }
+    }
+
+    [Fact]
+    public void ReInitRebuildsEveryGunOfTheLoadoutWithTheAutoFireSetting()
+    {
+        using (Session s = Room("TDM", m => m.Loadout.Add(GameResources.instance.GameWeapons[4])))
+        {
+            WeaponManager wm = WeaponManager.instance;
+            s.Run("call " + Engine.PathOf(wm.gameObject) + " WeaponManager.ReInit", "wait 0.6");
+            Assert.Equal(new[] { "Knife", "Grenade", "Pistol", "AK47", "Shotgun" }, wm.allWeapons.ConvertAll(w => w.weaponName));
+            Assert.Equal("Pistol", wm.SelectedWeapon.weaponName);
+            Assert.True(wm.SelectedWeapon.gameObject.activeSelf);
+            Assert.All(wm.allWeapons, w => Assert.True(w.autoFire));
+            s.Run("key O");
+            Assert.All(wm.allWeapons, w => Assert.False(w.autoFire));
+        }
+    }
+
+    [Fact]
     public void DisconnectLeavesTheRoomForMain()
     {
         using (Session s = Room("TDM"))
