@@ -75,16 +75,19 @@ public class ExplosionDamage : MonoBehaviour
                 else if (hit.transform.root.GetComponent<AI>())
                 {
                     AI ai = hit.transform.root.GetComponent<AI>();
-                    if (ai.health - (int)hitPoint <= 0)
-                    {
-                        ai.ApplyDamage((int)hitPoint);
-                        SinglePlayerGameManager.Instance.upgradePoints += ai.KillReward;
-                    }
-                    else
-                    {
-                        ai.ApplyDamage((int)hitPoint);
-                        SinglePlayerGameManager.Instance._upgradePoints += (int)hitPoint;
-                    }
+                    // An AI already dead, such as by another of its colliders in this blast, is left
+                    // alone, so its kill pays once.
+                    if (ai.health > 0)
+                        if (ai.health - (int)hitPoint <= 0)
+                        {
+                            ai.ApplyDamage((int)hitPoint);
+                            SinglePlayerGameManager.Instance.upgradePoints += ai.KillReward;
+                        }
+                        else
+                        {
+                            ai.ApplyDamage((int)hitPoint);
+                            SinglePlayerGameManager.Instance._upgradePoints += (int)hitPoint;
+                        }
                 }
                 else if (hit.transform.root != RoomMultiplayerMenu.instance.Player)
                 {

@@ -14,6 +14,7 @@ public class Projectile : MonoBehaviour
 
     private ContactPoint contact;
     private Quaternion rotation;
+    private bool killed;
 
     /// <summary>
     /// With destroyDelay above 0, the projectile explodes only on that timer and collisions do not
@@ -61,6 +62,10 @@ public class Projectile : MonoBehaviour
 
     void Kill()
     {
+        // A copy that waits for its owner's network destroy explodes only once.
+        if (killed)
+            return;
+        killed = true;
         GameObject instantiatedExplosion = Instantiate(explosion, transform.position, rotation);
         // The explosion prefab must carry ExplosionDamage. Passing isRemote on means only the
         // owner's copy grants rewards.

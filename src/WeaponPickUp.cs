@@ -58,8 +58,9 @@ public class WeaponPickUp : MonoBehaviour
         {
             if (CF2Input.GetKeyDown(KeyCode.F))
             {
-                // An owned weapon is only restocked, in AssignWeapon. F does nothing more for it.
-                if (weapManager.allWeapons.Contains(newWeapon))
+                // An owned weapon is only restocked, in AssignWeapon. F does nothing more for it,
+                // nor for an item that matches no weapon.
+                if (!newWeapon || weapManager.allWeapons.Contains(newWeapon))
                 {
                     return;
                 }
@@ -95,13 +96,13 @@ public class WeaponPickUp : MonoBehaviour
         {
             // timer and actionsList are parallel lists; an entry must be added to or removed from
             // both at the same index.
-            for (int i = 0; i < timer.Count; i++)
+            for (int i = timer.Count - 1; i >= 0; i--)
             {
                 timer[i] -= Time.deltaTime;
                 if (timer[i] < 0)
                 {
-                    timer.Remove(timer[i]);
-                    actionsList.Remove(actionsList[i]);
+                    timer.RemoveAt(i);
+                    actionsList.RemoveAt(i);
                 }
             }
             // At most actionsToDisplay messages are kept, with the oldest dropped first.
@@ -116,6 +117,7 @@ public class WeaponPickUp : MonoBehaviour
     public void AssignWeapon(GameObject weapon)
     {
         WeaponToPick = weapon;
+        newWeapon = null;
         for (int j = 0; j < playerWeapons.Count; j++)
         {
             // The pickup object's name must equal a weaponName for any match.
