@@ -119,7 +119,7 @@ public class WeaponManager : MonoBehaviour
                     }
                 }
             }
-            // The new weapons join availableWeapons, as in Awake, so they follow the auto fire toggle.
+            // The new weapons join availableWeapons, as in Start, so they follow the auto fire toggle.
             availableWeapons = gameObject.GetComponentsInChildren<WeaponScript>(true);
             AmmoDisplay.instance.SetGuns();
         }
@@ -176,7 +176,7 @@ public class WeaponManager : MonoBehaviour
             TakeFirstWeapon(allWeapons[3].gameObject);
             allWeapons[1].grenadeLauncher.ammoCount = numNades;
         }
-        // The rebuilt weapons take the current auto fire setting, as in Awake.
+        // The rebuilt weapons take the current auto fire setting, as in Start.
         foreach (WeaponScript weapon in availableWeapons)
         {
             weapon.autoFire = this.autoFire;
