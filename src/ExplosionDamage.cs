@@ -42,16 +42,16 @@ public class ExplosionDamage : MonoBehaviour
             {
                 if (hit.transform.root.GetComponent<MultiplayerAi>())
                 {
-                    MultiplayerAi god = hit.transform.root.GetComponent<MultiplayerAi>();
+                    MultiplayerAi ai = hit.transform.root.GetComponent<MultiplayerAi>();
                     // The kill test uses health from before the RPC, so the kill reward goes to
                     // the hit that takes health to zero or below.
-                    if (god.health > 0)
-                        if (god.health - (int)hitPoint <= 0)
+                    if (ai.health > 0)
+                        if (ai.health - (int)hitPoint <= 0)
                         {
                             // AllBuffered so players who join later also replay this damage.
                             hit.transform.gameObject.transform.root.gameObject.GetPhotonView().RPC("ApplyDamage", PhotonTargets.AllBuffered, (int)hitPoint,PhotonNetwork.player);
-                            IngameInterface.instance.upgradePoints += god.killMoneyReward;
-                            GameResources.instance.GetExp(god.killXpReward);
+                            IngameInterface.instance.upgradePoints += ai.killMoneyReward;
+                            GameResources.instance.GetExp(ai.killXpReward);
 
                             // "Kills" must already hold an int in the local player's properties,
                             // or the unboxing cast throws.
