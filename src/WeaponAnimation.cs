@@ -35,7 +35,7 @@ public class WeaponAnimation : MonoBehaviour {
 
     private bool runOnce = false;
 
-    private Vector3 idlePos2;
+    private Vector3 holderIdlePos;
 
     //run 
     public string run               = "Run";
@@ -61,7 +61,7 @@ public class WeaponAnimation : MonoBehaviour {
         idleScale = transform.localScale;
         // Needs a grandparent transform. Its rest position is restored on idle, with rotation
         // reset to identity rather than a stored value.
-        idlePos2 = transform.parent.parent.localPosition;
+        holderIdlePos = transform.parent.parent.localPosition;
     }
 
 
@@ -146,7 +146,7 @@ public class WeaponAnimation : MonoBehaviour {
         transform.localRotation = idleRot;
         transform.localScale = idleScale;
 
-        transform.parent.parent.localPosition = idlePos2;
+        transform.parent.parent.localPosition = holderIdlePos;
         transform.parent.parent.localRotation = Quaternion.identity;
     }
 
@@ -154,7 +154,7 @@ public class WeaponAnimation : MonoBehaviour {
         transform.localPosition = idlepos;
         transform.localRotation = idleRot;
         transform.localScale = idleScale;
-        transform.parent.parent.localPosition = idlePos2;
+        transform.parent.parent.localPosition = holderIdlePos;
         transform.parent.parent.localRotation = Quaternion.identity;
     }
 
