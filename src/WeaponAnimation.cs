@@ -76,7 +76,7 @@ public class WeaponAnimation : MonoBehaviour {
         {
             // When canEject is on, shellPrefab and ejectionPort must be set. The shell is pushed
             // right and up in the weapon's frame.
-            Rigidbody shell = Instantiate(shellPrefab, ejectionPort.position, ejectionPort.rotation) as Rigidbody;
+            Rigidbody shell = Instantiate(shellPrefab, ejectionPort.position, ejectionPort.rotation);
             shell.AddForce(transform.right * 50f + transform.up * 100f);
         }
     }

@@ -66,7 +66,7 @@ public class WeaponPickUp : MonoBehaviour
                 }
                 if (pickUpStyle == PickUpStyle.Replace)
                 {
-                    GameObject nWeapon = Instantiate(weaponToThrow, spawnObject.position, spawnObject.rotation) as GameObject;
+                    GameObject nWeapon = Instantiate(weaponToThrow, spawnObject.position, spawnObject.rotation);
                     // Without the "(Clone)" suffix, the thrown copy can be matched by name when
                     // picked up again.
                     nWeapon.name = weaponToThrow.name;
