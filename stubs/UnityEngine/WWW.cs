@@ -39,6 +39,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    // Authentication.cs imports this namespace and uses nothing from it.
+    // Account.cs imports this namespace and uses nothing from it.
     internal static class NamespaceAnchor { }
 }
