@@ -45,8 +45,7 @@ public class SettingsModifier : MonoBehaviour, IPointerEnterHandler, IPointerCli
 
 	public void OnPointerExit(PointerEventData data)
 	{
-		SettingsModifierType settingsModifierType = type;
-		if (settingsModifierType == SettingsModifierType.SetSensitivity)
+		if (type == SettingsModifierType.SetSensitivity)
 		{
 			Settings.instance.UpdateSensitivity(GetComponent<Slider>().value);
 		}
@@ -54,8 +53,7 @@ public class SettingsModifier : MonoBehaviour, IPointerEnterHandler, IPointerCli
 
 	public void OnPointerEnter(PointerEventData data)
 	{
-		SettingsModifierType settingsModifierType = type;
-		if (settingsModifierType == SettingsModifierType.SetSensitivity)
+		if (type == SettingsModifierType.SetSensitivity)
 		{
 			Settings.instance.UpdateSensitivity(GetComponent<Slider>().value);
 		}
