@@ -16,7 +16,7 @@ public class WelcomeWindowBehaviour : MonoBehaviour
     public Text Statistics;
     public Image Rank;
 
-    public Text spBotKills, kills, deaths, experiance, gamesPlayed, botKills, gameLost, gameWin, spLose, spWin, spPlayed, spDeath;
+    public Text spBotKills, kills, deaths, mpExperience, gamesPlayed, botKills, gameLost, gameWin, spLose, spWin, spPlayed, spDeath;
 
     void Awake()
     {
@@ -56,7 +56,7 @@ public class WelcomeWindowBehaviour : MonoBehaviour
     {
         // The text is filled only after the ranking request finishes.
         yield return StartCoroutine(Authentication.instance._GetPositionInRanking());
-        experiance.text = "Rank: " + Authentication.instance.MyAccount.level;
+        mpExperience.text = "Rank: " + Authentication.instance.MyAccount.level;
         gameLost.text = "GameS Lost: "+Authentication.instance.MyAccount.gameLost.ToString();
         gameWin.text = "GameS Win: " + Authentication.instance.MyAccount.gameWin.ToString();
         botKills.text = "Bot Kills: " + Authentication.instance.MyAccount.botKills.ToString();

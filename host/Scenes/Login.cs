@@ -31,7 +31,7 @@ public static class Login
             w.Statistics = B.Text(t, "Statistics");
             w.Rank = B.Image(t, "Rank");
             Transform mp = B.Ui("MpStats", t).transform, sp = B.Ui("SpStats", t).transform;
-            w.experiance = B.Text(mp, "Experience");
+            w.mpExperience = B.Text(mp, "Experience");
             w.kills = B.Text(mp, "Kills");
             w.deaths = B.Text(mp, "Deaths");
             w.gamesPlayed = B.Text(mp, "GamesPlayed");
