@@ -104,7 +104,7 @@ public class AiSpawner : Singleton<AiSpawner>
         {
             case "SpFind Object":
                 SpawnUpTo(Prefabs(), spawnPoints);
-                if (gm.numberOfCollectibleObjectsToSpawn > 0 && gm.collectibleObjectSspnawed >= gm.numberOfCollectibleObjectsToSpawn)
+                if (gm.numberOfCollectibleObjectsToSpawn > 0 && gm.collectibleObjectsPickedUp >= gm.numberOfCollectibleObjectsToSpawn)
                     Win();
                 break;
             case "SpKill a number of zombies":

@@ -89,7 +89,7 @@ public class SinglePlayerGameManager : MonoBehaviour
     public int numberOfCollectibleObjectsToSpawn;
     public Transform[] collectibleObjectsSpawnPoints;
 
-    public int collectibleObjectSspnawed;
+    public int collectibleObjectsPickedUp;
 
     private int lastSpawnPoint = -1;
 
@@ -644,7 +644,7 @@ public class SinglePlayerGameManager : MonoBehaviour
     {
         SpawnCollectibleObjects();
         AiSpawner.Instance.objectsRemainingText.text =
-            "Object#: " + collectibleObjectSspnawed + "/" + numberOfCollectibleObjectsToSpawn;
+            "Object#: " + collectibleObjectsPickedUp + "/" + numberOfCollectibleObjectsToSpawn;
         // blockMe is set at the end of the frame, so the Tab menu is blocked starting one frame
         // after a buy menu opens.
         if (!blockMe)
@@ -677,7 +677,7 @@ public class SinglePlayerGameManager : MonoBehaviour
         }
 
         AiSpawner.Instance.objectsRemainingText.text =
-            "Object#: " + collectibleObjectSspnawed + "/" + numberOfCollectibleObjectsToSpawn;
+            "Object#: " + collectibleObjectsPickedUp + "/" + numberOfCollectibleObjectsToSpawn;
 
         if ((MultiplayerBuyGunMenu.Instance && MultiplayerBuyGunMenu.Instance.buyMenu &&
              MultiplayerBuyGunMenu.Instance.buyMenu.activeInHierarchy) || 

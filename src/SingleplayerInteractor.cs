@@ -57,10 +57,10 @@ public class SingleplayerInteractor : MonoBehaviour
                         // Dropped from the active list at once, so the same pickup is not counted
                         // again while its sound is still playing.
                         SinglePlayerGameManager.Instance.activeCollectibleObjects.Remove(pickedObject);
-                        SinglePlayerGameManager.Instance.collectibleObjectSspnawed++;
+                        SinglePlayerGameManager.Instance.collectibleObjectsPickedUp++;
                         // Example: with 5 to spawn and 3 picked up, the popup says "Only 2 to
                         // go!"; when none remain, no popup is shown.
-                        int remaining = SinglePlayerGameManager.Instance.numberOfCollectibleObjectsToSpawn - SinglePlayerGameManager.Instance.collectibleObjectSspnawed;
+                        int remaining = SinglePlayerGameManager.Instance.numberOfCollectibleObjectsToSpawn - SinglePlayerGameManager.Instance.collectibleObjectsPickedUp;
                         if (remaining != 0)
                         {
                             Feedback.ShowPopup("Only " + remaining + " to go!", 2f);
