@@ -525,7 +525,7 @@ public class SinglePlayerGameManager : MonoBehaviour
 
             if (Won)
             {
-                SingleplayerWinScreen.Instance.winIon.SetActive(true);
+                SingleplayerWinScreen.Instance.winIcon.SetActive(true);
                 SingleplayerWinScreen.Instance.looseIcon.SetActive(false);
                 // Mission states are saved even outside a campaign, where the mission ID is empty
                 // and the key becomes "MissionState".
@@ -537,7 +537,7 @@ public class SinglePlayerGameManager : MonoBehaviour
             }
             else
             {
-                SingleplayerWinScreen.Instance.winIon.SetActive(false);
+                SingleplayerWinScreen.Instance.winIcon.SetActive(false);
                 SingleplayerWinScreen.Instance.looseIcon.SetActive(true);
             }
 

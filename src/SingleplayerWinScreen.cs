@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class SingleplayerWinScreen : Singleton<SingleplayerWinScreen>
 {
-    public GameObject winIon;
+    public GameObject winIcon;
     public GameObject looseIcon;
     public GameObject killsText;
     public GameObject bestTimeText;

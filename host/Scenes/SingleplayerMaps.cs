@@ -258,7 +258,7 @@ public static class SingleplayerMaps
         SingleplayerWinScreen win = screen.Add<SingleplayerWinScreen>(w =>
         {
             Transform t = screen.transform;
-            w.winIon = B.Text(t, "Won", "You won!").gameObject;
+            w.winIcon = B.Text(t, "Won", "You won!").gameObject;
             w.looseIcon = B.Text(t, "Lost", "You lost!").gameObject;
             w.killsText = B.Text(t, "Kills").gameObject;
             w.bestTimeText = B.Text(t, "BestTime").gameObject;
