@@ -17,7 +17,7 @@ public class Mission : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
     public string m_principleModName;
     [HideInInspector]
     public string m_enemyType;
-    public PrincipleModNames PrinincipleMod = PrincipleModNames.SpFind;
+    public PrincipleModNames PrincipleMod = PrincipleModNames.SpFind;
     public bool isDefault = false;
     public Image m_icon;
     public GameObject m_selectedIndicator;
@@ -42,7 +42,7 @@ public class Mission : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
             PlayerPrefs.SetInt("Mission" + m_id + "State", (int)m_state);
         }
 
-        switch(PrinincipleMod)
+        switch(PrincipleMod)
         {
             case PrincipleModNames.SpFind:
                 // Find and kill modes map to the longer mode strings used elsewhere; time and wave
@@ -53,10 +53,10 @@ public class Mission : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
                 m_principleModName = "SpKill a number of zombies";
                 break;
             case PrincipleModNames.SpTime:
-                m_principleModName = PrinincipleMod.ToString();
+                m_principleModName = PrincipleMod.ToString();
                 break;
             case PrincipleModNames.SpWave:
-                m_principleModName = PrinincipleMod.ToString();
+                m_principleModName = PrincipleMod.ToString();
                 break;
         }
 

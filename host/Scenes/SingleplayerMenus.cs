@@ -191,7 +191,7 @@ public static class SingleplayerMenus
         {
             m.m_id = id;
             m.m_nextMissionID = next;
-            m.PrinincipleMod = mode;
+            m.PrincipleMod = mode;
             m.EnemyType = enemy;
             m.m_sceneToLoad = scene;
             m.isDefault = isDefault;
