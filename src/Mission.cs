@@ -112,9 +112,9 @@ public class Mission : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
 
             if (mission.isDefault)
             {
-                // Only default missions are written back, as 0, which is State.Unlocked; the
+                // Only default missions are written back, as State.Unlocked; the
                 // others lose their key and fall back to their inspector state on the next load.
-                PlayerPrefs.SetInt("Mission" + mission.m_id + "State", 0);
+                PlayerPrefs.SetInt("Mission" + mission.m_id + "State", (int)State.Unlocked);
             }
         }
 

@@ -530,9 +530,9 @@ public class SinglePlayerGameManager : MonoBehaviour
                 // Mission states are saved even outside a campaign, where the mission ID is empty
                 // and the key becomes "MissionState".
                 PlayerPrefs.SetInt("Mission" + MissionHandler.m_curMissionID + "State",
-                    2); // set the mission state to completed
+                    (int)Mission.State.Completed); // set the mission state to completed
                 PlayerPrefs.SetInt("Mission" + MissionHandler.m_nextMissionID + "State",
-                    0); // set the next mission state to known
+                    (int)Mission.State.Unlocked); // set the next mission state to known
                 PlayerPrefs.Save();
             }
             else
