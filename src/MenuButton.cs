@@ -261,10 +261,10 @@ public class MenuButton : MonoBehaviour, IPointerClickHandler
                 Authentication.instance.Recover(LoginInterface.instance.RecoverField.text);
                 break;
             case ButtonAction.GoLoginMain:
-                LoginInterface.instance.SetScreen(0);
+                LoginInterface.instance.SetScreen(LoginInterface.Screen.Login);
                 break;
             case ButtonAction.ShowRegister:
-                LoginInterface.instance.SetScreen(1);
+                LoginInterface.instance.SetScreen(LoginInterface.Screen.Register);
                 break;
             case ButtonAction.Register:
                 Authentication.instance.Register(LoginInterface.instance.RegisterUsername.text, LoginInterface.instance.RegisterPassword.text, LoginInterface.instance.RegisterPasswordConfirm.text);
