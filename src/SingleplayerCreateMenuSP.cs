@@ -215,22 +215,22 @@ public class SingleplayerCreateMenuSP : MonoBehaviour
                 gameMode.padlock.SetActive(true);
             }
         }
-		foreach (SingleplayerGameMode gameMode in singlePlayerEnemys)
+		foreach (SingleplayerGameMode enemy in singlePlayerEnemys)
 		{
-			if (unlockedEnemys.Contains(gameMode.name))
+			if (unlockedEnemys.Contains(enemy.name))
 			{
-				if (gameMode.button.GetComponent<MenuButton>().SetSelectedOnStart)
+				if (enemy.button.GetComponent<MenuButton>().SetSelectedOnStart)
 				{
-					gameMode.check.SetActive(true);
+					enemy.check.SetActive(true);
 				}
-				gameMode.padlock.SetActive(false);
-				gameMode.button.GetComponent<MenuButton>().enabled = true;
+				enemy.padlock.SetActive(false);
+				enemy.button.GetComponent<MenuButton>().enabled = true;
 
 			}
 			else
 			{
-				gameMode.check.SetActive(false);
-				gameMode.padlock.SetActive(true);
+				enemy.check.SetActive(false);
+				enemy.padlock.SetActive(true);
 			}
 		}
 
