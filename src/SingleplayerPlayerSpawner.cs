@@ -15,7 +15,7 @@ public class SingleplayerPlayerSpawner : MonoBehaviour
         // Instantiate a prefab at the transform's position.
         if (PhotonNetwork.room == null)
         {
-            var player = (GameObject)Instantiate(m_prefab);
+            var player = Instantiate(m_prefab);
             player.transform.position = transform.position;
             GameResources.instance.CursorLocked = true;
         }
