@@ -89,7 +89,7 @@ public class SinglePlayerGameManager : MonoBehaviour
     public int numberOfCollectibleObjectsToSpawn;
     public Transform[] collectibleObjectsSpawnPoints;
 
-    public int collectibleObjectSspnawed;
+    public int collectibleObjectsPickedUp;
 
     private int lastSpawnPoint = -1;
 
@@ -525,19 +525,19 @@ public class SinglePlayerGameManager : MonoBehaviour
 
             if (Won)
             {
-                SingleplayerWinScreen.Instance.winIon.SetActive(true);
+                SingleplayerWinScreen.Instance.winIcon.SetActive(true);
                 SingleplayerWinScreen.Instance.looseIcon.SetActive(false);
                 // Mission states are saved even outside a campaign, where the mission ID is empty
                 // and the key becomes "MissionState".
                 PlayerPrefs.SetInt("Mission" + MissionHandler.m_curMissionID + "State",
-                    2); // set the mission state to completed
+                    (int)Mission.State.Completed); // set the mission state to completed
                 PlayerPrefs.SetInt("Mission" + MissionHandler.m_nextMissionID + "State",
-                    0); // set the next mission state to known
+                    (int)Mission.State.Unlocked); // set the next mission state to known
                 PlayerPrefs.Save();
             }
             else
             {
-                SingleplayerWinScreen.Instance.winIon.SetActive(false);
+                SingleplayerWinScreen.Instance.winIcon.SetActive(false);
                 SingleplayerWinScreen.Instance.looseIcon.SetActive(true);
             }
 
@@ -644,7 +644,7 @@ public class SinglePlayerGameManager : MonoBehaviour
     {
         SpawnCollectibleObjects();
         AiSpawner.Instance.objectsRemainingText.text =
-            "Object#: " + collectibleObjectSspnawed + "/" + numberOfCollectibleObjectsToSpawn;
+            "Object#: " + collectibleObjectsPickedUp + "/" + numberOfCollectibleObjectsToSpawn;
         // blockMe is set at the end of the frame, so the Tab menu is blocked starting one frame
         // after a buy menu opens.
         if (!blockMe)
@@ -677,7 +677,7 @@ public class SinglePlayerGameManager : MonoBehaviour
         }
 
         AiSpawner.Instance.objectsRemainingText.text =
-            "Object#: " + collectibleObjectSspnawed + "/" + numberOfCollectibleObjectsToSpawn;
+            "Object#: " + collectibleObjectsPickedUp + "/" + numberOfCollectibleObjectsToSpawn;
 
         if ((MultiplayerBuyGunMenu.Instance && MultiplayerBuyGunMenu.Instance.buyMenu &&
              MultiplayerBuyGunMenu.Instance.buyMenu.activeInHierarchy) || 
