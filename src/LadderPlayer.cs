@@ -119,11 +119,11 @@ public class LadderPlayer : MonoBehaviour
 		RaycastHit hit;
 
 		// The endpoints span the controller's height around its center.
-		Vector3 float1 = transform.position + controller.center +
+		Vector3 point1 = transform.position + controller.center +
 						 Vector3.up * (-controller.height * 0.5F);
-		Vector3 float2 = float1 + Vector3.up * controller.height;
+		Vector3 point2 = point1 + Vector3.up * controller.height;
 
-		if (!Physics.CapsuleCast(float1, float2, controller.radius,
+		if (!Physics.CapsuleCast(point1, point2, controller.radius,
 								 transform.forward, out hit, controller.radius))
 		{
 			UnlatchLadder();
