@@ -15,25 +15,25 @@ public class VehicleDamage : Photon.MonoBehaviour
 		Health -= damage;
 		if (Health <= 0f)
 		{
-			VehicleBehaviour component = GetComponent<VehicleBehaviour>();
-			HelicopterBehaviour component2 = GetComponent<HelicopterBehaviour>();
-			if (component != null)
+			VehicleBehaviour vehicle = GetComponent<VehicleBehaviour>();
+			HelicopterBehaviour heli = GetComponent<HelicopterBehaviour>();
+			if (vehicle != null)
 			{
-				if (component.PlayerInside != null)
+				if (vehicle.PlayerInside != null)
 				{
-					component.PlayerInside.GetComponent<PlayerDamage>().TotalDamage(10000f);
+					vehicle.PlayerInside.GetComponent<PlayerDamage>().TotalDamage(10000f);
 				}
-				component.origin.NotifyVehicleDestroyed();
+				vehicle.origin.NotifyVehicleDestroyed();
 			}
-			if (component2 != null)
+			if (heli != null)
 			{
-				if (component2.PlayerInside != null)
+				if (heli.PlayerInside != null)
 				{
-					component2.PlayerInside.GetComponent<PlayerDamage>().TotalDamage(10000f);
+					heli.PlayerInside.GetComponent<PlayerDamage>().TotalDamage(10000f);
 				}
-				if (component2.origin != null)
+				if (heli.origin != null)
 				{
-					component2.origin.NotifyVehicleDestroyed();
+					heli.origin.NotifyVehicleDestroyed();
 				}
 			}
 			PhotonNetwork.Destroy(base.gameObject);
