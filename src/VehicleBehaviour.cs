@@ -165,11 +165,11 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 					IsShooting = true;
 					for (int k = 0; k < CurWeapon.ShootPos.Length; k++)
 					{
-						GameObject gameObject = Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[k].position, CurWeapon.ShootPos[k].rotation);
+						GameObject proj = Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[k].position, CurWeapon.ShootPos[k].rotation);
 						Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[k].position);
-						if (gameObject.GetComponent<Bullet>() != null)
+						if (proj.GetComponent<Bullet>() != null)
 						{
-							gameObject.GetComponent<Bullet>().doDamage = true;
+							proj.GetComponent<Bullet>().doDamage = true;
 						}
 					}
 				}
@@ -178,10 +178,10 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 					IsShooting = false;
 					for (int l = 0; l < CurWeapon.ShootPos.Length; l++)
 					{
-						GameObject gameObject2 = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[l].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[l].position), 0);
-						if (gameObject2.GetComponent<Bullet>() != null)
+						GameObject proj = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[l].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[l].position), 0);
+						if (proj.GetComponent<Bullet>() != null)
 						{
-							gameObject2.GetComponent<Bullet>().doDamage = true;
+							proj.GetComponent<Bullet>().doDamage = true;
 						}
 					}
 				}
