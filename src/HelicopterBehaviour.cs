@@ -115,7 +115,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
                         IsShooting = false;
                         for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                         {
-                            GameObject proj = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position), 0) as GameObject;
+                            PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position), 0);
                         }
                     }
                     timer = 0;
@@ -195,7 +195,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
             {
                 for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                 {
-                    GameObject proj = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position)) as GameObject;
+                    Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
                     Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                 }
                 timer = 0;

@@ -221,7 +221,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 			{
 				for (int j = 0; j < CurWeapon.ShootPos.Length; j++)
 				{
-					GameObject gameObject = Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[j].position, CurWeapon.ShootPos[j].rotation);
+					Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[j].position, CurWeapon.ShootPos[j].rotation);
 					Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[j].position);
 					timer = 0f;
 				}
