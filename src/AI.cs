@@ -521,7 +521,7 @@ public class AI : MonoBehaviour
         // Being hit with no target makes the enemy attack the player's root object right away.
         if (!objectToAttack)
         {
-            objectToAttack = ((MonoBehaviour)AmmoDisplay.instance).transform.root.gameObject;
+            objectToAttack = AmmoDisplay.instance.transform.root.gameObject;
 
             state = States.Attack;
             OnStartAttack();

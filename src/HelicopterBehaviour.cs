@@ -102,7 +102,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
                         IsShooting = true;
                         for (int i = 0; i < CurWeapon.ShootPos.Length; i++)
                         {
-                            GameObject proj = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position)) as GameObject;
+                            GameObject proj = Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[i].position, Quaternion.LookRotation(lastMousePos - CurWeapon.ShootPos[i].position));
                             Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[i].position);
                             if (proj.GetComponent<Bullet>() != null)
                             {
