@@ -309,7 +309,7 @@ public class CharacterAnimation : MonoBehaviour
 
 
 	/// <summary>
-	/// Fire and Reload are never assigned to action in the code shown.
+	/// Fire and Reload are never assigned to action.
 	/// </summary>
 	public enum Action
 	{
