@@ -23,7 +23,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
 
     private bool IsShooting;
 
-    private int CurrentWeapon;
+    private int CurrentWeaponIndex;
     private Vector3 lastMousePos;
 
     private Vector3 remotePos;
@@ -77,10 +77,10 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
 
             for(int i = 0;i<Weapons.Count;i++)
             {
-                if(ControlFreak2.CF2Input.GetKeyDown((i+1).ToString()) && CurrentWeapon != i && Weapons[i]!=null)
+                if(ControlFreak2.CF2Input.GetKeyDown((i+1).ToString()) && CurrentWeaponIndex != i && Weapons[i]!=null)
                 {
                     CurWeapon = Weapons[i];
-                    CurrentWeapon = i;
+                    CurrentWeaponIndex = i;
                 }
             }
 
@@ -168,7 +168,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
     public void Remote()
     {
         r.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY;
-        CurWeapon = Weapons[CurrentWeapon];
+        CurWeapon = Weapons[CurrentWeaponIndex];
         if (IsBeingDriven)
         {
             if (!GetComponent<AudioSource>().isPlaying)
@@ -248,7 +248,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
             stream.SendNext(r.velocity);
             stream.SendNext(transform.rotation);
             stream.SendNext(IsShooting);
-            stream.SendNext(CurrentWeapon);
+            stream.SendNext(CurrentWeaponIndex);
             stream.SendNext(lastMousePos);
         }
         else
@@ -259,7 +259,7 @@ public class HelicopterBehaviour : Photon.MonoBehaviour
             this.remoteVel = (Vector3)stream.ReceiveNext();
             this.remoteRot = (Quaternion)stream.ReceiveNext();
             this.IsShooting = (bool)stream.ReceiveNext();
-            this.CurrentWeapon = (int)stream.ReceiveNext();
+            this.CurrentWeaponIndex = (int)stream.ReceiveNext();
             this.lastMousePos = (Vector3)stream.ReceiveNext();
         }
     }

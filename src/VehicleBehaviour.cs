@@ -54,7 +54,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 
 	private bool IsShooting;
 
-	private int CurrentWeapon;
+	private int CurrentWeaponIndex;
 
 	private Vector3 remotePos;
 
@@ -149,10 +149,10 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		}
 		for (int j = 0; j < Weapons.Count; j++)
 		{
-			if (CF2Input.GetKeyDown((j + 1).ToString()) && CurrentWeapon != j && !(Weapons[j] == null))
+			if (CF2Input.GetKeyDown((j + 1).ToString()) && CurrentWeaponIndex != j && !(Weapons[j] == null))
 			{
 				CurWeapon = Weapons[j];
-				CurrentWeapon = j;
+				CurrentWeaponIndex = j;
 			}
 		}
 		if (CanShoot && CF2Input.GetMouseButton(0))
@@ -197,7 +197,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 	public void Remote()
 	{
 		r.constraints = RigidbodyConstraints.FreezeAll;
-		CurWeapon = Weapons[CurrentWeapon];
+		CurWeapon = Weapons[CurrentWeaponIndex];
 		if (IsBeingDriven)
 		{
 			base.transform.position = Vector3.Lerp(base.transform.position, remotePos, 5f * Time.deltaTime);
@@ -289,7 +289,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 				stream.SendNext(Wheels[i].Model.transform.rotation);
 			}
 			stream.SendNext(IsShooting);
-			stream.SendNext(CurrentWeapon);
+			stream.SendNext(CurrentWeaponIndex);
 			return;
 		}
 		IsBeingDriven = (bool)stream.ReceiveNext();
@@ -305,7 +305,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		int weaponIndex = (int)stream.ReceiveNext();
 		if (weaponIndex >= 0 && weaponIndex < Weapons.Count && !(Weapons[weaponIndex] == null))
 		{
-			CurrentWeapon = weaponIndex;
+			CurrentWeaponIndex = weaponIndex;
 		}
 	}
 }
