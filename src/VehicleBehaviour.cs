@@ -137,9 +137,9 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		RaycastHit hitInfo;
 		if (Physics.Raycast(ray, out hitInfo, float.PositiveInfinity))
 		{
-			Quaternion b = Quaternion.LookRotation(hitInfo.point - turret.transform.position);
-			b.eulerAngles = new Vector3(0f, b.eulerAngles.y, b.eulerAngles.z);
-			turret.transform.rotation = Quaternion.Lerp(turret.transform.rotation, b, 5f * Time.deltaTime);
+			Quaternion look = Quaternion.LookRotation(hitInfo.point - turret.transform.position);
+			look.eulerAngles = new Vector3(0f, look.eulerAngles.y, look.eulerAngles.z);
+			turret.transform.rotation = Quaternion.Lerp(turret.transform.rotation, look, 5f * Time.deltaTime);
 			lastHitPoint = hitInfo.point;
 			CanShoot = true;
 		}
