@@ -216,7 +216,7 @@ public class AI : MonoBehaviour
         // group does not shout together.
         if (patrol == true)
         {
-            bool one = false;
+            bool playingNearby = false;
             var audios = FindObjectsOfType<AudioSource>();
 
             foreach (var item in audios)
@@ -224,10 +224,10 @@ public class AI : MonoBehaviour
                 if(item.clip == aggroSound)
                 {
                     if ((item.gameObject.transform.position - this.transform.position).magnitude < 10)
-                        one = true;
+                        playingNearby = true;
                 }
             }
-            if(one == false)
+            if(playingNearby == false)
                 Audio.instance.PlaySound(aggroSound, soundVolume, this.transform.position);
         
         }
@@ -270,7 +270,7 @@ public class AI : MonoBehaviour
             if(patrol == false && navMeshAgent.remainingDistance <= 10 && once == false)
             {
                 once = true;
-                bool one = false;
+                bool playingNearby = false;
                 var audios = FindObjectsOfType<AudioSource>();
 
                 foreach (var item in audios)
@@ -278,10 +278,10 @@ public class AI : MonoBehaviour
                     if (item.clip == aggroSound)
                     {
                         if ((item.gameObject.transform.position - this.transform.position).magnitude < 10)
-                            one = true;
+                            playingNearby = true;
                     }
                 }
-                if (one == false)
+                if (playingNearby == false)
                     Audio.instance.PlaySound(aggroSound, soundVolume, this.transform.position);
             }
             navMeshAgent.SetDestination(objectToAttack.transform.position);
