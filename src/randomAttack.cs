@@ -3,7 +3,7 @@ using UnityEngine;
 public class RandomAttack : MonoBehaviour
 {
 
-    public Animation a;
+    public Animation anim;
     public AnimationClip[] deathClips;
 
     // Use this for initialization
@@ -11,8 +11,8 @@ public class RandomAttack : MonoBehaviour
     {
         // Picks a death clip at random on spawn; Random.Range's upper bound is exclusive, so every
         // index is valid. Needs at least one clip.
-        a.clip = deathClips[Random.Range(0, deathClips.Length)];
-        a.Play();
+        anim.clip = deathClips[Random.Range(0, deathClips.Length)];
+        anim.Play();
     }
     void Start()
     {
