@@ -289,12 +289,10 @@ public class VehicleDetector : MonoBehaviour
             }
             if (mode == CameraMode.VehicleChase)
             {
-                var chasePosition = Vector3.zero;
                 // The camera sits ChaseDistance behind and VerticalOffset above the vehicle; with
                 // the defaults 5 and 7, a vehicle at the origin facing +Z puts the camera at (0,
                 // 7, -5).
-                chasePosition = CurrentVehicle.transform.position - CurrentVehicle.transform.forward * ChaseDistance + Vector3.up * VerticalOffset;
-                transform.position = chasePosition;
+                transform.position = CurrentVehicle.transform.position - CurrentVehicle.transform.forward * ChaseDistance + Vector3.up * VerticalOffset;
                 // It looks at a point 5 ahead of and 5 above the vehicle, so the view tilts
                 // slightly down past the vehicle.
                 transform.rotation = Quaternion.LookRotation((CurrentVehicle.transform.position + CurrentVehicle.transform.forward * 5 + Vector3.up * 5) - transform.position);
@@ -303,9 +301,7 @@ public class VehicleDetector : MonoBehaviour
             {
                 // Helicopter mode also unlocks the cursor on every frame.
                 GameResources.instance.CursorLocked = false;
-                var chasePosition2 = Vector3.zero;
-                chasePosition2 = CurrentVehicle.transform.position - CurrentVehicle.transform.forward * ChaseDistance + Vector3.up * VerticalOffset;
-                transform.position = chasePosition2;
+                transform.position = CurrentVehicle.transform.position - CurrentVehicle.transform.forward * ChaseDistance + Vector3.up * VerticalOffset;
                 transform.rotation = Quaternion.LookRotation((CurrentVehicle.transform.position + CurrentVehicle.transform.forward * 5 + Vector3.up * 5) - transform.position);
             }
         }
