@@ -149,7 +149,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		}
 		for (int j = 0; j < Weapons.Count; j++)
 		{
-			if (CF2Input.GetKeyDown((j + 1).ToString()) && CurrentWeaponIndex != j && !(Weapons[j] == null))
+			if (CF2Input.GetKeyDown((j + 1).ToString()) && CurrentWeaponIndex != j && Weapons[j] != null)
 			{
 				CurWeapon = Weapons[j];
 				CurrentWeaponIndex = j;
@@ -303,7 +303,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		}
 		IsShooting = (bool)stream.ReceiveNext();
 		int weaponIndex = (int)stream.ReceiveNext();
-		if (weaponIndex >= 0 && weaponIndex < Weapons.Count && !(Weapons[weaponIndex] == null))
+		if (weaponIndex >= 0 && weaponIndex < Weapons.Count && Weapons[weaponIndex] != null)
 		{
 			CurrentWeaponIndex = weaponIndex;
 		}
