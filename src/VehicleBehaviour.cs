@@ -54,7 +54,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 
 	private bool IsShooting;
 
-	private int CurrentWeapon;
+	private int CurrentWeaponIndex;
 
 	private Vector3 remotePos;
 
@@ -137,9 +137,9 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		RaycastHit hitInfo;
 		if (Physics.Raycast(ray, out hitInfo, float.PositiveInfinity))
 		{
-			Quaternion b = Quaternion.LookRotation(hitInfo.point - turret.transform.position);
-			b.eulerAngles = new Vector3(0f, b.eulerAngles.y, b.eulerAngles.z);
-			turret.transform.rotation = Quaternion.Lerp(turret.transform.rotation, b, 5f * Time.deltaTime);
+			Quaternion look = Quaternion.LookRotation(hitInfo.point - turret.transform.position);
+			look.eulerAngles = new Vector3(0f, look.eulerAngles.y, look.eulerAngles.z);
+			turret.transform.rotation = Quaternion.Lerp(turret.transform.rotation, look, 5f * Time.deltaTime);
 			lastHitPoint = hitInfo.point;
 			CanShoot = true;
 		}
@@ -149,10 +149,10 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		}
 		for (int j = 0; j < Weapons.Count; j++)
 		{
-			if (CF2Input.GetKeyDown((j + 1).ToString()) && CurrentWeapon != j && !(Weapons[j] == null))
+			if (CF2Input.GetKeyDown((j + 1).ToString()) && CurrentWeaponIndex != j && Weapons[j] != null)
 			{
 				CurWeapon = Weapons[j];
-				CurrentWeapon = j;
+				CurrentWeaponIndex = j;
 			}
 		}
 		if (CanShoot && CF2Input.GetMouseButton(0))
@@ -165,11 +165,11 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 					IsShooting = true;
 					for (int k = 0; k < CurWeapon.ShootPos.Length; k++)
 					{
-						GameObject gameObject = Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[k].position, CurWeapon.ShootPos[k].rotation);
+						GameObject proj = Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[k].position, CurWeapon.ShootPos[k].rotation);
 						Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[k].position);
-						if (gameObject.GetComponent<Bullet>() != null)
+						if (proj.GetComponent<Bullet>() != null)
 						{
-							gameObject.GetComponent<Bullet>().doDamage = true;
+							proj.GetComponent<Bullet>().doDamage = true;
 						}
 					}
 				}
@@ -178,10 +178,10 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 					IsShooting = false;
 					for (int l = 0; l < CurWeapon.ShootPos.Length; l++)
 					{
-						GameObject gameObject2 = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[l].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[l].position), 0);
-						if (gameObject2.GetComponent<Bullet>() != null)
+						GameObject proj = PhotonNetwork.Instantiate(CurWeapon.Projectile.name, CurWeapon.ShootPos[l].position, Quaternion.LookRotation(lastHitPoint - CurWeapon.ShootPos[l].position), 0);
+						if (proj.GetComponent<Bullet>() != null)
 						{
-							gameObject2.GetComponent<Bullet>().doDamage = true;
+							proj.GetComponent<Bullet>().doDamage = true;
 						}
 					}
 				}
@@ -197,7 +197,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 	public void Remote()
 	{
 		r.constraints = RigidbodyConstraints.FreezeAll;
-		CurWeapon = Weapons[CurrentWeapon];
+		CurWeapon = Weapons[CurrentWeaponIndex];
 		if (IsBeingDriven)
 		{
 			base.transform.position = Vector3.Lerp(base.transform.position, remotePos, 5f * Time.deltaTime);
@@ -221,7 +221,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 			{
 				for (int j = 0; j < CurWeapon.ShootPos.Length; j++)
 				{
-					GameObject gameObject = Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[j].position, CurWeapon.ShootPos[j].rotation);
+					Object.Instantiate(CurWeapon.Projectile, CurWeapon.ShootPos[j].position, CurWeapon.ShootPos[j].rotation);
 					Audio.instance.PlaySound(CurWeapon.clip, 0.5f, CurWeapon.ShootPos[j].position);
 					timer = 0f;
 				}
@@ -289,7 +289,7 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 				stream.SendNext(Wheels[i].Model.transform.rotation);
 			}
 			stream.SendNext(IsShooting);
-			stream.SendNext(CurrentWeapon);
+			stream.SendNext(CurrentWeaponIndex);
 			return;
 		}
 		IsBeingDriven = (bool)stream.ReceiveNext();
@@ -303,9 +303,9 @@ public class VehicleBehaviour : Photon.MonoBehaviour
 		}
 		IsShooting = (bool)stream.ReceiveNext();
 		int weaponIndex = (int)stream.ReceiveNext();
-		if (weaponIndex >= 0 && weaponIndex < Weapons.Count && !(Weapons[weaponIndex] == null))
+		if (weaponIndex >= 0 && weaponIndex < Weapons.Count && Weapons[weaponIndex] != null)
 		{
-			CurrentWeapon = weaponIndex;
+			CurrentWeaponIndex = weaponIndex;
 		}
 	}
 }
