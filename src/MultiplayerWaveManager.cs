@@ -92,7 +92,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
             }
         }
 
-        StartCoroutine(Awake2());
+        StartCoroutine(InitWhenNetworkTimeIsSet());
     }
 
     [PunRPC]
@@ -125,7 +125,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
         }
     }
 
-    IEnumerator Awake2()
+    IEnumerator InitWhenNetworkTimeIsSet()
     {
         //Wait for photon to  have a value
         while (System.Math.Round(PhotonNetwork.time) == 0)
