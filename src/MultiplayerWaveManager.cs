@@ -345,11 +345,11 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                         }
 
                         //How many different types
-                        int randomAi = Random.Range(0, zombieWaves[0].spawnPoints.Count);
+                        int spawnPointIndex = Random.Range(0, zombieWaves[0].spawnPoints.Count);
                         int ai = new System.Random(System.DateTime.Now.Millisecond).Next(0, zombieWaves[0].Ai.Count);
 
                         //Spawn
-                        GameObject newAi = PhotonNetwork.Instantiate(zombieWaves[0].Ai[ai].prefab.name, zombieWaves[0].spawnPoints[randomAi].position, Quaternion.identity, 0);
+                        GameObject newAi = PhotonNetwork.Instantiate(zombieWaves[0].Ai[ai].prefab.name, zombieWaves[0].spawnPoints[spawnPointIndex].position, Quaternion.identity, 0);
                         aiAlive.Add(newAi);
                         aiSpawned++;
 
@@ -357,7 +357,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                         zombieWaves[0].Ai[ai].numberToSpawn--;
                         // Removing the used point spreads consecutive spawns over different
                         // locations.
-                        zombieWaves[0].spawnPoints.RemoveAt(randomAi);
+                        zombieWaves[0].spawnPoints.RemoveAt(spawnPointIndex);
 
                         //If this is the last of this type remove from list
                         if (zombieWaves[0].Ai[ai].numberToSpawn == 0)
