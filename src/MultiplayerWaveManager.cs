@@ -305,7 +305,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                         return;
 
                     foreach (WaveAi a in zombieWaves[0].Ai)
-                        remaingAi += (int)a.numberToSpawn;
+                        remaingAi += a.numberToSpawn;
 
                     // Remaining AI is the unspawned count plus alive AI, re-sent only when it
                     // changes.
