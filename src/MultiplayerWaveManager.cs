@@ -199,7 +199,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
         IngameInterface.instance.WinScreen.SetActive(true);
         IngameInterface.instance.WinText.text = "Your Team Won!";
         IngameInterface.instance.WinMatch.SetActive(true);
-        RoomMultiplayerMenu.instance.StartCoroutine(RoomMultiplayerMenu.instance.Restart(10));
+        RoomMultiplayerMenu.instance.StartCoroutine(RoomMultiplayerMenu.instance.Restart(RoomMultiplayerMenu.instance.restartSeconds));
         Authentication.instance.MyAccount.gamesWon++;
         Authentication.instance.MyAccount.gameWin++;
     }
