@@ -21,11 +21,11 @@ public class Wave
         foreach (string a in ai)
         {
             bool contains = false;
-            foreach(WaveAi waiie in wa)
+            foreach(WaveAi waveAi in wa)
             {
-                if (waiie.prefab == Resources.Load<GameObject>(JsonUtility.FromJson<XmlWaveAi>(a).prefab))
+                if (waveAi.prefab == Resources.Load<GameObject>(JsonUtility.FromJson<XmlWaveAi>(a).prefab))
                 {
-                    waiie.numberToSpawn += JsonUtility.FromJson<XmlWaveAi>(a).numberToSpawn;
+                    waveAi.numberToSpawn += JsonUtility.FromJson<XmlWaveAi>(a).numberToSpawn;
                     contains = true;
                     break;
                 }
@@ -41,11 +41,11 @@ public class Wave
     public Wave(string msg, List<WaveAi> ai, AudioClip s, List<Transform> spawns)
     {
         List<WaveAi> wa = new List<WaveAi>();
-        foreach (WaveAi waiie in ai)
+        foreach (WaveAi waveAi in ai)
         {
             // Prefabs are reloaded from Resources by name, so each must sit under a Resources
             // folder with that same name.
-            wa.Add(new WaveAi((GameObject)Resources.Load(waiie.prefab.name), waiie.numberToSpawn));
+            wa.Add(new WaveAi((GameObject)Resources.Load(waveAi.prefab.name), waveAi.numberToSpawn));
         }
         sound = s;
         spawnPoints = spawns;
