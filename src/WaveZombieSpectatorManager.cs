@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class WaveZombieSpectatorManager : MonoBehaviour
 {
-    public List<GameObject> players = new List<GameObject>(0);
+    public List<GameObject> zombies = new List<GameObject>(0);
     public GameObject HUD;
     private GameObject curCam;
     public int curPlayer = 0;
@@ -23,12 +23,12 @@ public class WaveZombieSpectatorManager : MonoBehaviour
     {
         try
         {
-            players.Add(PhotonView.Find(id).gameObject);
+            zombies.Add(PhotonView.Find(id).gameObject);
         }
         catch { }
     }
     public void ZombieDied(GameObject g)
     {
-        players.Remove(g);
+        zombies.Remove(g);
     }
 }
