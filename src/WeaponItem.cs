@@ -10,8 +10,8 @@ public class WeaponItem : MonoBehaviour {
         if(other.transform.root.tag == "Player")
         {
             // A Player-tagged root must carry WeaponPickUp, or the call below throws.
-            WeaponPickUp wpcl = other.transform.root.GetComponent<WeaponPickUp>();
-            wpcl.AssignWeapon(this.gameObject);
+            WeaponPickUp pickUp = other.transform.root.GetComponent<WeaponPickUp>();
+            pickUp.AssignWeapon(this.gameObject);
         }
     }
 
@@ -19,12 +19,12 @@ public class WeaponItem : MonoBehaviour {
     {
         if (other.transform.root.tag == "Player")
         {
-            WeaponPickUp wpcl = other.transform.root.GetComponent<WeaponPickUp>();
+            WeaponPickUp pickUp = other.transform.root.GetComponent<WeaponPickUp>();
             // Cleared only if this item is still the candidate, so leaving an older trigger keeps
             // a newer one.
-            if (wpcl.WeaponToPick == this.gameObject)
+            if (pickUp.WeaponToPick == this.gameObject)
             {
-                wpcl.WeaponToPick = null;
+                pickUp.WeaponToPick = null;
             }
         }
     }
