@@ -278,8 +278,8 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		//Check player name and room name
 		CheckPlayerNameAndRoom();
 		
-		// Only the keys listed in TI are exposed to the lobby: map, duration, mode, password and
-		// version. The remaining properties are read after joining.
+		// Only the keys listed in lobbyPropertyKeys are exposed to the lobby: map, duration, mode,
+		// password and version. The remaining properties are read after joining.
 		ExitGames.Client.Photon.Hashtable CP = new ExitGames.Client.Photon.Hashtable();
 		CP["MapName"] = allMaps[selectedMap].mapName;
 		CP["RoundDuration"] = timeOptions[roundDuration];
@@ -291,11 +291,11 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		CP["MaxKills"] = maxKills;
 
 		// compile a list of keys for us to copy to corners of hashtable...
-		string[] TI = new string[] { "MapName", "RoundDuration", "GameMode", "Password", "Version" };
+		string[] lobbyPropertyKeys = new string[] { "MapName", "RoundDuration", "GameMode", "Password", "Version" };
 
 		//Save setting in room info
 		RoomOptions roomOptions = new RoomOptions()
-		{ maxPlayers = (byte)maxPlayersOptions[maxPlayers], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = TI}; 
+		{ maxPlayers = (byte)maxPlayersOptions[maxPlayers], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = lobbyPropertyKeys}; 
 		
 		// Survival swaps the loadout for weapons 0, 1 and 2, plus the player's fourth weapon if
 		// they had at least four. The full loadout is kept in oldLoadout and restored when a menu
