@@ -394,21 +394,21 @@ public class ConnectMenu : Photon.MonoBehaviour {
 
 		//Get the player name..
 
-		string CC = playerName.Replace(" ", string.Empty);
+		string nameWithoutSpaces = playerName.Replace(" ", string.Empty);
 		//Replace string to name and remove spaces and blank writing
-		if(CC == string.Empty)
+		if(nameWithoutSpaces == string.Empty)
 		{
 			// Blank or all-space names get a random number from 111 to 998, since the integer
 			// Range excludes its maximum.
 			playerName = "Player" + UnityEngine.Random.Range(111 , 999);
 		}
-		string CE = Clan.Replace(" ", string.Empty);
-		if(CE == string.Empty)
+		string clanWithoutSpaces = Clan.Replace(" ", string.Empty);
+		if(clanWithoutSpaces == string.Empty)
 		{
 			Clan = string.Empty;
 		}
-		string CA = newRoomName.Replace(" ", string.Empty);
-		if(CA == string.Empty)
+		string roomNameWithoutSpaces = newRoomName.Replace(" ", string.Empty);
+		if(roomNameWithoutSpaces == string.Empty)
 		{
 			// A blank room name gets a random number from 111 to 998.
 			newRoomName = "Room Name "  + UnityEngine.Random.Range(111 , 999);
