@@ -325,12 +325,12 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		else
 		{
 			// Other modes keep the loadout as it is and store a copy in oldLoadout.
-			List<Weapon> loot = new List<Weapon>();
+			List<Weapon> loadoutCopy = new List<Weapon>();
 
 			foreach(var w in ConnectMenu.instance.Loadout)
-			{ loot.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+			{ loadoutCopy.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
 
-			ConnectMenu.instance.oldLoadout = loot;
+			ConnectMenu.instance.oldLoadout = loadoutCopy;
 		}
 
 			// The name format must match the one CheckRoomName compares against.
