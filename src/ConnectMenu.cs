@@ -66,7 +66,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 	public string SearchRoom;
 	public List<Weapon> Loadout = new List<Weapon>();
 	public string Clan = string.Empty;
-	public int maxPlayers;
+	public int maxPlayersIndex;
 	public List<int> maxPlayersOptions = new List<int>();
 
 	int once;
@@ -163,9 +163,9 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		maxPlayersOptions.Add(12);
 
 
-		// maxPlayers holds an index into maxPlayersOptions, not a count. Index 3 selects 8
+		// maxPlayersIndex holds an index into maxPlayersOptions, not a count. Index 3 selects 8
 		// players.
-		maxPlayers = maxPlayersOptions.IndexOf(maxPlayersOptions[3]);
+		maxPlayersIndex = maxPlayersOptions.IndexOf(maxPlayersOptions[3]);
 		//set to zero
 		selectedMap = 0;
 		//set the round duration options
@@ -295,7 +295,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 
 		//Save setting in room info
 		RoomOptions roomOptions = new RoomOptions()
-		{ maxPlayers = (byte)maxPlayersOptions[maxPlayers], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = lobbyPropertyKeys}; 
+		{ maxPlayers = (byte)maxPlayersOptions[maxPlayersIndex], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = lobbyPropertyKeys}; 
 		
 		// Survival swaps the loadout for weapons 0, 1 and 2, plus the player's fourth weapon if
 		// they had at least four. The full loadout is kept in oldLoadout and restored when a menu
@@ -436,7 +436,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 	void OnLeftRoom()
 	{
 		Debug.Log("Left room");
-		maxPlayers = maxPlayersOptions.IndexOf(maxPlayersOptions[maxPlayers]);
+		maxPlayersIndex = maxPlayersOptions.IndexOf(maxPlayersOptions[maxPlayersIndex]);
 	}
 
 	/// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Steps a lobby setting through ConnectMenu's option lists. roundDuration and maxPlayers hold list
+/// Steps a lobby setting through ConnectMenu's option lists. roundDuration and maxPlayersIndex hold list
 /// indexes, not the displayed values.
 /// </summary>
 public class IntegerSettingController : MonoBehaviour
@@ -30,16 +30,16 @@ public class IntegerSettingController : MonoBehaviour
             if (ConnectMenu.instance.gameMode == "Survival" || ConnectMenu.instance.gameMode == "YouVsBots")
             {
                 // The index cap of 2 applies to Survival and YouVsBots, as Update keeps it.
-                if (ConnectMenu.instance.maxPlayers + 1 <= 2)
+                if (ConnectMenu.instance.maxPlayersIndex + 1 <= 2)
                 {
-                    ConnectMenu.instance.maxPlayers += 1;
+                    ConnectMenu.instance.maxPlayersIndex += 1;
                 }
             }
             else
             {
-                if (ConnectMenu.instance.maxPlayers + 1 <= ConnectMenu.instance.maxPlayersOptions.Count - 1)
+                if (ConnectMenu.instance.maxPlayersIndex + 1 <= ConnectMenu.instance.maxPlayersOptions.Count - 1)
                 {
-                    ConnectMenu.instance.maxPlayers += 1;
+                    ConnectMenu.instance.maxPlayersIndex += 1;
                 }
             }
         }
@@ -60,7 +60,7 @@ public class IntegerSettingController : MonoBehaviour
                 if (ConnectMenu.instance.gameMode == "Survival" || ConnectMenu.instance.gameMode == "YouVsBots")
                 {
                     // On entering Survival or YouVsBots the index drops to 1.
-                    ConnectMenu.instance.maxPlayers = 1;
+                    ConnectMenu.instance.maxPlayersIndex = 1;
 
                     Feed();
                 }
@@ -70,7 +70,7 @@ public class IntegerSettingController : MonoBehaviour
             {
                 if (ConnectMenu.instance.gameMode == "TDM" || ConnectMenu.instance.gameMode == "DM" || ConnectMenu.instance.gameMode == "GunGame")
                 {
-                    ConnectMenu.instance.maxPlayers = 3;
+                    ConnectMenu.instance.maxPlayersIndex = 3;
                     Feed();
                 }
             }
@@ -79,15 +79,15 @@ public class IntegerSettingController : MonoBehaviour
             {
                 if (ConnectMenu.instance.gameMode == "FindObject")
                 {
-                    ConnectMenu.instance.maxPlayers = 3;
+                    ConnectMenu.instance.maxPlayersIndex = 3;
                     Feed();
                 }
             }
 
-            if (ConnectMenu.instance.maxPlayers > 1 && (ConnectMenu.instance.gameMode == "Survival" || ConnectMenu.instance.gameMode == "YouVsBots"))
+            if (ConnectMenu.instance.maxPlayersIndex > 1 && (ConnectMenu.instance.gameMode == "Survival" || ConnectMenu.instance.gameMode == "YouVsBots"))
             {
                 // Steps down until the index is 2, e.g. index 3 calls Previous once.
-                for (int i = ConnectMenu.instance.maxPlayers; i > 2; i--)
+                for (int i = ConnectMenu.instance.maxPlayersIndex; i > 2; i--)
                 {
                     Previous();
                 }
@@ -96,7 +96,7 @@ public class IntegerSettingController : MonoBehaviour
             {
                 if (ConnectMenu.instance.gameMode != "Survival" && ConnectMenu.instance.gameMode != "YouVsBots")
                 {
-                    if (ConnectMenu.instance.maxPlayers == 1)
+                    if (ConnectMenu.instance.maxPlayersIndex == 1)
                     {
                         // Leaving the bot modes with index 1 calls Next once per step from maxAi
                         // up to the last option; each call is capped at the end of the list.
@@ -125,16 +125,16 @@ public class IntegerSettingController : MonoBehaviour
         else
         {
             // Index floor is 0.
-            if (ConnectMenu.instance.maxPlayers - 1 >= 0)
+            if (ConnectMenu.instance.maxPlayersIndex - 1 >= 0)
             {
-                ConnectMenu.instance.maxPlayers--;
+                ConnectMenu.instance.maxPlayersIndex--;
             }
         }
         Feed();
     }
 
     /// <summary>
-    /// Writes the current option to the label; it also repairs maxPlayers if it is out of range.
+    /// Writes the current option to the label; it also repairs maxPlayersIndex if it is out of range.
     /// </summary>
     public void Feed()
     {
@@ -146,21 +146,21 @@ public class IntegerSettingController : MonoBehaviour
         {
             // An out-of-range value is treated as a player count and turned into the matching
             // index; if no option matches, the lookup below throws.
-            if (ConnectMenu.instance.maxPlayers >= ConnectMenu.instance.maxPlayersOptions.Count)
+            if (ConnectMenu.instance.maxPlayersIndex >= ConnectMenu.instance.maxPlayersOptions.Count)
             {
                 int i = 0;
                 foreach (int t in ConnectMenu.instance.maxPlayersOptions)
                 {
-                    if (ConnectMenu.instance.maxPlayers == ConnectMenu.instance.maxPlayersOptions[i])
+                    if (ConnectMenu.instance.maxPlayersIndex == ConnectMenu.instance.maxPlayersOptions[i])
                     {
-                        ConnectMenu.instance.maxPlayers = i;
+                        ConnectMenu.instance.maxPlayersIndex = i;
                         break;
                     }
                     i++;
                 }
             }
 
-            text.text = ConnectMenu.instance.maxPlayersOptions[ConnectMenu.instance.maxPlayers].ToString();
+            text.text = ConnectMenu.instance.maxPlayersOptions[ConnectMenu.instance.maxPlayersIndex].ToString();
         }
     }
 }

@@ -112,11 +112,11 @@ public class LobbyTests
             s.Run(Enumerable.Repeat("click " + players + "Next", 4).ToArray());
             Assert.Equal("12", Session.Find<Text>(players + "Value").text);
             s.Run(Enumerable.Repeat("click " + players + "Previous", 7).ToArray());
-            Assert.Equal(0, c.maxPlayers);
+            Assert.Equal(0, c.maxPlayersIndex);
             s.Run("click Canvas/Lobby/Create/Modes/Survival", "wait 0.1");
             Assert.Equal("4", Session.Find<Text>(players + "Value").text);
             s.Run("click " + players + "Next", "click " + players + "Next", "click " + players + "Next", "click Canvas/Lobby/Create/Modes/YouVsBots", "click " + players + "Next");
-            Assert.Equal(6, c.maxPlayersOptions[c.maxPlayers]);
+            Assert.Equal(6, c.maxPlayersOptions[c.maxPlayersIndex]);
             Assert.Equal("6", Session.Find<Text>(players + "Value").text);
 
             s.Run("click Canvas/Lobby/Create/Modes/TDM");
