@@ -71,7 +71,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 
 	int once;
 	int once2;
-	public int roundDuration;
+	public int roundDurationIndex;
 	public List<int> timeOptions = new List<int>();
 	public int selectedMap = 0;
     public static int playerdgameonce;
@@ -176,8 +176,8 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		timeOptions.Add(20);
 		timeOptions.Add(40);
 		timeOptions.Add(60);
-		// roundDuration is also an index. Index 0 selects 1.
-		roundDuration = timeOptions.IndexOf(timeOptions[0]);
+		// roundDurationIndex likewise indexes timeOptions. Index 0 selects 1.
+		roundDurationIndex = timeOptions.IndexOf(timeOptions[0]);
 		//set map number
 		selectedMap = 0;
 		//set a gamemode at start
@@ -282,7 +282,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		// password and version. The remaining properties are read after joining.
 		ExitGames.Client.Photon.Hashtable CP = new ExitGames.Client.Photon.Hashtable();
 		CP["MapName"] = allMaps[selectedMap].mapName;
-		CP["RoundDuration"] = timeOptions[roundDuration];
+		CP["RoundDuration"] = timeOptions[roundDurationIndex];
 		CP["GameMode"] = gameMode;
 		CP["Password"] = LobbyInterface.instance.MatchPassword.text;
 		CP["Version"] = VersionChecker.instance.currentVersion;

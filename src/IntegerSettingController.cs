@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Steps a lobby setting through ConnectMenu's option lists. roundDuration and maxPlayersIndex hold list
-/// indexes, not the displayed values.
+/// Steps a lobby setting through ConnectMenu's option lists. roundDurationIndex and
+/// maxPlayersIndex hold list indexes, not the displayed values.
 /// </summary>
 public class IntegerSettingController : MonoBehaviour
 {
@@ -20,9 +20,9 @@ public class IntegerSettingController : MonoBehaviour
         if (type == SettingType.Time)
         {
             // Stops at the last time option; there is no wrap-around.
-            if (ConnectMenu.instance.roundDuration + 1 <= ConnectMenu.instance.timeOptions.Count - 1)
+            if (ConnectMenu.instance.roundDurationIndex + 1 <= ConnectMenu.instance.timeOptions.Count - 1)
             {
-                ConnectMenu.instance.roundDuration++;
+                ConnectMenu.instance.roundDurationIndex++;
             }
         }
         else
@@ -117,9 +117,9 @@ public class IntegerSettingController : MonoBehaviour
     {
         if (type == SettingType.Time)
         {
-            if (ConnectMenu.instance.roundDuration - 1 >= 0)
+            if (ConnectMenu.instance.roundDurationIndex - 1 >= 0)
             {
-                ConnectMenu.instance.roundDuration--;
+                ConnectMenu.instance.roundDurationIndex--;
             }
         }
         else
@@ -140,7 +140,7 @@ public class IntegerSettingController : MonoBehaviour
     {
         if (type == SettingType.Time)
         {
-            text.text = ConnectMenu.instance.timeOptions[ConnectMenu.instance.roundDuration].ToString();
+            text.text = ConnectMenu.instance.timeOptions[ConnectMenu.instance.roundDurationIndex].ToString();
         }
         else
         {

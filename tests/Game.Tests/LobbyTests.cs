@@ -101,9 +101,9 @@ public class LobbyTests
             ConnectMenu c = ConnectMenu.instance;
             const string time = "call Canvas/Lobby/Create/RoundTime IntegerSettingController.";
             s.Run(Enumerable.Repeat(time + "Next", 8).ToArray());
-            Assert.Equal(60, c.timeOptions[c.roundDuration]);
+            Assert.Equal(60, c.timeOptions[c.roundDurationIndex]);
             s.Run(Enumerable.Repeat(time + "Previous", 8).ToArray());
-            Assert.Equal(0, c.roundDuration);
+            Assert.Equal(0, c.roundDurationIndex);
             Assert.Equal("1", Session.Find<Text>("Canvas/Lobby/Create/RoundTime/Value").text);
 
             const string players = "Canvas/Lobby/Create/MaxPlayers/";
