@@ -302,12 +302,12 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		// scene loads.
 		if(gameMode == "Survival")
 		{
-			List<Weapon> xloadoutSpawn = new List<Weapon>();
+			List<Weapon> loadoutCopy = new List<Weapon>();
 			// Every loadout weapon must be present in GameWeapons for this lookup.
 			foreach(var w in ConnectMenu.instance.Loadout)
-			{ xloadoutSpawn.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+			{ loadoutCopy.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
 
-			ConnectMenu.instance.oldLoadout = xloadoutSpawn;
+			ConnectMenu.instance.oldLoadout = loadoutCopy;
 			//spawn default gun
 			//spawn the second slot default
 			//spawn grenades
@@ -317,9 +317,9 @@ public class ConnectMenu : Photon.MonoBehaviour {
 			ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[1]); // default 2
 			ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[2]); //grenade
 
-			if(xloadoutSpawn.Count >= 4)
+			if(loadoutCopy.Count >= 4)
 			{
-				ConnectMenu.instance.Loadout.Add(xloadoutSpawn[3]); // Ability
+				ConnectMenu.instance.Loadout.Add(loadoutCopy[3]); // Ability
 			}
 		}
 		else
