@@ -463,10 +463,10 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		// Clearing oldLoadout after copying keeps later menu loads from applying it again.
 		if(oldLoadout.Count != 0)
 		{
-			List<Weapon> xloadoutSpawn = new List<Weapon>();
+			List<Weapon> restoredLoadout = new List<Weapon>();
 			foreach(var w in oldLoadout)
-			{ xloadoutSpawn.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
-			Loadout = xloadoutSpawn;
+			{ restoredLoadout.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+			Loadout = restoredLoadout;
 			oldLoadout.Clear();
 		}
 		}
@@ -474,10 +474,10 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		{
 			if(oldLoadout.Count != 0)
 			{
-				List<Weapon> xloadoutSpawn = new List<Weapon>();
+				List<Weapon> restoredLoadout = new List<Weapon>();
 				foreach(var w in oldLoadout)
-				{ xloadoutSpawn.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
-				Loadout = xloadoutSpawn;
+				{ restoredLoadout.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+				Loadout = restoredLoadout;
 				oldLoadout.Clear();
 			}
 		}
