@@ -39,14 +39,14 @@ public class WaveHumanSpectatorManager : MonoBehaviour
     }
 
     [PunRPC]
-    void _pd(string g)
+    void _pd(string objectName)
     {
         int i = 0;
         foreach (GameObject gg in players)
         {
             // Removes the first player whose name matches. A destroyed entry is removed and the
             // search restarts, since the list has just changed under the loop.
-            if (gg && g == gg.name)
+            if (gg && objectName == gg.name)
             {
                 players.Remove(gg);
                 break;
@@ -54,7 +54,7 @@ public class WaveHumanSpectatorManager : MonoBehaviour
             else if (!gg)
             {
                 players.RemoveAt(i);
-                _pd(g);
+                _pd(objectName);
                 break;
             }
             i++;
