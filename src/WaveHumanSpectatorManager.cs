@@ -42,16 +42,16 @@ public class WaveHumanSpectatorManager : MonoBehaviour
     void _pd(string objectName)
     {
         int i = 0;
-        foreach (GameObject gg in players)
+        foreach (GameObject player in players)
         {
             // Removes the first player whose name matches. A destroyed entry is removed and the
             // search restarts, since the list has just changed under the loop.
-            if (gg && objectName == gg.name)
+            if (player && objectName == player.name)
             {
-                players.Remove(gg);
+                players.Remove(player);
                 break;
             }
-            else if (!gg)
+            else if (!player)
             {
                 players.RemoveAt(i);
                 _pd(objectName);
