@@ -300,19 +300,19 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                 if (aiAlive.Count < maxAi)
                 {
                     //Get ai remaining
-                    int remaingAi = 0;
+                    int unspawnedAi = 0;
                     if (zombieWaves.Count == 0)
                         return;
 
                     foreach (WaveAi a in zombieWaves[0].Ai)
-                        remaingAi += a.numberToSpawn;
+                        unspawnedAi += a.numberToSpawn;
 
                     // Remaining AI is the unspawned count plus alive AI, re-sent only when it
                     // changes.
-                    if (remaingAi + aiAlive.Count != aiRemaining)
+                    if (unspawnedAi + aiAlive.Count != aiRemaining)
                     {
-                        aiRemainingText.text = "Ai remaining: " + (remaingAi + aiAlive.Count).ToString();
-                        gameObject.GetPhotonView().RPC("SetAiRemaining", PhotonTargets.AllBuffered, remaingAi + aiAlive.Count);
+                        aiRemainingText.text = "Ai remaining: " + (unspawnedAi + aiAlive.Count).ToString();
+                        gameObject.GetPhotonView().RPC("SetAiRemaining", PhotonTargets.AllBuffered, unspawnedAi + aiAlive.Count);
                     }
 
                     //If wave ai are dead
