@@ -66,12 +66,12 @@ public class ConnectMenu : Photon.MonoBehaviour {
 	public string SearchRoom;
 	public List<Weapon> Loadout = new List<Weapon>();
 	public string Clan = string.Empty;
-	public int maxPlayers;
+	public int maxPlayersIndex;
 	public List<int> maxPlayersOptions = new List<int>();
 
 	int once;
 	int once2;
-	public int roundDuration;
+	public int roundDurationIndex;
 	public List<int> timeOptions = new List<int>();
 	public int selectedMap = 0;
     public static int playerdgameonce;
@@ -163,9 +163,9 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		maxPlayersOptions.Add(12);
 
 
-		// maxPlayers holds an index into maxPlayersOptions, not a count. Index 3 selects 8
+		// maxPlayersIndex holds an index into maxPlayersOptions, not a count. Index 3 selects 8
 		// players.
-		maxPlayers = maxPlayersOptions.IndexOf(maxPlayersOptions[3]);
+		maxPlayersIndex = maxPlayersOptions.IndexOf(maxPlayersOptions[3]);
 		//set to zero
 		selectedMap = 0;
 		//set the round duration options
@@ -176,8 +176,8 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		timeOptions.Add(20);
 		timeOptions.Add(40);
 		timeOptions.Add(60);
-		// roundDuration is also an index. Index 0 selects 1.
-		roundDuration = timeOptions.IndexOf(timeOptions[0]);
+		// roundDurationIndex likewise indexes timeOptions. Index 0 selects 1.
+		roundDurationIndex = timeOptions.IndexOf(timeOptions[0]);
 		//set map number
 		selectedMap = 0;
 		//set a gamemode at start
@@ -278,11 +278,11 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		//Check player name and room name
 		CheckPlayerNameAndRoom();
 		
-		// Only the keys listed in TI are exposed to the lobby: map, duration, mode, password and
-		// version. The remaining properties are read after joining.
+		// Only the keys listed in lobbyPropertyKeys are exposed to the lobby: map, duration, mode,
+		// password and version. The remaining properties are read after joining.
 		ExitGames.Client.Photon.Hashtable CP = new ExitGames.Client.Photon.Hashtable();
 		CP["MapName"] = allMaps[selectedMap].mapName;
-		CP["RoundDuration"] = timeOptions[roundDuration];
+		CP["RoundDuration"] = timeOptions[roundDurationIndex];
 		CP["GameMode"] = gameMode;
 		CP["Password"] = LobbyInterface.instance.MatchPassword.text;
 		CP["Version"] = VersionChecker.instance.currentVersion;
@@ -291,23 +291,23 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		CP["MaxKills"] = maxKills;
 
 		// compile a list of keys for us to copy to corners of hashtable...
-		string[] TI = new string[] { "MapName", "RoundDuration", "GameMode", "Password", "Version" };
+		string[] lobbyPropertyKeys = new string[] { "MapName", "RoundDuration", "GameMode", "Password", "Version" };
 
 		//Save setting in room info
 		RoomOptions roomOptions = new RoomOptions()
-		{ maxPlayers = (byte)maxPlayersOptions[maxPlayers], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = TI}; 
+		{ maxPlayers = (byte)maxPlayersOptions[maxPlayersIndex], isOpen = true, isVisible = true, customRoomProperties = CP, customRoomPropertiesForLobby = lobbyPropertyKeys}; 
 		
 		// Survival swaps the loadout for weapons 0, 1 and 2, plus the player's fourth weapon if
 		// they had at least four. The full loadout is kept in oldLoadout and restored when a menu
 		// scene loads.
 		if(gameMode == "Survival")
 		{
-			List<Weapon> xloadoutSpawn = new List<Weapon>();
+			List<Weapon> loadoutCopy = new List<Weapon>();
 			// Every loadout weapon must be present in GameWeapons for this lookup.
 			foreach(var w in ConnectMenu.instance.Loadout)
-			{ xloadoutSpawn.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+			{ loadoutCopy.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
 
-			ConnectMenu.instance.oldLoadout = xloadoutSpawn;
+			ConnectMenu.instance.oldLoadout = loadoutCopy;
 			//spawn default gun
 			//spawn the second slot default
 			//spawn grenades
@@ -317,20 +317,20 @@ public class ConnectMenu : Photon.MonoBehaviour {
 			ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[1]); // default 2
 			ConnectMenu.instance.Loadout.Add(GameResources.instance.GameWeapons[2]); //grenade
 
-			if(xloadoutSpawn.Count >= 4)
+			if(loadoutCopy.Count >= 4)
 			{
-				ConnectMenu.instance.Loadout.Add(xloadoutSpawn[3]); // Ability
+				ConnectMenu.instance.Loadout.Add(loadoutCopy[3]); // Ability
 			}
 		}
 		else
 		{
 			// Other modes keep the loadout as it is and store a copy in oldLoadout.
-			List<Weapon> loot = new List<Weapon>();
+			List<Weapon> loadoutCopy = new List<Weapon>();
 
 			foreach(var w in ConnectMenu.instance.Loadout)
-			{ loot.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+			{ loadoutCopy.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
 
-			ConnectMenu.instance.oldLoadout = loot;
+			ConnectMenu.instance.oldLoadout = loadoutCopy;
 		}
 
 			// The name format must match the one CheckRoomName compares against.
@@ -394,21 +394,21 @@ public class ConnectMenu : Photon.MonoBehaviour {
 
 		//Get the player name..
 
-		string CC = playerName.Replace(" ", string.Empty);
+		string nameWithoutSpaces = playerName.Replace(" ", string.Empty);
 		//Replace string to name and remove spaces and blank writing
-		if(CC == string.Empty)
+		if(nameWithoutSpaces == string.Empty)
 		{
 			// Blank or all-space names get a random number from 111 to 998, since the integer
 			// Range excludes its maximum.
 			playerName = "Player" + UnityEngine.Random.Range(111 , 999);
 		}
-		string CE = Clan.Replace(" ", string.Empty);
-		if(CE == string.Empty)
+		string clanWithoutSpaces = Clan.Replace(" ", string.Empty);
+		if(clanWithoutSpaces == string.Empty)
 		{
 			Clan = string.Empty;
 		}
-		string CA = newRoomName.Replace(" ", string.Empty);
-		if(CA == string.Empty)
+		string roomNameWithoutSpaces = newRoomName.Replace(" ", string.Empty);
+		if(roomNameWithoutSpaces == string.Empty)
 		{
 			// A blank room name gets a random number from 111 to 998.
 			newRoomName = "Room Name "  + UnityEngine.Random.Range(111 , 999);
@@ -436,7 +436,7 @@ public class ConnectMenu : Photon.MonoBehaviour {
 	void OnLeftRoom()
 	{
 		Debug.Log("Left room");
-		maxPlayers = maxPlayersOptions.IndexOf(maxPlayersOptions[maxPlayers]);
+		maxPlayersIndex = maxPlayersOptions.IndexOf(maxPlayersOptions[maxPlayersIndex]);
 	}
 
 	/// <summary>
@@ -463,10 +463,10 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		// Clearing oldLoadout after copying keeps later menu loads from applying it again.
 		if(oldLoadout.Count != 0)
 		{
-			List<Weapon> xloadoutSpawn = new List<Weapon>();
+			List<Weapon> restoredLoadout = new List<Weapon>();
 			foreach(var w in oldLoadout)
-			{ xloadoutSpawn.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
-			Loadout = xloadoutSpawn;
+			{ restoredLoadout.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+			Loadout = restoredLoadout;
 			oldLoadout.Clear();
 		}
 		}
@@ -474,10 +474,10 @@ public class ConnectMenu : Photon.MonoBehaviour {
 		{
 			if(oldLoadout.Count != 0)
 			{
-				List<Weapon> xloadoutSpawn = new List<Weapon>();
+				List<Weapon> restoredLoadout = new List<Weapon>();
 				foreach(var w in oldLoadout)
-				{ xloadoutSpawn.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
-				Loadout = xloadoutSpawn;
+				{ restoredLoadout.Add(GameResources.instance.GameWeapons[GameResources.instance.GameWeapons.IndexOf(w)]); }
+				Loadout = restoredLoadout;
 				oldLoadout.Clear();
 			}
 		}

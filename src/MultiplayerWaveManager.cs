@@ -92,7 +92,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
             }
         }
 
-        StartCoroutine(Awake2());
+        StartCoroutine(InitWhenNetworkTimeIsSet());
     }
 
     [PunRPC]
@@ -125,7 +125,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
         }
     }
 
-    IEnumerator Awake2()
+    IEnumerator InitWhenNetworkTimeIsSet()
     {
         //Wait for photon to  have a value
         while (System.Math.Round(PhotonNetwork.time) == 0)
@@ -199,7 +199,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
         IngameInterface.instance.WinScreen.SetActive(true);
         IngameInterface.instance.WinText.text = "Your Team Won!";
         IngameInterface.instance.WinMatch.SetActive(true);
-        RoomMultiplayerMenu.instance.StartCoroutine(RoomMultiplayerMenu.instance.Restart(10));
+        RoomMultiplayerMenu.instance.StartCoroutine(RoomMultiplayerMenu.instance.Restart(RoomMultiplayerMenu.instance.restartSeconds));
         Authentication.instance.MyAccount.gamesWon++;
         Authentication.instance.MyAccount.gameWin++;
     }
@@ -300,19 +300,19 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                 if (aiAlive.Count < maxAi)
                 {
                     //Get ai remaining
-                    int remaingAi = 0;
+                    int unspawnedAi = 0;
                     if (zombieWaves.Count == 0)
                         return;
 
                     foreach (WaveAi a in zombieWaves[0].Ai)
-                        remaingAi += (int)a.numberToSpawn;
+                        unspawnedAi += a.numberToSpawn;
 
                     // Remaining AI is the unspawned count plus alive AI, re-sent only when it
                     // changes.
-                    if (remaingAi + aiAlive.Count != aiRemaining)
+                    if (unspawnedAi + aiAlive.Count != aiRemaining)
                     {
-                        aiRemainingText.text = "Ai remaining: " + (remaingAi + aiAlive.Count).ToString();
-                        gameObject.GetPhotonView().RPC("SetAiRemaining", PhotonTargets.AllBuffered, remaingAi + aiAlive.Count);
+                        aiRemainingText.text = "Ai remaining: " + (unspawnedAi + aiAlive.Count).ToString();
+                        gameObject.GetPhotonView().RPC("SetAiRemaining", PhotonTargets.AllBuffered, unspawnedAi + aiAlive.Count);
                     }
 
                     //If wave ai are dead
@@ -345,11 +345,11 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                         }
 
                         //How many different types
-                        int randomAi = Random.Range(0, zombieWaves[0].spawnPoints.Count);
+                        int spawnPointIndex = Random.Range(0, zombieWaves[0].spawnPoints.Count);
                         int ai = new System.Random(System.DateTime.Now.Millisecond).Next(0, zombieWaves[0].Ai.Count);
 
                         //Spawn
-                        GameObject newAi = PhotonNetwork.Instantiate(zombieWaves[0].Ai[ai].prefab.name, zombieWaves[0].spawnPoints[randomAi].position, Quaternion.identity, 0);
+                        GameObject newAi = PhotonNetwork.Instantiate(zombieWaves[0].Ai[ai].prefab.name, zombieWaves[0].spawnPoints[spawnPointIndex].position, Quaternion.identity, 0);
                         aiAlive.Add(newAi);
                         aiSpawned++;
 
@@ -357,7 +357,7 @@ public class MultiplayerWaveManager : Photon.PunBehaviour
                         zombieWaves[0].Ai[ai].numberToSpawn--;
                         // Removing the used point spreads consecutive spawns over different
                         // locations.
-                        zombieWaves[0].spawnPoints.RemoveAt(randomAi);
+                        zombieWaves[0].spawnPoints.RemoveAt(spawnPointIndex);
 
                         //If this is the last of this type remove from list
                         if (zombieWaves[0].Ai[ai].numberToSpawn == 0)

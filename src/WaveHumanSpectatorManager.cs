@@ -39,22 +39,22 @@ public class WaveHumanSpectatorManager : MonoBehaviour
     }
 
     [PunRPC]
-    void _pd(string g)
+    void _pd(string objectName)
     {
         int i = 0;
-        foreach (GameObject gg in players)
+        foreach (GameObject player in players)
         {
             // Removes the first player whose name matches. A destroyed entry is removed and the
             // search restarts, since the list has just changed under the loop.
-            if (gg && g == gg.name)
+            if (player && objectName == player.name)
             {
-                players.Remove(gg);
+                players.Remove(player);
                 break;
             }
-            else if (!gg)
+            else if (!player)
             {
                 players.RemoveAt(i);
-                _pd(g);
+                _pd(objectName);
                 break;
             }
             i++;

@@ -101,9 +101,9 @@ public class LobbyTests
             ConnectMenu c = ConnectMenu.instance;
             const string time = "call Canvas/Lobby/Create/RoundTime IntegerSettingController.";
             s.Run(Enumerable.Repeat(time + "Next", 8).ToArray());
-            Assert.Equal(60, c.timeOptions[c.roundDuration]);
+            Assert.Equal(60, c.timeOptions[c.roundDurationIndex]);
             s.Run(Enumerable.Repeat(time + "Previous", 8).ToArray());
-            Assert.Equal(0, c.roundDuration);
+            Assert.Equal(0, c.roundDurationIndex);
             Assert.Equal("1", Session.Find<Text>("Canvas/Lobby/Create/RoundTime/Value").text);
 
             const string players = "Canvas/Lobby/Create/MaxPlayers/";
@@ -112,11 +112,11 @@ public class LobbyTests
             s.Run(Enumerable.Repeat("click " + players + "Next", 4).ToArray());
             Assert.Equal("12", Session.Find<Text>(players + "Value").text);
             s.Run(Enumerable.Repeat("click " + players + "Previous", 7).ToArray());
-            Assert.Equal(0, c.maxPlayers);
+            Assert.Equal(0, c.maxPlayersIndex);
             s.Run("click Canvas/Lobby/Create/Modes/Survival", "wait 0.1");
             Assert.Equal("4", Session.Find<Text>(players + "Value").text);
             s.Run("click " + players + "Next", "click " + players + "Next", "click " + players + "Next", "click Canvas/Lobby/Create/Modes/YouVsBots", "click " + players + "Next");
-            Assert.Equal(6, c.maxPlayersOptions[c.maxPlayers]);
+            Assert.Equal(6, c.maxPlayersOptions[c.maxPlayersIndex]);
             Assert.Equal("6", Session.Find<Text>(players + "Value").text);
 
             s.Run("click Canvas/Lobby/Create/Modes/TDM");
