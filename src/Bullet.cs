@@ -135,7 +135,7 @@ public class Bullet : MonoBehaviour {
                 IngameInterface.instance.upgradePoints += ai.killHeadshotMoneyReward;
 
                 GameResources.instance.GetExp (ai.killHeadshotXpReward);
-                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().fadeValueC = 2;
+                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().hitMarkFade = 2;
                 int playerKills = (int) PhotonNetwork.player.customProperties["Kills"];
                 playerKills++;
                 // The local cache is written as well, so reads in this frame already see the new
@@ -158,7 +158,7 @@ public class Bullet : MonoBehaviour {
                 // them.
                 IngameInterface.instance._upgradePoints += aiHeadshotDamage;
                 IngameInterface.instance.upgradePointsText.text = "+$ " + IngameInterface.instance._upgradePoints.ToString ();
-                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().fadeValueC = 2;
+                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().hitMarkFade = 2;
               }
             }
           } else {
@@ -167,7 +167,7 @@ public class Bullet : MonoBehaviour {
                 hit.transform.gameObject.transform.root.gameObject.GetPhotonView ().RPC ("ApplyDamage", PhotonTargets.AllBuffered, aiDamage, PhotonNetwork.player);
                 IngameInterface.instance.upgradePoints += ai.killMoneyReward;
                 GameResources.instance.GetExp (ai.killXpReward);
-                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().fadeValueC = 2;
+                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().hitMarkFade = 2;
                 int playerKills = (int) PhotonNetwork.player.customProperties["Kills"];
                 playerKills++;
                 PhotonNetwork.player.customProperties["Kills"] = playerKills;
@@ -186,7 +186,7 @@ public class Bullet : MonoBehaviour {
                 hit.transform.gameObject.transform.root.gameObject.GetPhotonView ().RPC ("ApplyDamage", PhotonTargets.AllBuffered, aiDamage, PhotonNetwork.player);
                 IngameInterface.instance._upgradePoints += aiDamage;
                 IngameInterface.instance.upgradePointsText.text = "+$ " + IngameInterface.instance._upgradePoints.ToString ();
-                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().fadeValueC = 2;
+                if (RoomMultiplayerMenu.instance.Player != null) RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage> ().hitMarkFade = 2;
               }
             }
           }
@@ -202,7 +202,7 @@ public class Bullet : MonoBehaviour {
                 // A killed bot leaves the spawner's alive list so it is not counted again.
                 AiSpawner.Instance.aiAlive.Remove (hit.transform.root.gameObject);
 
-                AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
+                AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().hitMarkFade = 2;
               } else {
                 ai.ApplyDamage (aiHeadshotDamage);
                 ai.React ();
@@ -210,7 +210,7 @@ public class Bullet : MonoBehaviour {
               }
             }
             if (AmmoDisplay.instance != null)
-              AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
+              AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().hitMarkFade = 2;
           } else {
             if (ai.health > 0) {
               if (ai.health - aiDamage <= 0) {
@@ -223,7 +223,7 @@ public class Bullet : MonoBehaviour {
                 SinglePlayerGameManager.Instance._upgradePoints += aiDamage;
               }
             }
-            AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().fadeValueC = 2;
+            AmmoDisplay.instance.GetComponent<SinglePlayerDamage> ().hitMarkFade = 2;
           }
         } else {
           // The fallback for any other target. A missing receiver is not an error.

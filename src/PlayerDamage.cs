@@ -12,11 +12,11 @@ public class PlayerDamage : Photon.MonoBehaviour
     /// <summary>
     /// Strength of the hit marker; set to 2 on a hit and faded out.
     /// </summary>
-    public float fadeValueC;
+    public float hitMarkFade;
     public Texture2D bloodyScreen;
     public Texture2D hitMarkTexture;
 
-    float fadeValueB;
+    float bloodyScreenFade;
     Text hpText;
 
     void Start()
@@ -60,7 +60,7 @@ public class PlayerDamage : Photon.MonoBehaviour
         {
             return;
         }
-        fadeValueB = 2;
+        bloodyScreenFade = 2;
         currentHp -= damage;
         if (currentHp <= 0)
         {
@@ -103,8 +103,8 @@ public class PlayerDamage : Photon.MonoBehaviour
 
     void Update()
     {
-        fadeValueB = Mathf.Lerp(fadeValueB, 0, Time.deltaTime * 2);
-        fadeValueC = Mathf.Lerp(fadeValueC, 0, Time.deltaTime * 2);
+        bloodyScreenFade = Mathf.Lerp(bloodyScreenFade, 0, Time.deltaTime * 2);
+        hitMarkFade = Mathf.Lerp(hitMarkFade, 0, Time.deltaTime * 2);
         if (!photonView.isMine)
         {
             return;
@@ -126,9 +126,9 @@ public class PlayerDamage : Photon.MonoBehaviour
         {
             return;
         }
-        GUI.color = new Color(1, 1, 1, fadeValueB);
+        GUI.color = new Color(1, 1, 1, bloodyScreenFade);
         GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), bloodyScreen, ScaleMode.StretchToFill);
-        GUI.color = new Color(1, 1, 1, fadeValueC);
+        GUI.color = new Color(1, 1, 1, hitMarkFade);
         // A 26x26 hit marker centred on screen.
         GUI.DrawTexture(new Rect(Screen.width / 2 - 13, Screen.height / 2 - 13, 26, 26), hitMarkTexture, ScaleMode.StretchToFill);
         GUI.color = Color.white;

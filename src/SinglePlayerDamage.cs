@@ -19,9 +19,9 @@ public class SinglePlayerDamage : MonoBehaviour {
     Quaternion camDefaultRotation;
 
     public float fadeValue;
-    public float fadeValueC;
+    public float hitMarkFade;
 
-    float fadeValueB;
+    float bloodyScreenFade;
 
     public GameObject ragdoll;
     public Texture2D bloodyScreen;
@@ -60,7 +60,7 @@ public class SinglePlayerDamage : MonoBehaviour {
 
         // Alpha 2 keeps the blood overlay fully opaque for a moment, since it decays toward 0 from
         // above 1.
-        fadeValueB = 2;
+        bloodyScreenFade = 2;
 
         hp -= dmg;
 
@@ -111,8 +111,8 @@ public class SinglePlayerDamage : MonoBehaviour {
         // Each frame removes about 2*deltaTime of the remaining value, e.g. about 3% per frame at
         // 60 fps.
         fadeValue = Mathf.Lerp(fadeValue, 0, Time.deltaTime * 2);
-        fadeValueB = Mathf.Lerp(fadeValueB, 0, Time.deltaTime * 2);
-        fadeValueC = Mathf.Lerp(fadeValueC, 0, Time.deltaTime * 2);
+        bloodyScreenFade = Mathf.Lerp(bloodyScreenFade, 0, Time.deltaTime * 2);
+        hitMarkFade = Mathf.Lerp(hitMarkFade, 0, Time.deltaTime * 2);
 
         if (Camera.main) {
             Camera.main.transform.localRotation = Quaternion.Slerp(Camera.main.transform.localRotation, camRot, Time.deltaTime * 15);
@@ -132,11 +132,11 @@ public class SinglePlayerDamage : MonoBehaviour {
         GUI.color = new Color(1, 1, 1, 0.9f);
         GUI.depth = 10;
 
-        GUI.color = new Color(1, 1, 1, fadeValueB);
+        GUI.color = new Color(1, 1, 1, bloodyScreenFade);
         GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), bloodyScreen, ScaleMode.StretchToFill);
         GUI.color = new Color(1, 1, 1, 0.9f);
 
-        GUI.color = new Color(1, 1, 1, fadeValueC);
+        GUI.color = new Color(1, 1, 1, hitMarkFade);
         // A 26x26 hit marker centred on screen, hence the 13-pixel offsets.
         GUI.DrawTexture(new Rect(Screen.width / 2 - 13, Screen.height / 2 - 13, 26, 26), hitMarkTexture, ScaleMode.StretchToFill);
 
